@@ -1,0 +1,31 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace BrasaZa.DataSources
+{
+    /// <summary>
+    /// Serializable with the protected constructor so it can cross serialization boundaries.
+    /// </summary>
+    [Serializable]
+    public class DataSourceException : Exception
+    {
+        public DataSourceException()
+        {
+        }
+
+        public DataSourceException(string message)
+            : base(message)
+        {
+        }
+
+        public DataSourceException(string message, Exception innerException)
+            : base(message, innerException)
+        {
+        }
+
+        protected DataSourceException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
+        }
+    }
+}

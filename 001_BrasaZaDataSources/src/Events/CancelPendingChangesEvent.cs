@@ -1,0 +1,11 @@
+using Prism.Events;
+
+namespace BrasaZa.DataSources.Events
+{
+    /// <summary>
+    /// Carries a string payload to subscribers.
+    /// </summary>
+    public class CancelPendingChangesEvent : PubSubEvent<string>
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using System.Windows.Controls;
+
+namespace BrasaZa.WamMapper.Wpf.Views
+{
+    public partial class WamMapperView : UserControl
+    {
+        /// <summary>
+        /// The view has no code-behind logic of its own.
+        /// </summary>
+        public WamMapperView()
+        {
+            InitializeComponent();
+        }
+    }
+}

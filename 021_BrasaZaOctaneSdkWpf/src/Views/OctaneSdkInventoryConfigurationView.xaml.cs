@@ -1,0 +1,31 @@
+using System;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Threading;
+
+namespace BrasaZa.OctaneSdk.Wpf.Views
+{
+    /// <summary>
+    /// Interaction logic for OctaneSdkInventoryConfigurationView.xaml
+    /// </summary>
+    public partial class OctaneSdkInventoryConfigurationView : UserControl
+    {
+        public OctaneSdkInventoryConfigurationView()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// The button itself never copies; it focuses the text box and selects everything. Queuing
+        /// at Input priority lets the click finish before focus moves to the box.
+        /// </summary>
+        private void Copy_Click(object sender, RoutedEventArgs e)
+        {
+            this.Dispatcher.BeginInvoke(DispatcherPriority.Input, new System.Action(delegate ()
+            {
+                TextBox.Focus();
+                TextBox.SelectAll();
+            }));
+        }
+    }
+}

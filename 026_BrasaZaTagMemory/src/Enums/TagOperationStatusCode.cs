@@ -1,0 +1,11 @@
+namespace BrasaZa.TagMemory.Enums
+{
+    /// <summary>
+    /// Result of one tag operation, carried in TagOperationResult.StatusCode.
+    /// </summary>
+    public enum TagOperationStatusCode
+    {
+        Success,
+        Failure
+    }
+}
