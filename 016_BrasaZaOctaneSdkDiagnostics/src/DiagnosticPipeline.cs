@@ -91,7 +91,7 @@ namespace BrasaZa.OctaneSdk.Diagnostics
             var memory = writer.GetMemory(minimumBufferSize);
 
             // Read bytes from stream and write to pipe
-            var bytesRead = await WithCancellation(stream.ReadAsync(memory, token), token)
+            var bytesRead = await WithCancellation(stream.ReadAsync(memory, token).AsTask(), token)
               .ConfigureAwait(false);
 
             // End of file
