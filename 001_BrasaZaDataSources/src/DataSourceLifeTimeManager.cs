@@ -199,8 +199,8 @@ namespace BrasaZa.DataSources
                     var showcaseSourceType = dataSourceType.GetInterface(showcaseSourceName);
                     if (showcaseSourceType != null)
                     {
-                        // Throws if the loaded settings have no entry for this showcase kind,
-                        // unless the dictionary type supplies one.
+                        // A showcase kind with no entry in the loaded settings gets a new default
+                        // entry from the dictionary.
                         dataSourceSettings.ShowcaseSourceSettings[showcaseKind].IsUserEnabled =
                             (bool)showcaseSourceType.GetProperty("IsUserEnabled").GetValue(dataSource);
                         // StopAsync is invoked without awaiting, so stopping may still be running

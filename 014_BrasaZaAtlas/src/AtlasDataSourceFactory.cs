@@ -42,7 +42,7 @@ namespace BrasaZa.Atlas
             DataSourceSettings settings = await _atlasConfigurationManager.LoadSettings(atlasReader.UniqueId);
             if (atlasDataSource is IAtlasInventoryDataSource it2Source)
             {
-                // Throws if the stored settings have no "Inventory" entry.
+                // Stored settings with no "Inventory" entry get a new default one.
                 ShowcaseSourceSettings inventorySettings = settings.ShowcaseSourceSettings["Inventory"];
                 ((IInventoryDataSource)it2Source).IsUserEnabled = inventorySettings.IsUserEnabled;
                 // An empty or "Default" profile maps to the reader's lowercase "default" preset

@@ -53,12 +53,12 @@ namespace BrasaZa.Inventory
         }
 
         /// <summary>
-        /// IsRunning is set and Started is published before any source has actually started.
+        /// IsRunning is set and Start is published before any source has actually started.
         /// </summary>
         public async Task StartAsync()
         {
             this.IsRunning = true;
-            this._eventAggregator.GetEvent<InventoryActionEvent>().Publish(DataSourceAction.Started);
+            this._eventAggregator.GetEvent<InventoryActionEvent>().Publish(DataSourceAction.Start);
             var taskList = new List<Task>(EnabledDataSources.Count);
             foreach (var dataSource in EnabledDataSources)
             {
@@ -117,7 +117,7 @@ namespace BrasaZa.Inventory
                 dataSource.InventoryReaderEvent -= DataSourceOnReaderEvent;
             }
             this.IsRunning = false;
-            _eventAggregator.GetEvent<InventoryActionEvent>().Publish(DataSourceAction.Stopped);
+            _eventAggregator.GetEvent<InventoryActionEvent>().Publish(DataSourceAction.Stop);
         }
 
         private void AddInventoryDataSource(IDataSource dataSource)

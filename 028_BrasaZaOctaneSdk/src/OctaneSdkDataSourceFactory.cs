@@ -56,8 +56,8 @@ namespace BrasaZa.OctaneSdk
             //Load appropriate configuration based on requested configuration and datasource capabilities
             if (dataSource is Inventory.Interfaces.IInventoryDataSource<Impinj.OctaneSdk.Settings> inventoryDataSource)
             {
-                // The indexer assumes saved settings always hold an "Inventory" entry; a missing
-                // key throws before any setting is saved.
+                // The indexer creates a default entry for a missing key, so settings saved before
+                // a showcase kind existed still load.
                 var inventoryShowcaseSourceSettings = settings.ShowcaseSourceSettings["Inventory"];
 
                 inventoryDataSource.Configuration = await LoadConfiguration(octaneReader, "Inventory", inventoryShowcaseSourceSettings.LastSelectedProfile);

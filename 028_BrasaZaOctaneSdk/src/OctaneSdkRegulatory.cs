@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using Impinj.OctaneSdk;
+using BrasaZa.Infrastructure;
 using BrasaZa.OctaneSdk.Interfaces;
 using BrasaZa.OctaneSdk.Regulatory;
 using Org.LLRP.LTK.LLRPV1;

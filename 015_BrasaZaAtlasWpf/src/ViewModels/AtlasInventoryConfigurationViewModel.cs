@@ -445,7 +445,7 @@ namespace BrasaZa.Atlas.Wpf.ViewModels
             }
 
             // The last selected profile is stored under the "Inventory" key of the showcase
-            // settings. That entry must already exist in the loaded settings.
+            // settings; a missing entry is created with defaults.
             DataSourceSettings settings = await _dataSourceSettingsManager.LoadSettings(SelectedAtlasDataSource.UniqueId);
             settings.ShowcaseSourceSettings[ProfileType].LastSelectedProfile = SelectedPreset.Id;
 
