@@ -129,7 +129,7 @@ PARAM_ImpinjTestWrite32Rsp : PARAM_Custom
 
         if (!this.tvCoding)
         {
-            Boolean []  lengthArray;
+            BitArray    lengthArray;
             int         lengthLength;
             int         lengthInBytes;
             int         i;

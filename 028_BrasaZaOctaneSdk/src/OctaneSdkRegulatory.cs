@@ -132,13 +132,13 @@ namespace BrasaZa.OctaneSdk
             switch (emitMode)
             {
                 case EmitMode.None:
-                    return ENUM_ImpinjContinuousTxMode.Off;
+                    return ENUM_ImpinjContinuousTxMode.Run_Receiver;
 
                 case EmitMode.Cw:
-                    return ENUM_ImpinjContinuousTxMode.CW;
+                    return ENUM_ImpinjContinuousTxMode.Continuous_Wave;
 
                 case EmitMode.Psk:
-                    return ENUM_ImpinjContinuousTxMode.PSK;
+                    return ENUM_ImpinjContinuousTxMode.Random_Modulated_Data;
 
                 default:
                     throw new ArgumentOutOfRangeException(nameof(emitMode), emitMode, null);
