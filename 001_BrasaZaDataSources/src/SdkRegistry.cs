@@ -5,7 +5,7 @@ namespace BrasaZa.DataSources
 
     using BrasaZa.DataSources.Interfaces;
 
-    using Microsoft.Practices.Unity;
+    using Unity;
 
     /// <summary>
     /// Registry of SDK factories.  This class is responsible for maintaining an index of SDK factories that

@@ -108,9 +108,9 @@ namespace BrasaZa.Atlas
         /// Fixed values here: the region is always XX, the layout one-by-one and the antenna count
         /// four, whatever the reader reports.
         /// </summary>
-        public SkuRegion SkuRegion => SkuRegion.XX;
+        public SkuRegion SkuRegion => SkuRegion.Unknown;
 
-        public ReaderDimensionType ReaderDimensionType => ReaderDimensionType.OneByOne;
+        public ReaderDimensionType ReaderDimensionType => ReaderDimensionType.ZeroDimension;
         public bool IsRunning => _atlasInventory.IsRunning;
         public string DisplayName => _atlasReader.DisplayName;
         public uint AntennaCount => 4U;

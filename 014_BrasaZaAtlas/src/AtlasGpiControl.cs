@@ -33,22 +33,22 @@ namespace BrasaZa.Atlas
                 {
                     StartIsEnabled = true;
 
-                    // Mixed transitions on one port show as ON_OFF; a single kind maps HIGH_TO_LOW
-                    // to ON and any other to OFF.
+                    // Mixed transitions on one port show as Both; a single kind maps HIGH_TO_LOW
+                    // to High and any other to Low.
                     var firstTransition = _startTriggers.First().GpiTransitionEvent.Transition;
                     var allTheSame = _startTriggers.Where(st =>
                         st.GpiTransitionEvent.Transition != firstTransition).Count() == 0;
                     if (!allTheSame)
                     {
-                        StartTriggerLevel = GpiTriggerLevel.ON_OFF;
+                        StartTriggerLevel = GpiTriggerLevel.Both;
                     }
                     else if (firstTransition == GpiTransitionEventTransition.HIGH_TO_LOW)
                     {
-                        StartTriggerLevel = GpiTriggerLevel.ON;
+                        StartTriggerLevel = GpiTriggerLevel.High;
                     }
                     else
                     {
-                        StartTriggerLevel = GpiTriggerLevel.OFF;
+                        StartTriggerLevel = GpiTriggerLevel.Low;
                     }
                 }
             }
@@ -63,22 +63,22 @@ namespace BrasaZa.Atlas
                 {
                     StopIsEnabled = true;
 
-                    // Same mapping as start triggers: mixed gives ON_OFF, HIGH_TO_LOW gives ON,
-                    // otherwise OFF.
+                    // Same mapping as start triggers: mixed gives Both, HIGH_TO_LOW gives High,
+                    // otherwise Low.
                     var firstTransition = _stopTriggers.First().GpiTransitionEvent.Transition;
                     var allTheSame = _stopTriggers.Where(st =>
                                          st.GpiTransitionEvent.Transition != firstTransition).Count() == 0;
                     if (!allTheSame)
                     {
-                        StopTriggerLevel = GpiTriggerLevel.ON_OFF;
+                        StopTriggerLevel = GpiTriggerLevel.Both;
                     }
                     else if (firstTransition == GpiTransitionEventTransition.HIGH_TO_LOW)
                     {
-                        StopTriggerLevel = GpiTriggerLevel.ON;
+                        StopTriggerLevel = GpiTriggerLevel.High;
                     }
                     else
                     {
-                        StopTriggerLevel = GpiTriggerLevel.OFF;
+                        StopTriggerLevel = GpiTriggerLevel.Low;
                     }
                 }
             }

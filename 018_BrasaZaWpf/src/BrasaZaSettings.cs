@@ -143,7 +143,7 @@ namespace BrasaZa.Wpf
 			}
 		}
 
-		public Semver.SemVersion settingsDefaultVersion
+		public Semver.SemVersion SettingsDefaultVersion
 		{
 			get
 			{

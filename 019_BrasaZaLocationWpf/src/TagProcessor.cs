@@ -30,6 +30,7 @@ using BrasaZa.Showcases.ViewModels.Interfaces;
 using BrasaZa.Toi;
 using BrasaZa.UI.Infrastructure.Interfaces;
 using Impinj.OctaneSdk;
+using Settings = Impinj.OctaneSdk.Settings;
 
 
 namespace BrasaZa.Location.Wpf

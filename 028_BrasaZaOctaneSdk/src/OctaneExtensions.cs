@@ -9,29 +9,29 @@ namespace BrasaZa.OctaneSdk
     {
         /// <summary>
         /// Groups the many regulatory regions into the coarser SKU regions. Any region not listed,
-        /// including values added to the enum later, maps to SkuRegion.Undefined.
+        /// including values added to the enum later, maps to SkuRegion.Unknown.
         /// </summary>
         public static SkuRegion ToSkuRegion(this ENUM_ImpinjRegulatoryRegion impinjRegulatoryRegion)
         {
             switch (impinjRegulatoryRegion)
             {
                 case ENUM_ImpinjRegulatoryRegion.FCC_Part_15_247:
-                    return SkuRegion.Region_Fcc;
+                    return SkuRegion.Fcc;
 
-                // Several non-EU regions, India and Morocco, also map to Region_Europe.
+                // Several non-EU regions, India and Morocco, also map to Eu1.
                 case ENUM_ImpinjRegulatoryRegion.ETSI_EN_300_220:
                 case ENUM_ImpinjRegulatoryRegion.ETSI_EN_302_208_With_LBT:
                 case ENUM_ImpinjRegulatoryRegion.ETSI_EN_302_208_v1_2_1:
                 case ENUM_ImpinjRegulatoryRegion.India_865_867_MHz:
                 case ENUM_ImpinjRegulatoryRegion.Morocco:
                 case ENUM_ImpinjRegulatoryRegion.ETSI_EN_302_208_v3_1_1:
-                    return SkuRegion.Region_Europe;
+                    return SkuRegion.Eu1;
 
                 case ENUM_ImpinjRegulatoryRegion.ETSI_915_921_MHz:
-                    return SkuRegion.Region_EuropeUpper;
+                    return SkuRegion.Eu2;
 
                 case ENUM_ImpinjRegulatoryRegion.Japan_916_921_MHz_Without_LBT:
-                    return SkuRegion.Region_Japan;
+                    return SkuRegion.Jp2;
 
                 case ENUM_ImpinjRegulatoryRegion.Hong_Kong_920_925_MHz:
                 case ENUM_ImpinjRegulatoryRegion.Taiwan_922_928_MHz:
@@ -50,19 +50,19 @@ namespace BrasaZa.OctaneSdk
                 case ENUM_ImpinjRegulatoryRegion.Peru_916_928_MHz:
                 case ENUM_ImpinjRegulatoryRegion.Bangladesh_925_927_MHz:
                 case ENUM_ImpinjRegulatoryRegion.Paraguay_918_928_MHz:
-                    return SkuRegion.Region_Worldwide;
+                    return SkuRegion.Gx1;
 
-                // Korea and South Africa map to Region_China alongside China.
+                // Korea and South Africa map to Gx2 alongside China.
                 case ENUM_ImpinjRegulatoryRegion.Korea_910_914_MHz:
                 case ENUM_ImpinjRegulatoryRegion.China_920_925_MHz:
                 case ENUM_ImpinjRegulatoryRegion.South_Africa_915_919_MHz:
-                    return SkuRegion.Region_China;
+                    return SkuRegion.Gx2;
 
                 case ENUM_ImpinjRegulatoryRegion.Australia_920_926_MHz:
-                    return SkuRegion.Region_Australia;
+                    return SkuRegion.Gx3;
 
                 default:
-                    return SkuRegion.Undefined;
+                    return SkuRegion.Unknown;
             }
         }
     }

@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading.Tasks;
 using Impinj.OctaneSdk;
+using Settings = Impinj.OctaneSdk.Settings;
 using BrasaZa.Configuration;
 using BrasaZa.DataSources.Interfaces;
 using BrasaZa.DataSources.Utilities;

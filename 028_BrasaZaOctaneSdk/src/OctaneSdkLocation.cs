@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Impinj.OctaneSdk;
+using Settings = Impinj.OctaneSdk.Settings;
 using BrasaZa.Configuration;
 using BrasaZa.DataSources.Interfaces;
 using BrasaZa.Infrastructure;

@@ -4,6 +4,7 @@ using System.Xml;
 using System.Xml.Serialization;
 using BrasaZa.Configuration;
 using Impinj.OctaneSdk;
+using Settings = Impinj.OctaneSdk.Settings;
 using Newtonsoft.Json;
 
 namespace BrasaZa.OctaneSdk

@@ -14,6 +14,7 @@ using BrasaZa.Configuration;
 using BrasaZa.DataSources;
 using BrasaZa.DataSources.Utilities;
 using Impinj.OctaneSdk;
+using Settings = Impinj.OctaneSdk.Settings;
 using JetBrains.Annotations;
 using Org.LLRP.LTK.LLRPV1.Impinj;
 using Prism.Mvvm;
@@ -122,7 +123,7 @@ namespace BrasaZa.OctaneSdk
 
         public ENUM_ImpinjRegulatoryRegion RegulatoryRegion => _octaneReader.ImpinjRegulatoryRegion;
 
-        public ReaderDimensionType ReaderDimensionType => ReaderDimensionType.Single;
+        public ReaderDimensionType ReaderDimensionType => ReaderDimensionType.ZeroDimension;
 
         public List<uint?> RfModes => _octaneReader.RfModes;
 

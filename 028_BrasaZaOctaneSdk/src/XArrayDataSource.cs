@@ -23,6 +23,7 @@ using BrasaZa.TagMemory.Interfaces;
 using Impinj.Location.Algorithms;
 using Impinj.Location.Algorithms.Interfaces;
 using Impinj.OctaneSdk;
+using Settings = Impinj.OctaneSdk.Settings;
 
 namespace BrasaZa.OctaneSdk
 {
@@ -80,7 +81,7 @@ namespace BrasaZa.OctaneSdk
 
         public IGpoDataSource GpoDataSource { get; } = null;
 
-        public ReaderDimensionType ReaderDimensionType => ReaderDimensionType.XArray;
+        public ReaderDimensionType ReaderDimensionType => ReaderDimensionType.TwoDimensions;
         
         private readonly object _eventWireLock = new object();
 

@@ -168,7 +168,7 @@ namespace BrasaZa.OctaneSdk
         /// <summary>
         /// Returns the enumerated type for the dimensions of the connected reader.
         /// </summary>
-        public ReaderDimensionType ReaderDimensionType => ReaderDimensionType.Type3dMesh;
+        public ReaderDimensionType ReaderDimensionType => ReaderDimensionType.OneDimension;
 
         /// <summary>
         /// Returns the supported RF modes list of the connected reader.

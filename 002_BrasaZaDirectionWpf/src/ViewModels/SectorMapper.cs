@@ -42,7 +42,7 @@ namespace BrasaZa.Direction.Wpf.ViewModels
         public static Point GetRandomPointInSector(int sectorNum, ReaderDimensionType rdrType, double radius = 180, double offsetIcon = 42, double originX = 250, double originY = 250)
         {
             (double Min, double Max) arcLimits;
-            if (rdrType == ReaderDimensionType.Array)
+            if (rdrType == ReaderDimensionType.TwoDimensions)
             {
                 arcLimits = xArrayMap[sectorNum];
             }

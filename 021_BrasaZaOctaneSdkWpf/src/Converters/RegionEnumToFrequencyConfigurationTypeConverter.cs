@@ -28,20 +28,20 @@ namespace BrasaZa.OctaneSdk.Wpf.Converters
             {
                 switch ( (SkuRegion)value )
                 {
-                    case SkuRegion.Custom:
+                    case SkuRegion.Unknown:
                         return defaultValue;
-                    // Any is the only region labelled "Reduced Power".
-                    case SkuRegion.Any:
+                    // Fcc is the only region labelled "Reduced Power".
+                    case SkuRegion.Fcc:
                         return "Reduced Power";
                     // These six regions share one label. A region not listed here falls to the
                     // default label, so a newly added region needs a case here before it can show
                     // anything else.
-                    case SkuRegion.UnitedStatesOfAmerica:
-                    case SkuRegion.Europe:
-                    case SkuRegion.Australia:
-                    case SkuRegion.Brazil:
-                    case SkuRegion.HongKongSar:
-                    case SkuRegion.Japan:
+                    case SkuRegion.Eu1:
+                    case SkuRegion.Eu2:
+                    case SkuRegion.Jp2:
+                    case SkuRegion.Gx1:
+                    case SkuRegion.Gx2:
+                    case SkuRegion.Gx3:
                         return "Use Specified Frequencies";
                     default:
                         return defaultValue;

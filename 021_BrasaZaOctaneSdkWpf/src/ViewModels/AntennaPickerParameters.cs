@@ -3,6 +3,7 @@ namespace BrasaZa.OctaneSdk.Wpf.ViewModels
     using BrasaZa.Configuration;
     using BrasaZa.DataSources.Interfaces;
     using Impinj.OctaneSdk;
+    using Settings = Impinj.OctaneSdk.Settings;
 
     /// <summary>
     /// Carries what the antenna picker needs to build its view: the reader and the settings whose

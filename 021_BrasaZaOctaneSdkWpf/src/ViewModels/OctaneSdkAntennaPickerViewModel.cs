@@ -140,7 +140,7 @@ namespace BrasaZa.OctaneSdk.Wpf.ViewModels
             // ModelNumber is a uint, so it is cast to the SDK's ReaderModel enum to pick sectors
             // and rings.
             var readerModel = (ReaderModel)parameters.DataSource.ModelNumber;
-            this.IsTwoDimensional = parameters.DataSource.ReaderDimensionType == ReaderDimensionType.TwoDimensional;
+            this.IsTwoDimensional = parameters.DataSource.ReaderDimensionType == ReaderDimensionType.TwoDimensions;
             this.SpacialAntennaConfiguration= GenerateSpacialAntennaConfiguration(readerModel, parameters.DataSourceConfig.Content);
         }
 

@@ -8,6 +8,7 @@ using BrasaZa.UI.Infrastructure;
 using BrasaZa.UI.Infrastructure.Events;
 using BrasaZa.UI.Infrastructure.Interfaces;
 using Impinj.OctaneSdk;
+using Settings = Impinj.OctaneSdk.Settings;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Regions;

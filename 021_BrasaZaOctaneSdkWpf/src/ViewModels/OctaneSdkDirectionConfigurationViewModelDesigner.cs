@@ -3,6 +3,7 @@ using BrasaZa.Configuration;
 using BrasaZa.OctaneSdk.Interfaces;
 using BrasaZa.OctaneSdk.Wpf.ViewModels.Interfaces;
 using Impinj.OctaneSdk;
+using Settings = Impinj.OctaneSdk.Settings;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -16,6 +16,7 @@ using BrasaZa.UI.Infrastructure.Events;
 using BrasaZa.UI.Infrastructure.Interfaces;
 using BrasaZa.OctaneSdk.Wpf.ViewModels.Interfaces;
 using Impinj.OctaneSdk;
+using Settings = Impinj.OctaneSdk.Settings;
 using MahApps.Metro.Controls.Dialogs;
 using Prism.Commands;
 using Prism.Events;
@@ -1165,7 +1166,7 @@ namespace BrasaZa.OctaneSdk.Wpf.ViewModels
         {
             var errors = new List<string>();
 
-            if (SelectedOctaneSdkDataSource.SkuRegion == SkuRegion.NorthAmertica)
+            if (SelectedOctaneSdkDataSource.SkuRegion == SkuRegion.Fcc)
             {
                 // For North America SKUs, exactly one selected frequency is rejected and more than
                 // 16 is rejected. Zero selected is accepted.

@@ -6,6 +6,7 @@ using BrasaZa.OctaneSdk.Wpf.ViewModels.Interfaces;
 using BrasaZa.Inventory.Interfaces;
 using Prism.Commands;
 using Impinj.OctaneSdk;
+using Settings = Impinj.OctaneSdk.Settings;
 using Prism.Interactivity.InteractionRequest;
 using System;
 using System.Collections.Generic;

@@ -11,6 +11,7 @@ using BrasaZa.OctaneSdk.Interfaces;
 using BrasaZa.OctaneSdk.Wpf.ViewModels.Interfaces;
 using BrasaZa.UI.Infrastructure.Events;
 using Impinj.OctaneSdk;
+using Settings = Impinj.OctaneSdk.Settings;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Interactivity.InteractionRequest;

@@ -1,5 +1,6 @@
 using BrasaZa.Configuration;
 using Impinj.OctaneSdk;
+using Settings = Impinj.OctaneSdk.Settings;
 using BrasaZa.OctaneSdk.Interfaces;
 using BrasaZa.OctaneSdk.Wpf.ViewModels.Interfaces;
 using Prism.Commands;

@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel.DataAnnotations;
 
 using Impinj.OctaneSdk;
+using Settings = Impinj.OctaneSdk.Settings;
 
 using BrasaZa.Configuration;
 using BrasaZa.DataSources;

@@ -1,0 +1,11 @@
+namespace BrasaZa.DataSources.Utilities
+{
+    using System.Collections.ObjectModel;
+
+    public interface IGpiConfiguration
+    {
+        ObservableCollection<IGpiControl> GpiControls { get; }
+
+        bool SupportsGpi { get; }
+    }
+}

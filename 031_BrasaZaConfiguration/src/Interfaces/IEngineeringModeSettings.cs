@@ -1,0 +1,7 @@
+namespace BrasaZa.Configuration.Interfaces
+{
+    public interface IEngineeringModeSettings
+    {
+        bool EngineeringModeEnabled { get; set; }
+    }
+}
