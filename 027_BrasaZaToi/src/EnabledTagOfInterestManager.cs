@@ -20,7 +20,7 @@ namespace BrasaZa.Toi
         public void UpdateTagsOfInterestLookup(InternalTagsOfInterest tagsOfInterest)
         {
             // IsEnabled decides the direction: true adds the list's tags to the lookup, false
-            // removes them.
+            // removes those the list holds there.
             if (tagsOfInterest.IsEnabled)
             {
                 List<TagOfInterest> duplicateEnabledTagOfInterests = tagsOfInterest.TagsOfInterest.Tags.Where(t => _enabledTags.ContainsKey(t.Epc)).ToList();
@@ -34,9 +34,8 @@ namespace BrasaZa.Toi
 
                 foreach (TagOfInterest toi in tagsOfInterest.TagsOfInterest.Tags)
                 {
-                    // If the same EPC occurs twice within this one list, Add throws after earlier
-                    // tags were already inserted.
-                    _enabledTags.Add(toi.Epc, (toi, tagsOfInterest.TagsOfInterest));
+                    // An EPC that occurs twice within this one list keeps its last tag.
+                    _enabledTags[toi.Epc] = (toi, tagsOfInterest.TagsOfInterest);
                 }
 
                 _enabledTagsOfInterests.Add(tagsOfInterest);
@@ -45,7 +44,12 @@ namespace BrasaZa.Toi
             {
                 foreach (TagOfInterest toi in tagsOfInterest.TagsOfInterest.Tags)
                 {
-                    _enabledTags.Remove(toi.Epc);
+                    // Only this list's own entries: an EPC that an enabled list holds (which refused
+                    // this one) stays with that list.
+                    if (_enabledTags.TryGetValue(toi.Epc, out (TagOfInterest, TagsOfInterest) enabled) && enabled.Item2 == tagsOfInterest.TagsOfInterest)
+                    {
+                        _enabledTags.Remove(toi.Epc);
+                    }
                 }
 
                 _enabledTagsOfInterests.Remove(tagsOfInterest);

@@ -39,8 +39,8 @@ namespace BrasaZa.Toi
                     sb.Append("{\"Epc\":" + "\"" + s[0] + "\"" + ",\"Color\":" + "\"" + "#00A19B" + "\"" + "},");
                 }
             }
-            // Drops the trailing comma. With exactly one line the comma stays, and JObject.Parse
-            // then rejects the text.
+            // Drops the trailing comma. With exactly one line the comma stays, which JObject.Parse
+            // accepts after the last array item.
             if (splitArray.Length > 1)
             {
                 sb.Remove(sb.Length - 1, 1);

@@ -120,9 +120,9 @@ namespace BrasaZa.Toi
                             // declared in the file.
                             InternalTagsOfInterest enableableTagsOfInterest = new InternalTagsOfInterest(tagsOfInterest, _toiSettings.ToiStorageDefaultVersion);
 
-                            // Duplicates are found by the == operator, which matches on name
-                            // ignoring case plus the same tags in order.
-                            if (TagsOfInterestCollection.Any(toi => toi == enableableTagsOfInterest))
+                            // A list is stored under its name, so a second list with the same name,
+                            // ignoring case, is refused whatever its tags.
+                            if (TagsOfInterestCollection.Any(toi => string.Equals(toi.TagsOfInterest.Name, tagsOfInterest.Name, StringComparison.InvariantCultureIgnoreCase)))
                             {
                                 throw new TagsOfInterestLoadException(Properties.Resources.TagsOfInterestManager_DuplicateToiName);
                             }

@@ -24,6 +24,10 @@ namespace BrasaZa.Configuration
             _rootLocation = rootLocation ?? throw new ArgumentNullException(nameof(rootLocation));
         }
 
+        /// <summary>
+        /// Writes the file before returning when no other file operation runs, so a save begun by
+        /// a shutdown handler that cannot await it (TagsOfInterestManager) is done before exit.
+        /// </summary>
         protected async Task SaveObject<T>(string subFolder, string fileName, T obj)
         {
             var folder = Path.Combine(_rootLocation, subFolder);
@@ -31,7 +35,7 @@ namespace BrasaZa.Configuration
             try
             {
                 Directory.CreateDirectory(folder);
-                await File.WriteAllTextAsync(Path.Combine(folder, fileName), JsonConvert.SerializeObject(obj, Formatting.Indented)).ConfigureAwait(false);
+                File.WriteAllText(Path.Combine(folder, fileName), JsonConvert.SerializeObject(obj, Formatting.Indented));
             }
             finally
             {
