@@ -509,13 +509,13 @@ namespace BrasaZa.Location.Wpf
       {
          switch (tagReport.ReportType)
          {
-            // Default and First reports are both handled as a tag entry or update. Only Last
+            // Entry and Update reports are both handled as a tag entry or update. Only Exit
             // removes the reader's point.
-            case LocationReportType.Default:
-            case LocationReportType.First:
+            case LocationReportType.Update:
+            case LocationReportType.Entry:
                ProcessTagEntryAndUpdate(tagReport);
                break;
-            case LocationReportType.Last:
+            case LocationReportType.Exit:
                ProcessTagExit(tagReport);
                break;
             default:

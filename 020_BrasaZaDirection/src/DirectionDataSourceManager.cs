@@ -162,8 +162,8 @@ namespace BrasaZa.Direction
                 return;
 
             DataSources.Remove(directionDataSource);
-            // The selection is cleared even when a source other than the selected one is removed.
-            EnabledDataSource = null;
+            // Recomputed, so removing another source keeps the enabled one selected.
+            EnabledDataSource = DataSources.FirstOrDefault(x => x.IsUserEnabled);
             dataSource.PropertyChanged -= DataSourceOnPropertyChanged;
         }
 

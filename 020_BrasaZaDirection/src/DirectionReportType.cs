@@ -1,12 +1,13 @@
 namespace BrasaZa.Direction
 {
     /// <summary>
-    /// The numeric values are explicit, so the names must not be renumbered.
+    /// The numeric values are explicit, so the names must not be renumbered: they are the reader's
+    /// Entry (0), Update (1) and Exit (2) direction reports, named as the direction view reads them.
     /// </summary>
     public enum DirectionReportType
     {
-        Entry = 0,
-        Update = 1,
-        Exit = 2
+        UturnEntrance = 0,
+        ActiveSectorChanged = 1,
+        UturnExit = 2
     }
 }

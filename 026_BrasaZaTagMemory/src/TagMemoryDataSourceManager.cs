@@ -149,8 +149,8 @@ namespace BrasaZa.TagMemory
             if (!(dataSource is ITagMemoryDataSource tagMemoryDataSource)) return;
             DataSources.Remove(tagMemoryDataSource);
 
-            // Cleared even when the removed source was not the enabled one.
-            EnabledDataSource = null;
+            // Recomputed, so removing another source keeps the enabled one selected.
+            EnabledDataSource = DataSources.FirstOrDefault(x => x.IsUserEnabled);
 
             tagMemoryDataSource.PropertyChanged -= DataSourceOnPropertyChanged;
         }

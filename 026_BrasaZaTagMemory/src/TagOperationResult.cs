@@ -17,6 +17,13 @@ namespace BrasaZa.TagMemory
         {
         }
 
+        /// <summary>
+        /// A result that names no tag or data source, as the reader raises it for the configured tag.
+        /// </summary>
+        public TagOperationResult(DateTime timestamp) : base(timestamp, null, null)
+        {
+        }
+
         public string StatusMessage { get; set; }
         public TagOperationStatusCode StatusCode { get; set; }
         public string Data { get; set; }

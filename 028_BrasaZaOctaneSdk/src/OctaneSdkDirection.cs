@@ -61,7 +61,7 @@ namespace BrasaZa.OctaneSdk {
             var lastReadSector = report.LastReadSector;
             var firstSeenTimestamp = report.FirstSeenTimestamp.ToDateTimeOffset();
             var lastReadTimestamp = report.LastReadTimestamp.ToDateTimeOffset();
-            var reportType = report.ReportType;
+            var reportType = (BrasaZa.Direction.DirectionReportType)report.ReportType;
             // The parent data source is read at each report, so it can be set after construction.
             var directionTagReport = new DirectionTagReport(epc, ParentDataSource, reportType, firstSeenSector, lastReadSector, firstSeenTimestamp, lastReadTimestamp);
             DirectionReport?.Invoke(this, directionTagReport);

@@ -110,7 +110,7 @@ namespace BrasaZa.OctaneSdk {
         private void OctaneReaderOnLocationReported(object sender, LocationReport report)
         {
             var epc = new Epc(report.Epc.ToList());
-            var locationTagReport = new LocationTagReport(report.Timestamp.LocalDateTime, epc, this.ParentDataSource, report.LocationXCm, report.LocationYCm, report.ConfidenceFactors.ReadCount, report.ConfidenceFactors.Data, report.ReportType);
+            var locationTagReport = new LocationTagReport(report.Timestamp.LocalDateTime, epc, this.ParentDataSource, report.LocationXCm, report.LocationYCm, report.ConfidenceFactors.ReadCount, report.ConfidenceFactors.Data, (BrasaZa.Location.LocationReportType)report.ReportType);
             this.LocationReport?.Invoke(this, locationTagReport);
         }
 

@@ -106,7 +106,7 @@ namespace BrasaZa.Direction.Wpf.ViewModels
         {
             _tagLogManager.UpdateConfigurationHeader(_directionDataSourceManager.GetConfigurationHeader());
             _tagLogManager.UpdateFieldHeader(_directionDataSourceManager.GetFieldHeader());
-            await _tagLogManager.GetConfiguredLogger(System.DateTime.Now.Date);
+            await _tagLogManager.GetConfiguredLogger(System.DateTime.Now);
             await base.StartAsync();
             TagCollection.Clear();
             AnimatedTagCollection.Clear();

@@ -17,16 +17,16 @@ namespace BrasaZa.Direction.Wpf.ViewModels
         {
             var tags = new ObservableCollection<DirectionReportData>();
 
-            // Two Near reports with distinct word sequences give the list two rows. The zero
+            // Two entrance reports with distinct word sequences give the list two rows. The zero
             // values and MinValue timestamps are only placeholders.
             tags.Add(new DirectionReportData(new DirectionTagReport(
                 new Epc(new UInt16[] { 0, 1, 2, 3, 4, 5 }), null, 
-                DirectionReportType.Near,
+                DirectionReportType.UturnEntrance,
                 0, 0, 
                 DateTimeOffset.MinValue, DateTimeOffset.MinValue)));
             tags.Add(new DirectionReportData(new DirectionTagReport(
                 new Epc(new UInt16[] { 6, 7, 8, 9, 10, 11 }), null, 
-                DirectionReportType.Near,
+                DirectionReportType.UturnEntrance,
                 0, 0, 
                 DateTimeOffset.MinValue, DateTimeOffset.MinValue)));
 

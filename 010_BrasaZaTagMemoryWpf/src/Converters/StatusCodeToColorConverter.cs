@@ -13,7 +13,7 @@ namespace BrasaZa.TagMemory.Wpf.Converters
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // Dark gray is the fallback for null and for any status other than Success or Failure.
+            // Dark gray is the fallback for null and for any status other than Success or Error.
             var returnValue = new SolidColorBrush(Colors.DarkGray);
 
             if (value != null)
@@ -26,7 +26,7 @@ namespace BrasaZa.TagMemory.Wpf.Converters
                 {
                     returnValue = new SolidColorBrush(Colors.Green);
                 }
-                else if (tagOperationStatusCode.Equals(TagOperationStatusCode.Failure))
+                else if (tagOperationStatusCode.Equals(TagOperationStatusCode.Error))
                 {
                     returnValue = new SolidColorBrush(Colors.Red);
                 }

@@ -422,7 +422,7 @@ namespace BrasaZa.TagMemory.Wpf.ViewModels
 			DataSourceManager.EnabledDataSource.TagMemoryAccessConfiguration.WordCount = SelectedWordCount;
 			DataSourceManager.EnabledDataSource.TagMemoryAccessConfiguration.WordOffset = SelectedWordOffset;
 			DataSourceManager.EnabledDataSource.TagMemoryAccessConfiguration.AccessPassword = AccessPassword;
-			DataSourceManager.EnabledDataSource.TagMemoryAccessConfiguration.OperationType = TagOperationType.ReadMemory;
+			DataSourceManager.EnabledDataSource.TagMemoryAccessConfiguration.OperationType = TagOperationType.Read;
 			_eventAggregator.GetEvent<ShowcaseStartRequestedEvent>().Publish();
 		}
 
@@ -434,7 +434,7 @@ namespace BrasaZa.TagMemory.Wpf.ViewModels
 			DataSourceManager.EnabledDataSource.TagMemoryAccessConfiguration.WordCount = SelectedWordCount;
 			DataSourceManager.EnabledDataSource.TagMemoryAccessConfiguration.WordOffset = SelectedWordOffset;
 			DataSourceManager.EnabledDataSource.TagMemoryAccessConfiguration.AccessPassword = AccessPassword;
-			DataSourceManager.EnabledDataSource.TagMemoryAccessConfiguration.OperationType = TagOperationType.WriteMemory;
+			DataSourceManager.EnabledDataSource.TagMemoryAccessConfiguration.OperationType = TagOperationType.Write;
 			// Only enabled words are sent, joined in order; their count matches SelectedWordCount
 			// as set by EnableWordList.
 			DataSourceManager.EnabledDataSource.TagMemoryAccessConfiguration.WriteData = string.Join(string.Empty, WordList.Where(wl => wl.IsEnabled).Select(wl => wl.WordData));
@@ -515,7 +515,7 @@ namespace BrasaZa.TagMemory.Wpf.ViewModels
 			// fails.
 			AsciiData = string.Empty;
 
-			if (StatusCode.Equals(TagOperationStatusCode.FailurePerformingOperation))
+			if (StatusCode.Equals(TagOperationStatusCode.Error))
 			{
 				SetWordList(ERROR_STRING);
 			}

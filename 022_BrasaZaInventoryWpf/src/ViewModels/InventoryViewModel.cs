@@ -180,15 +180,15 @@ namespace BrasaZa.Inventory.Wpf.ViewModels
 
 			startRunHandler = async (sender, args) =>
 				{
-					await _tagLogManager.UpdateConfigurationHeader(_inventoryDataSourceManager.GetConfigurationHeader());
-					await _tagLogManager.UpdateFieldHeader(_inventoryDataSourceManager.GetFieldHeader());
+					_tagLogManager.UpdateConfigurationHeader(_inventoryDataSourceManager.GetConfigurationHeader());
+					_tagLogManager.UpdateFieldHeader(_inventoryDataSourceManager.GetFieldHeader());
 
 					// Each margin-test run applies the scenario's current power to the temporary
 					// configurations and to the log header before the readers start.
 					if (marginTestRunScenario != null)
 					{
 						_dataSourceRunScenarioConfigurator.UpdateTemporaryConfigurations(c => c.TxPower = marginTestRunScenario.CurrentPower);
-						await _tagLogManager.UpdatePower(marginTestRunScenario.CurrentPower);
+						_tagLogManager.UpdatePower(marginTestRunScenario.CurrentPower);
 					}
 					await _tagLogManager.GetConfiguredLogger(DateTime.Now);
 					await base.StartAsync();

@@ -6,6 +6,6 @@ namespace BrasaZa.TagMemory.Enums
     public enum TagOperationStatusCode
     {
         Success,
-        Failure
+        Error
     }
 }
