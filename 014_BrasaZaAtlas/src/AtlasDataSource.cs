@@ -203,14 +203,14 @@ namespace BrasaZa.Atlas
         public IInventoryDataSourceConfiguration InventoryConfiguration => _atlasInventory.InventoryConfiguration;
         #endregion
         #region Regulatory DataSource
-        List<int> IAtlasRegulatoryDataSource.AntennaPorts => _atlasRegulatory.AntennaPorts;
-        List<int> IAtlasRegulatoryDataSource.ChannelFrequenciesKHz => _atlasRegulatory.ChannelFrequenciesKHz;
-        List<int> IAtlasRegulatoryDataSource.TransmitPowersCdBm => _atlasRegulatory.TransmitPowersCdBm;
-        int IAtlasRegulatoryDataSource.MinFpgaMode => _atlasRegulatory.MinFpgaMode;
-        int IAtlasRegulatoryDataSource.MaxFpgaMode => _atlasRegulatory.MaxFpgaMode;
-        List<RegulatoryTestType> IAtlasRegulatoryDataSource.TestTypes => _atlasRegulatory.TestTypes;
-        bool IAtlasRegulatoryDataSource.IsRegulatoryTestSupported => _atlasRegulatory.IsRegulatoryTestSupported;
-        bool IAtlasRegulatoryDataSource.IsRunning => _atlasRegulatory.IsRunning;
+        List<int> IAtlasRegulatory.AntennaPorts => _atlasRegulatory.AntennaPorts;
+        List<int> IAtlasRegulatory.ChannelFrequenciesKHz => _atlasRegulatory.ChannelFrequenciesKHz;
+        List<int> IAtlasRegulatory.TransmitPowersCdBm => _atlasRegulatory.TransmitPowersCdBm;
+        int IAtlasRegulatory.MinFpgaMode => _atlasRegulatory.MinFpgaMode;
+        int IAtlasRegulatory.MaxFpgaMode => _atlasRegulatory.MaxFpgaMode;
+        List<RegulatoryTestType> IAtlasRegulatory.TestTypes => _atlasRegulatory.TestTypes;
+        bool IAtlasRegulatory.IsRegulatoryTestSupported => _atlasRegulatory.IsRegulatoryTestSupported;
+        bool IAtlasRegulatory.IsRunning => _atlasRegulatory.IsRunning;
 
         #endregion
 
@@ -261,12 +261,12 @@ namespace BrasaZa.Atlas
             await _atlasRegulatory.GetRegulatoryCapabilities();
         }
 
-        async Task IAtlasRegulatoryDataSource.Start(RegulatoryTestRequest regulatoryTestRequest)
+        async Task IAtlasRegulatory.Start(RegulatoryTestRequest regulatoryTestRequest)
         {
             await _atlasRegulatory.Start(regulatoryTestRequest);
         }
 
-        void IAtlasRegulatoryDataSource.Stop()
+        void IAtlasRegulatory.Stop()
         {
             _atlasRegulatory.Stop();
         }

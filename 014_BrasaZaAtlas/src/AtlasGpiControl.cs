@@ -42,7 +42,7 @@ namespace BrasaZa.Atlas
                     {
                         StartTriggerLevel = GpiTriggerLevel.Both;
                     }
-                    else if (firstTransition == GpiTransitionEventTransition.HIGH_TO_LOW)
+                    else if (firstTransition == GpiTransitionEventTransition.HighToLow)
                     {
                         StartTriggerLevel = GpiTriggerLevel.High;
                     }
@@ -72,7 +72,7 @@ namespace BrasaZa.Atlas
                     {
                         StopTriggerLevel = GpiTriggerLevel.Both;
                     }
-                    else if (firstTransition == GpiTransitionEventTransition.HIGH_TO_LOW)
+                    else if (firstTransition == GpiTransitionEventTransition.HighToLow)
                     {
                         StopTriggerLevel = GpiTriggerLevel.High;
                     }

@@ -74,10 +74,10 @@ namespace BrasaZa.Atlas
         {
             var tagInventoryEvent = readerEvent.TagInventoryEvent;
 
-            var epc = NeoSmart.Utils.UrlBase64.Decode(tagInventoryEvent.Epc);
+            var epc = System.Buffers.Text.Base64Url.DecodeFromChars(tagInventoryEvent.Epc);
             // Missing RSSI or frequency report as zero, not as absent.
             var peakRssiInDbm = tagInventoryEvent.PeakRssiCdbm?.ToDbm() ?? 0.0;
-            var channelMhz = tagInventoryEvent.Frequency ?? 0;
+            var channelMhz = (tagInventoryEvent.Frequency ?? 0) / 1000.0;
             // Throws if the report's antenna port is not in the cached preset's antenna list.
             var transmitPowerInDbm = _inventoryRequest.AntennaConfigs.First(a => a.AntennaPort == tagInventoryEvent.AntennaPort).TransmitPowerCdbm.ToDbm();
 

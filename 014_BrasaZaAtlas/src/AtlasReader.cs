@@ -12,6 +12,7 @@ using Impinj.Atlas;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using BrasaZa.Inventory;
+using ReaderEvent = Impinj.Atlas.ReaderEvent;
 
 namespace BrasaZa.Atlas
 {
@@ -271,7 +272,7 @@ namespace BrasaZa.Atlas
 
         /// <summary>
         /// Owns the REST client for commands and a separate HttpClient for the long-lived event
-        /// stream. Both use the same base URI, with the port fixed at 8080.
+        /// stream. Both use the same base URI, on port 8080 unless the hostname names one (host:port).
         /// </summary>
         private sealed class AtlasEventProcessor
         {
@@ -284,7 +285,7 @@ namespace BrasaZa.Atlas
             internal AtlasEventProcessor(string hostname)
             {
                 _hostname = hostname;
-                var atlasUriString = $"http://{hostname}:8080/api/v0";
+                var atlasUriString = $"http://{(hostname.Contains(':') ? hostname : hostname + ":8080")}/api/v0";
                 _atlasClient = new AtlasClient(atlasUriString);
                 _httpClient = new HttpClient
                               {

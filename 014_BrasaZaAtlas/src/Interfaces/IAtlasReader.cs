@@ -4,6 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Threading.Tasks;
+using ReaderEvent = Impinj.Atlas.ReaderEvent;
 
 namespace BrasaZa.Atlas.Interfaces
 {
