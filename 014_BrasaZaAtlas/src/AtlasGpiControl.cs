@@ -33,7 +33,7 @@ namespace BrasaZa.Atlas
                 {
                     StartIsEnabled = true;
 
-                    // Mixed transitions on one port show as Both; a single kind maps HIGH_TO_LOW
+                    // Mixed transitions on one port show as Both; a single kind maps HighToLow
                     // to High and any other to Low.
                     var firstTransition = _startTriggers.First().GpiTransitionEvent.Transition;
                     var allTheSame = _startTriggers.Where(st =>
@@ -63,7 +63,7 @@ namespace BrasaZa.Atlas
                 {
                     StopIsEnabled = true;
 
-                    // Same mapping as start triggers: mixed gives Both, HIGH_TO_LOW gives High,
+                    // Same mapping as start triggers: mixed gives Both, HighToLow gives High,
                     // otherwise Low.
                     var firstTransition = _stopTriggers.First().GpiTransitionEvent.Transition;
                     var allTheSame = _stopTriggers.Where(st =>
