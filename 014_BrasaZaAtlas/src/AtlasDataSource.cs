@@ -105,7 +105,7 @@ namespace BrasaZa.Atlas
         public double MinPowerStepDbm => _atlasReader.MinPowerStepDbm;
 
         /// <summary>
-        /// Fixed values here: the region is always XX, the layout one-by-one and the antenna count
+        /// Fixed values here: the region is always Unknown, the layout zero-dimensional and the antenna count
         /// four, whatever the reader reports.
         /// </summary>
         public SkuRegion SkuRegion => SkuRegion.Unknown;
