@@ -92,7 +92,7 @@ namespace BrasaZa.OctaneSdk
                 var loadedCustomProfile = await _customProfileManager.LoadProfile<OctaneConfigurationString>(uniqueId, profileType, profileName, antennaCount: antennaCount);
                 return loadedCustomProfile?.ToRealConfiguration();
             }
-            catch (System.IO.FileNotFoundException)
+            catch (System.IO.FileNotFoundException) when (presetProfile != null || profileName != "Default")
             {
                 //custom profile not found, fall back to the preset or the Default profile
                 if (presetProfile == null)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Impinj.OctaneSdk;
-using BrasaZa.DataSources.Location;
 
 namespace BrasaZa.OctaneSdk
 {

@@ -1,5 +1,4 @@
 using BrasaZa.DataSources;
-using BrasaZa.DataSources.Location;
 using BrasaZa.OctaneSdk.Interfaces;
 using Org.LLRP.LTK.LLRPV1.Impinj;
 

@@ -16,6 +16,7 @@ namespace BrasaZa.OctaneSdk
     using TagMemory.Interfaces;
     using Org.LLRP.LTK.LLRPV1.EvreviaInt;
     using TagOpReport = Impinj.OctaneSdk.TagOpReport;
+    using TagReport = Impinj.OctaneSdk.TagReport;
     using MemoryBank = TagMemory.Enums.MemoryBank;
 
     /// <summary>

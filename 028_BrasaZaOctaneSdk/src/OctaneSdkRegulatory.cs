@@ -40,7 +40,7 @@ namespace BrasaZa.OctaneSdk
         /// <summary>
         /// Antenna numbers run from 1 to the antenna count.
         /// </summary>
-        public List<int> Antennas => Enumerable.Range(1, _octaneReader.AntennaCount).ToList();
+        public List<int> Antennas => Enumerable.Range(1, (int)_octaneReader.AntennaCount).ToList();
 
         public bool IsRunning { get; private set; }
 

@@ -92,14 +92,12 @@ namespace BrasaZa.OctaneSdk
         /// </summary>
         public void Stop()
         {
-            // If the reader never raised ReaderStarted, this returns early and the handlers
-            // attached at start stay attached.
-            if (!IsRunning)
+            // The reader is stopped only while it runs (it stops itself when an operation ends);
+            // the handlers attached at start are removed either way.
+            if (IsRunning)
             {
-                return;
+                _octaneReader.Stop();
             }
-
-            _octaneReader.Stop();
 
             // Handlers are removed after Stop, so a ReaderStopped raised during Stop still clears
             // IsRunning.

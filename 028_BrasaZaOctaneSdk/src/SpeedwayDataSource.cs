@@ -341,25 +341,25 @@ namespace BrasaZa.OctaneSdk
         public IGpoDataSource GpoDataSource { get; }
 
         /// <inheritdoc />
-        List<double> IOctaneRegulatoryDataSource.TxPowers => _octaneSdkRegulatory.TxPowers;
+        List<double> IOctaneSdkRegulatory.TxPowers => _octaneSdkRegulatory.TxPowers;
 
         /// <inheritdoc />
-        ObservableCollection<TxChannel> IOctaneRegulatoryDataSource.TxChannels => _octaneSdkRegulatory.TxChannels;
+        ObservableCollection<TxChannel> IOctaneSdkRegulatory.TxChannels => _octaneSdkRegulatory.TxChannels;
 
         /// <inheritdoc />
-        List<int> IOctaneRegulatoryDataSource.Antennas => _octaneSdkRegulatory.Antennas;
+        List<int> IOctaneSdkRegulatory.Antennas => _octaneSdkRegulatory.Antennas;
 
-        async Task IOctaneRegulatoryDataSource.EnableEngineeringMode(EngineeringCredentials engineeringCredentials)
+        async Task IOctaneSdkRegulatory.EnableEngineeringMode(EngineeringCredentials engineeringCredentials)
         {
             await _octaneSdkRegulatory.EnableEngineeringMode(engineeringCredentials);
         }
 
-        async Task IOctaneRegulatoryDataSource.Start(RegulatorySettings regulatorySettings)
+        async Task IOctaneSdkRegulatory.Start(RegulatorySettings regulatorySettings)
         {
             await _octaneSdkRegulatory.Start(regulatorySettings);
         }
 
-        void IOctaneRegulatoryDataSource.Stop()
+        void IOctaneSdkRegulatory.Stop()
         {
             _octaneSdkRegulatory.Stop();
         }
@@ -405,7 +405,7 @@ namespace BrasaZa.OctaneSdk
             return OctaneConfigurationStringHelpers.GetCommaSeparatedInventoryConfigurationHeader(Hostname, _octaneSdkInventory.InventoryConfig.Content, TxPowersInDbm);
         }
 
-        bool IOctaneRegulatoryDataSource.IsRunning => _octaneSdkRegulatory.IsRunning;
+        bool IOctaneSdkRegulatory.IsRunning => _octaneSdkRegulatory.IsRunning;
 
         bool ITagMemoryDataSource.IsRunning => _octaneSdkTagMemory.IsRunning;
 

@@ -232,15 +232,17 @@ namespace BrasaZa.OctaneSdk
             set => SetProperty(ref _sectorNames, value);
         }
 
+        IResettableDirectionSectorNames IOctaneDirectionDataSource.SectorNames => _sectorNames as IResettableDirectionSectorNames;
+
         #endregion
 
         #region Regulatory Properties
 
-        List<double> IOctaneRegulatoryDataSource.TxPowers => _octaneSdkRegulatory.TxPowers;
+        List<double> IOctaneSdkRegulatory.TxPowers => _octaneSdkRegulatory.TxPowers;
 
-        ObservableCollection<TxChannel> IOctaneRegulatoryDataSource.TxChannels => _octaneSdkRegulatory.TxChannels;
+        ObservableCollection<TxChannel> IOctaneSdkRegulatory.TxChannels => _octaneSdkRegulatory.TxChannels;
 
-        List<int> IOctaneRegulatoryDataSource.Antennas => _octaneSdkRegulatory.Antennas;
+        List<int> IOctaneSdkRegulatory.Antennas => _octaneSdkRegulatory.Antennas;
 
         #endregion
 
@@ -258,7 +260,7 @@ namespace BrasaZa.OctaneSdk
 
         bool IDirectionDataSource.IsRunning => _octaneSdkDirection.IsRunning;
 
-        bool IOctaneRegulatoryDataSource.IsRunning => _octaneSdkRegulatory.IsRunning;
+        bool IOctaneSdkRegulatory.IsRunning => _octaneSdkRegulatory.IsRunning;
 
         bool ITagMemoryDataSource.IsRunning => _octaneSdkTagMemory.IsRunning;
 
@@ -479,12 +481,12 @@ namespace BrasaZa.OctaneSdk
         /// here, so errors raised during a regulatory run are not forwarded to StreamingError
         /// listeners.
         /// </summary>
-        async Task IOctaneRegulatoryDataSource.Start(RegulatorySettings regulatorySettings)
+        async Task IOctaneSdkRegulatory.Start(RegulatorySettings regulatorySettings)
         {
             await _octaneSdkRegulatory.Start(regulatorySettings);
         }
 
-        void IOctaneRegulatoryDataSource.Stop()
+        void IOctaneSdkRegulatory.Stop()
         {
             _octaneSdkRegulatory.Stop();
         }
@@ -722,7 +724,7 @@ namespace BrasaZa.OctaneSdk
             return Task.CompletedTask;
         }
 
-        async Task IOctaneRegulatoryDataSource.EnableEngineeringMode(EngineeringCredentials engineeringCredentials)
+        async Task IOctaneSdkRegulatory.EnableEngineeringMode(EngineeringCredentials engineeringCredentials)
         {
             await _octaneSdkRegulatory.EnableEngineeringMode(engineeringCredentials);
         }

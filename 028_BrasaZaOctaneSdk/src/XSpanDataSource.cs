@@ -204,6 +204,8 @@ namespace BrasaZa.OctaneSdk
             set => SetProperty(ref _sectorNames, value);
         }
 
+        IResettableDirectionSectorNames IOctaneDirectionDataSource.SectorNames => _sectorNames as IResettableDirectionSectorNames;
+
         bool IInventoryDataSource.IsRunning => _octaneSdkInventory.IsRunning;
 
         bool IDirectionDataSource.IsRunning => _octaneSdkDirection.IsRunning;
@@ -514,27 +516,27 @@ namespace BrasaZa.OctaneSdk
 
         #region IOctaneRegulatory implementation
 
-        List<double> IOctaneRegulatoryDataSource.TxPowers => _octaneSdkRegulatory.TxPowers;
+        List<double> IOctaneSdkRegulatory.TxPowers => _octaneSdkRegulatory.TxPowers;
 
-        ObservableCollection<TxChannel> IOctaneRegulatoryDataSource.TxChannels => _octaneSdkRegulatory.TxChannels;
+        ObservableCollection<TxChannel> IOctaneSdkRegulatory.TxChannels => _octaneSdkRegulatory.TxChannels;
 
-        List<int> IOctaneRegulatoryDataSource.Antennas => _octaneSdkRegulatory.Antennas;
+        List<int> IOctaneSdkRegulatory.Antennas => _octaneSdkRegulatory.Antennas;
 
         /// <summary>
         /// These members only pass the call through to the regulatory component and add no event
         /// wiring. Regulatory results and errors are not forwarded by this class.
         /// </summary>
-        async Task IOctaneRegulatoryDataSource.EnableEngineeringMode(EngineeringCredentials engineeringCredentials)
+        async Task IOctaneSdkRegulatory.EnableEngineeringMode(EngineeringCredentials engineeringCredentials)
         {
             await _octaneSdkRegulatory.EnableEngineeringMode(engineeringCredentials);
         }
 
-        async Task IOctaneRegulatoryDataSource.Start(RegulatorySettings regulatorySettings)
+        async Task IOctaneSdkRegulatory.Start(RegulatorySettings regulatorySettings)
         {
             await _octaneSdkRegulatory.Start(regulatorySettings);
         }
 
-        void IOctaneRegulatoryDataSource.Stop()
+        void IOctaneSdkRegulatory.Stop()
         {
             _octaneSdkRegulatory.Stop();
         }
@@ -588,7 +590,7 @@ namespace BrasaZa.OctaneSdk
             return OctaneConfigurationStringHelpers.GetCommaSeparatedDirectionConfigurationHeader(Hostname, _octaneSdkDirection.DirectionConfig.Content);
         }
 
-        bool IOctaneRegulatoryDataSource.IsRunning => _octaneSdkRegulatory.IsRunning;
+        bool IOctaneSdkRegulatory.IsRunning => _octaneSdkRegulatory.IsRunning;
         /// <summary>
         /// This forwards with this object as the sender instead of the reader, so subscribers see
         /// the data source they registered with.

@@ -6,7 +6,7 @@ namespace BrasaZa.OctaneSdk.Interfaces
     /// <summary>
     /// Interface definition for a direction sector names holder that can reset the text for the sector names
     /// </summary>
-    internal interface IResettableDirectionSectorNames : IDirectionSectorNames
+    public interface IResettableDirectionSectorNames : IDirectionSectorNames
     {
         /// <summary>
         /// Method used to reset the text of the direction sector names. The reason for this is that during run time it is

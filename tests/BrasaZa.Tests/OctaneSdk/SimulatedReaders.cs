@@ -1,0 +1,70 @@
+using System;
+using System.IO;
+using System.Threading.Tasks;
+using BrasaZa.Configuration;
+using BrasaZa.Configuration.Interfaces;
+using BrasaZa.DataSources.Interfaces;
+using BrasaZa.Inventory;
+using BrasaZa.Inventory.Interfaces;
+using BrasaZa.OctaneSdk;
+using BrasaZa.OctaneSdk.Interfaces;
+using BrasaZa.TagMemory;
+using BrasaZa.TagMemory.Interfaces;
+using BrasaZa.Tests.Configuration;
+using Unity;
+using Unity.Lifetime;
+
+namespace BrasaZa.Tests.OctaneSdk
+{
+    /// <summary>
+    /// Reader descriptions in one folder for the whole test run (the folder variable is process-wide), each under an
+    /// address of its own, and a container registered as the Octane, inventory and tag memory modules do.
+    /// </summary>
+    internal static class SimulatedReaders
+    {
+        public const string Kind = "Octane SDK";
+
+        private static readonly string Folder = CreateFolder();
+
+        private static string CreateFolder()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "brasaza-readers-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            Environment.SetEnvironmentVariable("BRASAZA_SIM_READERS", folder);
+            return folder;
+        }
+
+        /// <summary>Writes a reader description and returns the reader's new address.</summary>
+        public static string Describe(string json)
+        {
+            var address = "sim-" + Guid.NewGuid().ToString("N");
+            File.WriteAllText(Path.Combine(Folder, address + ".json"), json);
+            return address;
+        }
+
+        public static void Remove(string address) => File.Delete(Path.Combine(Folder, address + ".json"));
+
+        public static IUnityContainer CreateContainer(TestSettingsPaths paths)
+        {
+            var container = paths.CreateContainer();
+            // As OctaneSdkModule registers its plain parts; profile import and export (file dialogs) are not used here.
+            container.RegisterInstance<IImportExportManager>(new NoImportExport());
+            container.RegisterType<IOctaneConfigurationManager, OctaneConfigurationManager>();
+            container.Resolve<ISdkRegistry>().RegisterSdkFactory<OctaneSdkDataSourceFactory>();
+            container.Resolve<IPresetProfileManager>().RegisterConfigurationAssembly<OctaneConfigurationString>();
+            // As InventoryModule and TagMemoryModule register their managers.
+            container.RegisterType<IInventoryDataSourceManager, InventoryDataSourceManager>(new ContainerControlledLifetimeManager());
+            container.RegisterType<ITagMemoryDataSourceManager, TagMemoryDataSourceManager>(new ContainerControlledLifetimeManager());
+            return container;
+        }
+
+        private class NoImportExport : IImportExportManager
+        {
+            public Task<DataSourceConfig<T>> ImportProfile<T>() => Task.FromResult<DataSourceConfig<T>>(null);
+
+            public void ExportProfile<T>(DataSourceConfig<T> profile)
+            {
+            }
+        }
+    }
+}
