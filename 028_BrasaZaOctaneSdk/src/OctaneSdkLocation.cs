@@ -122,13 +122,8 @@ namespace BrasaZa.OctaneSdk {
 
         public void Stop()
         {
-            // Skipped when the reader never reported starting, so handlers attached by a start
-            // whose trigger never fired stay attached.
-            if (!this.IsRunning)
-            {
-                return;
-            }
-
+            // As in inventory, the reader is stopped even when it no longer runs (it ended the run
+            // itself, or its start trigger never fired), so the handlers attached at start go too.
             _octaneReader.Stop();
 
             _octaneReader.LocationReported -= OctaneReaderOnLocationReported;

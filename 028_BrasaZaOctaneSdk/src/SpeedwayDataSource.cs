@@ -25,7 +25,7 @@ namespace BrasaZa.OctaneSdk
     /// Presents one networked reader as an inventory, regulatory and tag memory source by
     /// delegating to the three helpers. It re-raises their events with itself as the sender.
     /// </summary>
-    public class SpeedwayDataSource : BindableBase, IOctaneInventoryDataSource, IOctaneDataSource, IOctaneRegulatoryDataSource, ITagMemoryDataSource
+    public class SpeedwayDataSource : BindableBase, IOctaneInventoryDataSource, IOctaneDataSource, IOctaneRegulatoryDataSource, ITagMemoryDataSource, IDiagnosticDataSource
     {
         private readonly IOctaneReader _octaneReader;
         private readonly IOctaneSdkInventory _octaneSdkInventory;

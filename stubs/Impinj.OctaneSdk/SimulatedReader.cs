@@ -3,7 +3,8 @@
 // shared by every ImpinjReader connected to it. While a client is connected, the reader runs or a GPI start trigger is
 // armed, a background thread re-reads the description every cycle: GPI level changes raise GpiChanged and fire the
 // start/stop triggers; while running it reports tags (inventory), locations (xArray) or directions (spatial models)
-// from the described field. Handlers are invoked with no lock held, so they may call Stop/Disconnect.
+// from the described field. Handlers are invoked with no lock held, so they may call Stop/Disconnect. The GPO levels
+// set are written beside the description as `<address>.gpos` (a JSON array, port 1 first), where they can be read.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -227,6 +228,8 @@ namespace Impinj.OctaneSdk
             {
                 if (port < 1 || port > _description.GpoCount) throw new OctaneSdkException("Invalid GPO port number: " + port);
                 _gpos[port] = state;
+                var levels = Enumerable.Range(1, _description.GpoCount).Select(p => _gpos.GetValueOrDefault((ushort)p));
+                File.WriteAllText(Path.ChangeExtension(_path, ".gpos"), System.Text.Json.JsonSerializer.Serialize(levels));
             }
         }
 

@@ -1,12 +1,17 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using BrasaZa.DataSources;
 using BrasaZa.DataSources.Interfaces;
 using BrasaZa.DataSources.Regulatory;
+using BrasaZa.DataSources.Utilities;
+using BrasaZa.Direction;
 using BrasaZa.Direction.Interfaces;
+using BrasaZa.Inventory;
 using BrasaZa.Inventory.Interfaces;
+using BrasaZa.Location;
 using BrasaZa.Location.Interfaces;
 using BrasaZa.OctaneSdk;
 using BrasaZa.OctaneSdk.Interfaces;
@@ -22,12 +27,15 @@ using Xunit;
 using static BrasaZa.Tests.OctaneSdk.SimulatedReaders;
 using Settings = Impinj.OctaneSdk.Settings;
 using MemoryBank = BrasaZa.TagMemory.Enums.MemoryBank;
+using LocationReportType = BrasaZa.Location.LocationReportType;
+using DirectionReportType = BrasaZa.Direction.DirectionReportType;
 
 namespace BrasaZa.Tests.OctaneSdk
 {
     public class OctaneSdkTests : IDisposable
     {
         private const string Epc = "E2801160600002054C5A1B1F";
+        private const string Other = "300833B2DDD9014000000001";
         private const string Tag = "{\"epc\":\"" + Epc + "\",\"tid\":\"E2801160200074CF\",\"user\":\"111122223333\",\"accessPassword\":\"12345678\",\"locked\":[\"User\"],\"antennas\":[1,3]}";
         private readonly TestSettingsPaths _paths = new TestSettingsPaths();
         private readonly IUnityContainer _container;
@@ -78,7 +86,7 @@ namespace BrasaZa.Tests.OctaneSdk
         [Fact]
         public async Task InventoryReportsTheDescribedTagsOnTheEnabledAntennasOnly()
         {
-            var address = Describe("{\"model\":\"SpeedwayR420\",\"tags\":[" + Tag + ",{\"epc\":\"300833B2DDD9014000000001\",\"antennas\":[3]}]}");
+            var address = Describe("{\"model\":\"SpeedwayR420\",\"tags\":[" + Tag + ",{\"epc\":\"" + Other + "\",\"antennas\":[3]}]}");
             // The reader's own Default profile, seeded from the preset and saved with antenna 3 off.
             var profiles = _container.Resolve<IOctaneConfigurationManager>();
             var profile = (await profiles.GetProfiles("Inventory", 2001002, "SIM-" + address, 4)).Single();
@@ -149,6 +157,141 @@ namespace BrasaZa.Tests.OctaneSdk
 
             var refused = await Assert.ThrowsAsync<EngineeringModeException>(() => reader.EnableEngineeringMode(credentials));
             Assert.Equal((message, 0, false), (refused.Message, reader.TxChannels.Count, reader.IsRunning));
+        }
+
+        private static TaskCompletionSource<T> Pending<T>() => new TaskCompletionSource<T>(TaskCreationOptions.RunContinuationsAsynchronously);
+
+        private static readonly TimeSpan Timeout = TimeSpan.FromSeconds(5);
+
+        [Fact]
+        public async Task LocationReportsEachTagsDescribedPositionAndAnExitWhenItLeaves()
+        {
+            var manager = _container.Resolve<ILocationDataSourceManager>();
+            const string stays = "{\"epc\":\"" + Epc + "\",\"x\":120,\"y\":-40}";
+            var xarray = await Add("{\"model\":\"XArray\",\"tags\":[" + stays + ",{\"epc\":\"" + Other + "\",\"x\":-300,\"y\":55}]}");
+            ((ILocationDataSource<Settings>)xarray).Configuration.Content.SpatialConfig.Location.TagAgeIntervalSeconds = 1;
+            var reports = new List<(string, int, int, LocationReportType)>();
+            var (entered, exited) = (Pending<bool>(), Pending<bool>());
+            manager.TagReport += (sender, r) =>
+            {
+                lock (reports)
+                {
+                    reports.Add((r.Epc.ToString(), r.LocationXCentimeter, r.LocationYCentimeter, r.ReportType));
+                    if (reports.Count(t => t.Item4 == LocationReportType.Entry) == 2) entered.TrySetResult(true);
+                    if (r.ReportType == LocationReportType.Exit) exited.TrySetResult(true);
+                }
+            };
+
+            await manager.StartAsync();
+            await entered.Task.WaitAsync(Timeout);
+            Describe("{\"model\":\"XArray\",\"tags\":[" + stays + "]}", xarray.Hostname);
+            await exited.Task.WaitAsync(Timeout);
+            await manager.StopAsync();
+            lock (reports)
+            {
+                Assert.Equal(new[] { (Other, -300, 55), (Epc, 120, -40) }, reports.Select(r => (r.Item1, r.Item2, r.Item3)).Distinct().OrderBy(r => r.Item1));
+                Assert.Equal((Other, -300, 55, LocationReportType.Exit), reports.Single(r => r.Item4 == LocationReportType.Exit));
+            }
+        }
+
+        [Fact]
+        public async Task ALocationRunTheReaderEndedIsStoppedSoTheNextRunReportsEachTagOnce()
+        {
+            var manager = _container.Resolve<ILocationDataSourceManager>();
+            const string description = "{\"model\":\"XArray\",\"tags\":[{\"epc\":\"" + Epc + "\",\"x\":10,\"y\":20}]}";
+            var xarray = (ILocationDataSource)await Add(description);
+            int entries = 0;
+            var entered = Pending<bool>();
+            manager.TagReport += (sender, r) =>
+            {
+                if (r.ReportType != LocationReportType.Entry) return;
+                Interlocked.Increment(ref entries);
+                entered.TrySetResult(true);
+            };
+
+            await manager.StartAsync();
+            await entered.Task.WaitAsync(Timeout);
+            // The reader drops off the network and ends the run itself; the user then stops and starts again.
+            Remove(xarray.Hostname);
+            Assert.True(SpinWait.SpinUntil(() => !xarray.IsRunning, Timeout));
+            await manager.StopAsync();
+            Describe(description, xarray.Hostname);
+            (entries, entered) = (0, Pending<bool>());
+            await manager.StartAsync();
+            await entered.Task.WaitAsync(Timeout);
+            await Task.Delay(200);
+            await manager.StopAsync();
+            Assert.Equal(1, entries);
+        }
+
+        [Fact]
+        public async Task DirectionReportsTheTagsSectorChanges()
+        {
+            var manager = _container.Resolve<IDirectionDataSourceManager>();
+            var xspan = await Add("{\"model\":\"XSpan\",\"tags\":[{\"epc\":\"" + Epc + "\",\"sectors\":[3]}]}");
+            var reports = new List<(DirectionReportType, byte, short)>();
+            var (entered, moved) = (Pending<bool>(), Pending<bool>());
+            manager.TagReport += (sender, r) =>
+            {
+                lock (reports) reports.Add((r.DirectionReportType, r.FirstSeenSector, r.LastSeenSector));
+                entered.TrySetResult(true);
+                if (r.LastSeenSector == 5) moved.TrySetResult(true);
+            };
+
+            await manager.StartAsync();
+            await entered.Task.WaitAsync(Timeout);
+            Describe("{\"model\":\"XSpan\",\"tags\":[{\"epc\":\"" + Epc + "\",\"sectors\":[3,5]}]}", xspan.Hostname);
+            await moved.Task.WaitAsync(Timeout);
+            await manager.StopAsync();
+            lock (reports)
+            {
+                Assert.Equal((DirectionReportType.UturnEntrance, (byte)3, (short)3), reports[0]);
+                Assert.Equal((DirectionReportType.ActiveSectorChanged, (byte)3, (short)5), reports.First(r => r.Item3 == 5));
+            }
+        }
+
+        [Fact]
+        public async Task AGpiTriggeredInventoryReadsFromTheStartLevelToTheStopLevel()
+        {
+            static string Described(bool level) => "{\"model\":\"SpeedwayR420\",\"gpis\":[false," + (level ? "true" : "false") + "],\"tags\":[" + Tag + "]}";
+            var manager = _container.Resolve<IInventoryDataSourceManager>();
+            var speedway = (IInventoryDataSource)await Add(Described(false));
+            // As the inventory configuration view sets port 2 to start the run when high and stop it when low.
+            var gpi = speedway.InventoryConfiguration.GpiConfiguration.GpiControls.Single(g => g.Port == 2);
+            (gpi.StartTriggerLevel, gpi.StopTriggerLevel) = (GpiTriggerLevel.High, GpiTriggerLevel.Low);
+            (gpi.StartIsEnabled, gpi.StopIsEnabled) = (true, true);
+            int tags = 0;
+            var (read, stopTrigger) = (Pending<bool>(), Pending<bool>());
+            manager.TagReport += (sender, r) =>
+            {
+                Interlocked.Increment(ref tags);
+                read.TrySetResult(true);
+            };
+            manager.ReaderEvent += (sender, e) => { if (e is GpiChangedReaderEvent { IsAutoStop: true, PortNum: 2 }) stopTrigger.TrySetResult(true); };
+
+            await manager.StartAsync();
+            await Task.Delay(300);
+            Assert.Equal(0, Volatile.Read(ref tags));
+            Describe(Described(true), speedway.Hostname);
+            await read.Task.WaitAsync(Timeout);
+            Describe(Described(false), speedway.Hostname);
+            await stopTrigger.Task.WaitAsync(Timeout);
+            int atStop = Volatile.Read(ref tags);
+            await Task.Delay(300);
+            Assert.Equal((atStop, false), (Volatile.Read(ref tags), speedway.IsRunning));
+            await manager.StopAsync();
+        }
+
+        [Fact]
+        public async Task TogglingAGpoSetsTheReadersOutput()
+        {
+            // As the diagnostics view toggles a port.
+            var speedway = Assert.IsAssignableFrom<IDiagnosticDataSource>(await Add("{\"model\":\"SpeedwayR420\",\"gpoCount\":2}"));
+            var gpo = speedway.GpoDataSource.GpoControls.Single(g => g.Port == 2);
+            gpo.Toggle(!gpo.State);
+            Assert.Equal("[false,true]", Gpos(speedway.Hostname));
+            gpo.Toggle(!gpo.State);
+            Assert.Equal(("[false,false]", 2, true), (Gpos(speedway.Hostname), speedway.GpoDataSource.GpoControls.Count, speedway.GpoDataSource.IsGpoAvailable));
         }
     }
 }

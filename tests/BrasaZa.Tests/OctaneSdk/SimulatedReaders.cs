@@ -4,8 +4,12 @@ using System.Threading.Tasks;
 using BrasaZa.Configuration;
 using BrasaZa.Configuration.Interfaces;
 using BrasaZa.DataSources.Interfaces;
+using BrasaZa.Direction;
+using BrasaZa.Direction.Interfaces;
 using BrasaZa.Inventory;
 using BrasaZa.Inventory.Interfaces;
+using BrasaZa.Location;
+using BrasaZa.Location.Interfaces;
 using BrasaZa.OctaneSdk;
 using BrasaZa.OctaneSdk.Interfaces;
 using BrasaZa.TagMemory;
@@ -18,7 +22,7 @@ namespace BrasaZa.Tests.OctaneSdk
 {
     /// <summary>
     /// Reader descriptions in one folder for the whole test run (the folder variable is process-wide), each under an
-    /// address of its own, and a container registered as the Octane, inventory and tag memory modules do.
+    /// address of its own, and a container registered as the Octane, inventory, tag memory, location and direction modules do.
     /// </summary>
     internal static class SimulatedReaders
     {
@@ -34,13 +38,16 @@ namespace BrasaZa.Tests.OctaneSdk
             return folder;
         }
 
-        /// <summary>Writes a reader description and returns the reader's new address.</summary>
-        public static string Describe(string json)
+        /// <summary>Writes a reader description (under a new address unless one is given) and returns the reader's address.</summary>
+        public static string Describe(string json, string address = null)
         {
-            var address = "sim-" + Guid.NewGuid().ToString("N");
+            address ??= "sim-" + Guid.NewGuid().ToString("N");
             File.WriteAllText(Path.Combine(Folder, address + ".json"), json);
             return address;
         }
+
+        /// <summary>The GPO levels the reader was set to, port 1 first.</summary>
+        public static string Gpos(string address) => File.ReadAllText(Path.Combine(Folder, address + ".gpos"));
 
         public static void Remove(string address) => File.Delete(Path.Combine(Folder, address + ".json"));
 
@@ -52,9 +59,11 @@ namespace BrasaZa.Tests.OctaneSdk
             container.RegisterType<IOctaneConfigurationManager, OctaneConfigurationManager>();
             container.Resolve<ISdkRegistry>().RegisterSdkFactory<OctaneSdkDataSourceFactory>();
             container.Resolve<IPresetProfileManager>().RegisterConfigurationAssembly<OctaneConfigurationString>();
-            // As InventoryModule and TagMemoryModule register their managers.
+            // As InventoryModule, TagMemoryModule, LocationModule and DirectionModule register their managers.
             container.RegisterType<IInventoryDataSourceManager, InventoryDataSourceManager>(new ContainerControlledLifetimeManager());
             container.RegisterType<ITagMemoryDataSourceManager, TagMemoryDataSourceManager>(new ContainerControlledLifetimeManager());
+            container.RegisterType<ILocationDataSourceManager, LocationDataSourceManager>(new ContainerControlledLifetimeManager());
+            container.RegisterType<IDirectionDataSourceManager, DirectionDataSourceManager>(new ContainerControlledLifetimeManager());
             return container;
         }
 
