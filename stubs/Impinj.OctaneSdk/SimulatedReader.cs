@@ -38,6 +38,8 @@ namespace Impinj.OctaneSdk
         private readonly Dictionary<string, Track> _tracks = new Dictionary<string, Track>();
         private readonly HashSet<(TagOpSequence, string)> _sequencesDone = new HashSet<(TagOpSequence, string)>();
         private ReaderDescription _description;
+        /// <summary>The described tags' memory, built when the description is read.</summary>
+        private List<SimTag> _field;
         private bool[] _gpiLevels;
         private Settings _settings;
         private bool _armed;
@@ -49,11 +51,12 @@ namespace Impinj.OctaneSdk
         private DateTime _lastUpdate;
         private uint _intervalReads;
 
-        private SimulatedReader(string address, string path, ReaderDescription description)
+        private SimulatedReader(string address, string path, ReaderDescription description, List<SimTag> field)
         {
             _address = address;
             _path = path;
             _description = description;
+            _field = field;
             _gpiLevels = description.Gpis.ToArray();
         }
 
@@ -66,23 +69,23 @@ namespace Impinj.OctaneSdk
                 : Path.GetFullPath(Path.Combine(folder, address + ".json"));
             if (path == null || !File.Exists(path))
                 throw new OctaneSdkException($"Failed to connect to the reader at {address}: no answer.");
-            ReaderDescription description = Load(path, address);
+            ReaderDescription description = Load(path, address, out List<SimTag> field);
             SimulatedReader device;
             lock (Devices)
             {
-                if (!Devices.TryGetValue(path, out device)) Devices[path] = device = new SimulatedReader(address, path, description);
+                if (!Devices.TryGetValue(path, out device)) Devices[path] = device = new SimulatedReader(address, path, description, field);
             }
-            lock (device._lock) device._description = description;
+            lock (device._lock) (device._description, device._field) = (description, field);
             return device;
         }
 
-        private static ReaderDescription Load(string path, string address)
+        private static ReaderDescription Load(string path, string address, out List<SimTag> field)
         {
             ReaderDescription description = ReaderDescription.Load(path, address);
             description.ModelNumberOrDefault(address);
             try
             {
-                description.Tags.ForEach(t => SimTag.FromDescription(t));
+                field = description.Tags.Select(SimTag.FromDescription).ToList();
             }
             catch (FormatException ex)
             {
@@ -355,7 +358,8 @@ namespace Impinj.OctaneSdk
             }
             try
             {
-                _description = Load(_path, _address);
+                ReaderDescription description = Load(_path, _address, out List<SimTag> field);
+                (_description, _field) = (description, field);
             }
             catch (OctaneSdkException)
             {
@@ -406,7 +410,7 @@ namespace Impinj.OctaneSdk
             if (!_running) return;
 
             settings = _settings;
-            List<SimTag> tags = _description.Tags.Select(Memory).Where(t => Passes(t, settings.Filters)).ToList();
+            List<SimTag> tags = _field.Select(Memory).Where(t => Passes(t, settings.Filters)).ToList();
             if (settings.SpatialConfig.Mode == SpatialMode.Location && Model == ReaderModel.XArray)
                 LocationCycle(deliveries, settings.SpatialConfig.Location, tags, now);
             else if (settings.SpatialConfig.Mode == SpatialMode.Direction && AntennaUtilities.IsSpatial(Model))
@@ -425,7 +429,8 @@ namespace Impinj.OctaneSdk
             List<double> channels = settings.TxFrequenciesInMhz.Count > 0 ? settings.TxFrequenciesInMhz : _description.FrequenciesMhz;
             var enabled = new HashSet<ushort>(settings.Antennas.Where(a => a.IsEnabled).Select(a => a.PortNumber));
             var report = new TagReport();
-            int run = _run, reportAt = deliveries.Count;
+            var opReports = new List<TagOpReport>();
+            int run = _run;
             foreach (SimTag tag in tags)
             {
                 List<Tag> reads = SeenBy(tag).Where(enabled.Contains).Select(port => new Tag
@@ -453,12 +458,11 @@ namespace Impinj.OctaneSdk
                     _sequencesDone.Add((sequence, tag.Key));
                     ops.Results.AddRange(sequence.Ops.Select(op => Execute(tag, op, reads[0])));
                 }
-                if (ops.Results.Count > 0) Deliver(deliveries, c => c.OnTagOpComplete(ops), run);
+                if (ops.Results.Count > 0) opReports.Add(ops);
             }
-            if (report.Tags.Count == 0) return;
-            var tagsReported = new List<Action>();
-            Deliver(tagsReported, c => c.OnTagsReported(report), run);
-            deliveries.InsertRange(reportAt, tagsReported);
+            // The tags are reported before the results of the ops run on them.
+            if (report.Tags.Count > 0) Deliver(deliveries, c => c.OnTagsReported(report), run);
+            opReports.ForEach(ops => Deliver(deliveries, c => c.OnTagOpComplete(ops), run));
         }
 
         private void LocationCycle(List<Action> deliveries, LocationConfig config, List<SimTag> tags, DateTime now)
@@ -573,11 +577,10 @@ namespace Impinj.OctaneSdk
         #region Tags
 
         /// <summary>The tag's memory: as written by the program, or else as described.</summary>
-        private SimTag Memory(TagDescription description)
+        private SimTag Memory(SimTag tag)
         {
-            SimTag tag = SimTag.FromDescription(description);
             if (!_written.TryGetValue(tag.Key, out SimTag written)) return tag;
-            written.Description = description;
+            written.Description = tag.Description;
             return written;
         }
 
