@@ -1,6 +1,7 @@
 using BrasaZa.Services.Interfaces;
 using BrasaZa.UI.Infrastructure;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using Prism.Modularity;
 
 namespace BrasaZa.Services

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.ObjectModel;
 using BrasaZa.Services.Interfaces;
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism.Unity;
 using BrasaZa.Services.Properties;
 

@@ -42,7 +42,7 @@ namespace BrasaZa.Showcases.Wpf
             }
 
             _container.RegisterTypeForNavigation<TShowcaseView>();
-            _showcaseMenuNavigations.Add(new MenuNavigation(showcaseName, typeof(TShowcaseView).Name, NavigationType.ShowcaseView));
+            _showcaseMenuNavigations.Add(new MenuNavigation(showcaseName, typeof(TShowcaseView).Name, NavigationType.Showcase));
         }
 
         /// <summary>

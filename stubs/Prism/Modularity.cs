@@ -1,5 +1,5 @@
 // Stand-in for the plain part of Prism 6's Prism.Modularity, written from the calls this program
-// makes: a module, the catalog modules are registered in, and a catalog entry.
+// makes: a module, the catalog modules are registered in (and a plain catalog), and a catalog entry.
 namespace Prism.Modularity
 {
     using System.Collections.Generic;
@@ -15,6 +15,25 @@ namespace Prism.Modularity
         IEnumerable<ModuleInfo> Modules { get; }
 
         void AddModule(ModuleInfo moduleInfo);
+    }
+
+    /// <summary>
+    /// Holds the modules added in code, in the order they were added.
+    /// </summary>
+    public class ModuleCatalog : IModuleCatalog
+    {
+        private readonly List<ModuleInfo> _modules = new List<ModuleInfo>();
+
+        public IEnumerable<ModuleInfo> Modules => _modules;
+
+        public void AddModule(ModuleInfo moduleInfo) => _modules.Add(moduleInfo);
+
+        /// <summary>
+        /// Completes the catalog before its modules are initialised; a catalog filled in code is complete.
+        /// </summary>
+        public virtual void Initialize()
+        {
+        }
     }
 
     /// <summary>

@@ -2,13 +2,13 @@ using System;
 
 namespace BrasaZa.Services
 {
-	public sealed class MenuItem
+	public class MenuNavigation
 	{
 		/// <summary>
 		/// Both values must be non-blank; whitespace-only strings are rejected too, though reported
 		/// as ArgumentNullException.
 		/// </summary>
-		public MenuItem(string displayName, string navigationTarget)
+		public MenuNavigation(string displayName, string navigationTarget, NavigationType navigationType)
 		{
 			if(string.IsNullOrWhiteSpace(displayName))
 			{
@@ -22,10 +22,13 @@ namespace BrasaZa.Services
 
 			DisplayName = displayName;
 			NavigationTarget = navigationTarget;
+			NavigationType = navigationType;
 		}
 
 		public String DisplayName { get; }
 
 		public String NavigationTarget { get; }
+
+		public NavigationType NavigationType { get; }
 	}
 }
