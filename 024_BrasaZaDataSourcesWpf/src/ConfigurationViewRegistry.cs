@@ -1,5 +1,5 @@
 using BrasaZa.DataSources.Wpf.Interfaces;
-using Microsoft.Practices.Unity;
+using Unity;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -2,7 +2,8 @@ using BrasaZa.DataSources.Interfaces;
 using BrasaZa.DataSources.Wpf.Interfaces;
 using BrasaZa.Infrastructure;
 using BrasaZa.Services.Interfaces;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using Prism.Modularity;
 using Prism.Unity;
 using BrasaZa.DataSources.Wpf.Views;
@@ -57,8 +58,8 @@ namespace BrasaZa.DataSources.Wpf
         /// </summary>
         public static void RegisterModule(IModuleCatalog moduleCatalog)
         {
-            // The module is registered under the name "ServicesModule", which is what catalog
-            // lookups and dependencies on it must use.
+            // Depends on ServicesModule, which registers the settings view manager this module's
+            // constructor takes.
             moduleCatalog.RegisterModule<DataSourcesModule>("ServicesModule");
         }
     }

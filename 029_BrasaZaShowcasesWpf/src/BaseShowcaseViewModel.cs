@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using BrasaZa.DataSources;
+using BrasaZa.DataSources.Events;
 using BrasaZa.DataSources.Interfaces;
 using Prism.Events;
 using Prism.Mvvm;
@@ -8,6 +9,7 @@ using Prism.Regions;
 using BrasaZa.Showcases.Events;
 using BrasaZa.UI.Infrastructure.Interfaces;
 using BrasaZa.TagLogging.Interfaces;
+using BrasaZa.Showcases.Wpf.Properties;
 
 namespace BrasaZa.Showcases.Wpf
 {
@@ -68,12 +70,35 @@ namespace BrasaZa.Showcases.Wpf
             }
         }
 
+        /// <summary>
+        /// Starts the session log the screen has configured, then the readers with this screen's
+        /// handlers attached. A failure is published and marked in _dataSourceErrorStatus; the
+        /// host then stops the session.
+        /// </summary>
         protected virtual async Task StartAsync()
         {
+            _dataSourceErrorStatus = false;
+            _tagLogManager.CurrentLogger?.StartLog();
+            DataSourceManager.TagReport += DataSourceManagerOnTagReport;
+            DataSourceManager.ReaderEvent += DataSourceManagerOnReaderEvent;
+            try
+            {
+                await DataSourceManager.StartAsync();
+            }
+            catch (Exception e)
+            {
+                _dataSourceErrorStatus = true;
+                EventAggregator.GetEvent<DataSourceExceptionEvent>().Publish(e as DataSourceException ??
+                    new DataSourceException($"{Resources.ShowcaseHostViewModel_FailedToStartShowcaseExceptionMessage} {e.Message}", e));
+            }
         }
 
         protected virtual async Task StopAsync()
         {
+            await DataSourceManager.StopAsync();
+            DataSourceManager.TagReport -= DataSourceManagerOnTagReport;
+            DataSourceManager.ReaderEvent -= DataSourceManagerOnReaderEvent;
+            _tagLogManager.CurrentLogger?.StopLog();
         }
 
         private async void InternalStop()

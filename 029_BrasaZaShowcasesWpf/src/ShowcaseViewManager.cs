@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using BrasaZa.Showcases.Wpf.Interfaces;
 using Prism.Regions;
-using Microsoft.Practices.Unity;
+using Unity;
 using BrasaZa.Services;
 using Prism.Unity;
 using BrasaZa.Showcases.Wpf.Properties;

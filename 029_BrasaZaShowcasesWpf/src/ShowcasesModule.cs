@@ -6,7 +6,8 @@ using BrasaZa.Showcases.Wpf.Interfaces;
 using BrasaZa.Showcases.Wpf.Views;
 using BrasaZa.TagLogging;
 using BrasaZa.UI.Infrastructure.Interfaces;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using Prism.Modularity;
 using Prism.Unity;
 

@@ -93,11 +93,20 @@ namespace BrasaZa.DataSources.Wpf.ViewModels
         public void ConfirmNavigationRequest(NavigationContext navigationContext, Action<bool> continuationCallback)
         {
             var configurationRegion = _regionManager.Regions["DataSourceConfigurationRegion"];
-            foreach (var view in configurationRegion.ActiveViews)
+            var asked = false;
+            // A copy: a tab that answers at once lets navigation go on, which empties the region.
+            foreach (var view in configurationRegion.ActiveViews.ToList())
             {
-                // Each active tab may veto leaving; with no active view the callback is never
-                // invoked.
-                MvvmHelpers.ViewAndViewModelAction<IConfirmNavigationRequest>(view, n => n.ConfirmNavigationRequest(navigationContext, continuationCallback));
+                // Each active tab may veto leaving; with none that asks, navigation goes on.
+                MvvmHelpers.ViewAndViewModelAction<IConfirmNavigationRequest>(view, n =>
+                {
+                    asked = true;
+                    n.ConfirmNavigationRequest(navigationContext, continuationCallback);
+                });
+            }
+            if (!asked)
+            {
+                continuationCallback(true);
             }
         }
     }
