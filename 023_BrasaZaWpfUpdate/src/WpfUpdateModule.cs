@@ -2,7 +2,8 @@ using BrasaZa.Services.Interfaces;
 using BrasaZa.UI.Infrastructure;
 using BrasaZa.Wpf.Update.Interfaces;
 using BrasaZa.Wpf.Update.Views;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using Prism.Modularity;
 
 namespace BrasaZa.Wpf.Update
