@@ -145,9 +145,13 @@ namespace BrasaZa.WamMapper.Wpf
             var epc = inventoryTagReport.Epc;
             if (_mapFileData != null && _mapFileData.GridSquaresByEpc.TryGetValue(epc, out GridSquare square))
             {
-                // Matches by TagType reference, so a square's type must belong to a collection
-                // that is being displayed, or First throws.
-                var collection = AllComponents.First(c => c.TagType == square.TagType);
+                // Tag types compare by model number and name. A type that is not displayed has no
+                // collection, and its reads are ignored.
+                var collection = AllComponents.FirstOrDefault(c => c.TagType == square.TagType);
+                if (collection == null)
+                {
+                    return;
+                }
                 var label = collection.DynamicLabel;
                 square.TagPolarizations.TryGetValue(epc, out Polarization pol);
                 bool toRefresh = false;

@@ -2,7 +2,8 @@ using BrasaZa.Services.Interfaces;
 using BrasaZa.Toi.Interfaces;
 using BrasaZa.Toi.Wpf.Views;
 using BrasaZa.UI.Infrastructure;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using Prism.Modularity;
 using Prism.Unity;
 

@@ -1,7 +1,7 @@
 using System.Windows.Controls;
 using BrasaZa.Toi.Wpf.ViewModels.Interfaces;
 using BrasaZa.UI.Infrastructure;
-using Microsoft.Practices.Unity;
+using Unity;
 
 namespace BrasaZa.Toi.Wpf.Views
 {

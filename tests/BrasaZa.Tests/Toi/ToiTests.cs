@@ -6,6 +6,9 @@ using System.Reflection;
 using System.Threading.Tasks;
 using BrasaZa.Toi;
 using BrasaZa.Toi.Interfaces;
+using BrasaZa.Toi.Wpf;
+using BrasaZa.UI.Infrastructure.Interfaces;
+using MahApps.Metro.Controls.Dialogs;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Schema;
@@ -19,9 +22,9 @@ namespace BrasaZa.Tests.Toi
 {
     /// <summary>
     /// The parts of the tags-of-interest jobs that touch no WPF Color: reading a list into a
-    /// TagsOfInterest needs one, and WPF does not load on Linux.
+    /// TagsOfInterest needs one, and so does the lookup of enabled lists; WPF does not load on Linux.
     /// </summary>
-    public class ToiTests : IToiStorageSettings, IToiSettings, IDisposable
+    public class ToiTests : IToiStorageSettings, IToiSettings, IDialogs, IDisposable
     {
         public string ToiStorageLocation { get; } = Path.Combine(Path.GetTempPath(), "brasaza-toi-" + Guid.NewGuid().ToString("N"));
         public string ToiFileExtension => ".toi";
@@ -29,6 +32,8 @@ namespace BrasaZa.Tests.Toi
         public SemVersion ToiExportDefaultVersion => new SemVersion(1, 0, 0);
 
         private readonly ITagsOfInterestManager _manager;
+        private readonly TaskCompletionSource<string> _error = new TaskCompletionSource<string>(TaskCreationOptions.RunContinuationsAsynchronously);
+        private string _filter;
 
         public ToiTests()
         {
@@ -82,5 +87,37 @@ namespace BrasaZa.Tests.Toi
             Assert.StartsWith(BrasaZa.Toi.Properties.Resources.ResourceManager.GetString(message), e.Message);
             Assert.Empty(_manager.TagsOfInterestCollection);
         }
+
+        [Fact]
+        public async Task AnImportFromTheMainWindowThatFailsShowsWhyAndAddsNothing()
+        {
+            // The lookup of enabled lists is not reached when the import fails.
+            IEnabledTagOfInterestManager enabled = null;
+            var toi = new ToiUIManager(this, _manager, this, enabled, this);
+            File.WriteAllText(Path.Combine(ToiStorageLocation, "Dock.toi"), "{\"Name\":\"Dock\",\"Tags\":[]}");
+
+            toi.Import();
+            Assert.Equal(BrasaZa.Toi.Properties.Resources.TagsOfInterestManager_FileVersionMustBeDeclared,
+                await _error.Task.WaitAsync(TimeSpan.FromSeconds(5)));
+            Assert.Equal("Tags of Interest (*.toi)|*.toi", _filter);
+            Assert.Empty(_manager.TagsOfInterestCollection);
+        }
+
+        public string OpenAndGetFilePath(string filter) => throw new NotSupportedException();
+
+        public IEnumerable<string> OpenAndGetFilePaths(string filter)
+        {
+            _filter = filter;
+            return new[] { Path.Combine(ToiStorageLocation, "Dock.toi") };
+        }
+
+        public string OpenDialogAndGetSavePath(string defaultFileName, string filter) => throw new NotSupportedException();
+
+        public string SelectFolder(string initialPath) => throw new NotSupportedException();
+
+        public void ShowOkError(string message) => _error.TrySetResult(message);
+
+        public Task<MessageDialogResult> ShowMetroDialogAffirmativeAndNegativeAsync(object context, string title, string message,
+            string affirmativeText, string negativeText) => throw new NotSupportedException();
     }
 }
