@@ -3,7 +3,8 @@ using BrasaZa.Direction.Wpf.Properties;
 using BrasaZa.Direction.Wpf.Views;
 using BrasaZa.Showcases.Wpf.Interfaces;
 using BrasaZa.UI.Infrastructure;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using Prism.Events;
 using Prism.Modularity;
 

@@ -5,7 +5,8 @@ using BrasaZa.Location.Wpf.ViewModels.Interfaces;
 using BrasaZa.Location.Wpf.Views;
 using BrasaZa.Showcases.Wpf.Interfaces;
 using BrasaZa.UI.Infrastructure;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using Prism.Events;
 using Prism.Modularity;
 
@@ -33,10 +34,12 @@ namespace BrasaZa.Location.Wpf
             // module.
             _container.RegisterType<ILocationDataSourceManager, LocationDataSourceManager>(new ContainerControlledLifetimeManager());
 
-            _container.RegisterType<ITOIFileSummaryProcess, TOIFileSummaryService>(new ContainerControlledLifetimeManager());
-            // Both interfaces are mapped to the same type. Unity keeps a lifetime manager per
-            // registration, so each interface may resolve to its own instance.
-            _container.RegisterType<ITOIFileSummaryView, TOIFileSummaryService>(new ContainerControlledLifetimeManager());
+            // One service for both interfaces: the summary view hears what the tag processing
+            // reports. Unity 5 keeps a lifetime per registration, so the class is the singleton
+            // and both interfaces map to it.
+            _container.RegisterType<TOIFileSummaryService>(new ContainerControlledLifetimeManager());
+            _container.RegisterType<ITOIFileSummaryProcess, TOIFileSummaryService>();
+            _container.RegisterType<ITOIFileSummaryView, TOIFileSummaryService>();
 
             // Resolving here creates the singleton now, when the module starts, instead of on
             // first use.

@@ -7,8 +7,6 @@ using BrasaZa.Infrastructure;
 
 namespace BrasaZa.Location.Wpf
 {
-    public enum PointDisplayType { Circle, Triangle }
-
     /// <summary>
     /// Display and smoothing options for the location view. Only properties set through SetProperty
     /// raise PropertyChanged. Those with plain auto setters never notify.

@@ -26,7 +26,6 @@ using BrasaZa.Location.Wpf.ViewModels.Interfaces;
 using BrasaZa.Location.Wpf.Converters;
 using BrasaZa.Location;
 using BrasaZa.Location.Interfaces;
-using BrasaZa.Showcases.ViewModels.Interfaces;
 using BrasaZa.Toi;
 using BrasaZa.UI.Infrastructure.Interfaces;
 using Impinj.OctaneSdk;
@@ -712,7 +711,7 @@ namespace BrasaZa.Location.Wpf
 
                // When in point display view: Select individual computed position if enabled
                if (_pointDisplayType == PointDisplayType.DisplayAllReportedAndComputedPositions ||
-                   _pointDisplayType == PointDisplayType.DisplayComputedPosition)
+                   _pointDisplayType == PointDisplayType.DisplayOnlyComputedPosition)
                {
                   // Smoothing uses the time worked out in Start.
                   epcInfo.DequeueComputedPosition(_enableSmoothMovement, _smoothMovementTimeMilliseconds);
@@ -1013,8 +1012,8 @@ namespace BrasaZa.Location.Wpf
             string.Format($" Y {epcInfo.ReaderPoints[r].Coordinate.Y} -> {tagReport.LocationYCentimeter}. ") +
             string.Format($"TOT TAG {_locationEpcDictionary.Count()} "));
 
-         var locationXCm = tagReport.LocationXCentimeter;
-         var locationYCm = tagReport.LocationYCentimeter;
+         double locationXCm = tagReport.LocationXCentimeter;
+         double locationYCm = tagReport.LocationYCentimeter;
 
          var isPointOutsideKeepOutArea = !ProcessTagKeepOutAreas(ref locationXCm, ref locationYCm);
 
@@ -1035,8 +1034,8 @@ namespace BrasaZa.Location.Wpf
       {
          try
          {
-            var locationXCm = tagReport.LocationXCentimeter;
-            var locationYCm = tagReport.LocationYCentimeter;
+            double locationXCm = tagReport.LocationXCentimeter;
+            double locationYCm = tagReport.LocationYCentimeter;
             var isPointOutsideKeepOutArea = !ProcessTagKeepOutAreas(ref locationXCm, ref locationYCm);
 
             var dataSource = GetIDataSource(tagReport.DataSource);

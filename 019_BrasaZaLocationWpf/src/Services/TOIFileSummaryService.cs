@@ -72,17 +72,15 @@ namespace BrasaZa.Location.Wpf.Services
         {
             set
             {
-                // BeginInvoke raises the event asynchronously and the result is never ended, so
-                // handlers run off the calling thread and must marshal to the UI themselves.
-                TOIFileSummaryChanged?.BeginInvoke(new TOIFileSummaryEventArgs
+                // Handlers run on the calling thread, the tag processing's, and must marshal to
+                // the UI themselves.
+                TOIFileSummaryChanged?.Invoke(new TOIFileSummaryEventArgs
                 {
                     EventType = TOISummaryInfoEventType.OnlyTotalTagsRead,
                     TotalNoOfTagsRead = value,
                     TOIFileName = string.Empty,
                     TotalNoOfTagsReadFromTOIFile = 0
-                },
-                    null,
-                    null);
+                });
             }
         }
 
@@ -109,15 +107,13 @@ namespace BrasaZa.Location.Wpf.Services
                         TotalNoOfTagsReadFromTOIFile = 1,
                     });
 
-                TOIFileSummaryChanged?.BeginInvoke(new TOIFileSummaryEventArgs
+                TOIFileSummaryChanged?.Invoke(new TOIFileSummaryEventArgs
                 {
                     EventType = TOISummaryInfoEventType.FileSummaryInfo,
                     TotalNoOfTagsRead = totalNoOfTagsRead,
                     TOIFileName = toiFilename,
                     TotalNoOfTagsReadFromTOIFile = 1,
-                },
-                    null,
-                    null);
+                });
 
                 return;
             }
@@ -127,15 +123,13 @@ namespace BrasaZa.Location.Wpf.Services
                 // The increment and decrement on TOIFileInfo are not atomic; concurrent calls for
                 // the same file can lose a count.
                 fileInfo.TotalNoOfTagsReadFromTOIFile++;
-                TOIFileSummaryChanged?.BeginInvoke(new TOIFileSummaryEventArgs
+                TOIFileSummaryChanged?.Invoke(new TOIFileSummaryEventArgs
                 {
                     EventType = TOISummaryInfoEventType.FileSummaryInfo,
                     TotalNoOfTagsRead = totalNoOfTagsRead,
                     TOIFileName = toiFilename,
                     TotalNoOfTagsReadFromTOIFile = fileInfo.TotalNoOfTagsReadFromTOIFile,
-                },
-                    null,
-                    null);
+                });
             }
             else
             {
@@ -143,15 +137,13 @@ namespace BrasaZa.Location.Wpf.Services
                 if (fileInfo.TotalNoOfTagsReadFromTOIFile > 0)
                 {
                     fileInfo.TotalNoOfTagsReadFromTOIFile--;
-                    TOIFileSummaryChanged?.BeginInvoke(new TOIFileSummaryEventArgs
+                    TOIFileSummaryChanged?.Invoke(new TOIFileSummaryEventArgs
                     {
                         EventType = TOISummaryInfoEventType.FileSummaryInfo,
                         TotalNoOfTagsRead = totalNoOfTagsRead,
                         TOIFileName = toiFilename,
                         TotalNoOfTagsReadFromTOIFile = fileInfo.TotalNoOfTagsReadFromTOIFile,
-                    },
-                    null,
-                    null);
+                    });
                 }
             }
         }

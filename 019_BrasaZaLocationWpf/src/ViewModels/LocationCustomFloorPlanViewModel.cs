@@ -11,6 +11,7 @@ using Arction.Wpf.SemibindableCharting.Axes;
 using Arction.Wpf.SemibindableCharting.SeriesXY;
 using Arction.Wpf.SemibindableCharting.Views.ViewXY;
 using BrasaZa.Location.Wpf.Interfaces;
+using Prism.Commands;
 using Prism.Interactivity.InteractionRequest;
 using Prism.Mvvm;
 
@@ -104,15 +105,14 @@ namespace BrasaZa.Location.Wpf.ViewModels
         /// <summary>
         /// Clears all keep out area selections.
         /// </summary>
-        /// <param name="obj">not used</param>
-        private void ClearSelection(object obj)
+        private void ClearSelection()
         {
             ClearSelection((AnnotationXY) null);
         }
 
         #region Event Handlers
 
-        private void OnAddNewKeepOutArea(object obj)
+        private void OnAddNewKeepOutArea()
         {
             // A 100 by 100 cm square centred on the origin. The order of the arguments is x1, y1,
             // x2, y2.
@@ -120,7 +120,7 @@ namespace BrasaZa.Location.Wpf.ViewModels
             IsModified = true;
         }
 
-        private void DeleteNewKeepOutArea(object obj)
+        private void DeleteNewKeepOutArea()
         {
             UIBeginUpdate();
 
@@ -141,7 +141,7 @@ namespace BrasaZa.Location.Wpf.ViewModels
             UIEndUpdate();
         }
 
-        private void ResetAll(object obj)
+        private void ResetAll()
         {
             // Reloads from floorPlanData, which was not written to, so every unsaved change is
             // discarded.
@@ -194,12 +194,12 @@ namespace BrasaZa.Location.Wpf.ViewModels
 
         #endregion
 
-        private void Cancel(object obj)
+        private void Cancel()
         {
             CompleteInteraction(false);
         }
 
-        private void Ok(object obj)
+        private void Ok()
         {
             CompleteInteraction(true);
         }

@@ -8,7 +8,6 @@ using BrasaZa.Location.Wpf.ViewModels.Interfaces;
 using BrasaZa.Showcases.Events;
 using BrasaZa.Toi.Interfaces;
 using BrasaZa.UI.Infrastructure.Interfaces;
-using Microsoft.Practices.ObjectBuilder2;
 using Prism.Events;
 using Prism.Mvvm;
 using Prism.Regions;
@@ -72,14 +71,14 @@ namespace BrasaZa.Location.Wpf.ViewModels
       /// </summary>
       private void LoadData()
       {
-         DataCollection.ForEach(toiFileViewInfo =>
+         DataCollection.ToList().ForEach(toiFileViewInfo =>
          {
             toiFileViewInfo.PropertyChanged -= LocationTOIFileSummaryViewInfo_PropertyChanged;
          });
 
          DataCollection.Clear();
 
-         StrayFileDataCollection.ForEach(toiStrayFileViewInfo =>
+         StrayFileDataCollection.ToList().ForEach(toiStrayFileViewInfo =>
          {
             toiStrayFileViewInfo.PropertyChanged -= StrayViewInfo_PropertyChanged;
          });
@@ -130,7 +129,7 @@ namespace BrasaZa.Location.Wpf.ViewModels
 
                foreach (var viewInfo in DataCollection)
                {
-                  if (args.EventType == TOIFileSummaryEventType.TOITagCountChange
+                  if (args.EventType == TOISummaryInfoEventType.FileSummaryInfo
                       && (viewInfo.TOIFilename == args.TOIFileName))
                   {
                      viewInfo.NoOfTagsRead = args.TotalNoOfTagsReadFromTOIFile;

@@ -11,7 +11,8 @@ using Arction.Wpf.SemibindableCharting;
 using Arction.Wpf.SemibindableCharting.Annotations;
 using Arction.Wpf.SemibindableCharting.EventMarkers;
 using Arction.Wpf.SemibindableCharting.Maps;
-using Arction.Wpf.SemibindableCharting.Series_XY;
+using Arction.Wpf.SemibindableCharting.SeriesXY;
+using Arction.Wpf.SemibindableCharting.Axes;
 using Arction.Wpf.SemibindableCharting.Views.ViewMap;
 using Arction.Wpf.SemibindableCharting.Views.ViewXY;
 using Impinj.Location.Algorithms.Interfaces;
@@ -377,9 +378,9 @@ namespace BrasaZa.Location.Wpf.ViewModels
 
         public ViewXY XYView { get; set; }
 
-        public Axes.AxisX XAxis { get; set; }
+        public AxisX XAxis { get; set; }
 
-        public Axes.AxisY YAxis { get; set; }
+        public AxisY YAxis { get; set; }
 
         public double MinReaderUpdateInterval { get; private set; }
 

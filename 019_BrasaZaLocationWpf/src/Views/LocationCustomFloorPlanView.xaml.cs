@@ -6,7 +6,6 @@ using System.Windows.Media;
 using Arction.Wpf.SemibindableCharting;
 using Arction.Wpf.SemibindableCharting.Axes;
 using Arction.Wpf.SemibindableCharting.Annotations;
-using Arction.Wpf.SemibindableCharting.LightningChartUltimate;
 using BrasaZa.Location.Wpf.Interfaces;
 
 namespace BrasaZa.Location.Wpf.Views
