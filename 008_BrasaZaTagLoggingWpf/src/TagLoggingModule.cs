@@ -3,7 +3,8 @@ using BrasaZa.TagLogging.Interfaces;
 using BrasaZa.TagLogging.Wpf.Properties;
 using BrasaZa.TagLogging.Wpf.Views;
 using BrasaZa.UI.Infrastructure;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using Prism.Modularity;
 using IModule = Prism.Modularity.IModule;
 
@@ -35,8 +36,8 @@ namespace BrasaZa.TagLogging.Wpf
 
         public static void RegisterModule(IModuleCatalog moduleCatalog)
         {
-            // Registered under the name "ConfigurationModule", so lookups by name use this string
-            // rather than the class name.
+            // Depends on ConfigurationModule, which registers the settings manager the tag log
+            // manager reads its settings from.
             moduleCatalog.RegisterModule<TagLoggingModule>("ConfigurationModule");
         }
     }

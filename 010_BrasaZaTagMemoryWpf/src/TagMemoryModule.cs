@@ -3,7 +3,8 @@ using BrasaZa.TagMemory.Interfaces;
 using BrasaZa.TagMemory.Wpf.Properties;
 using BrasaZa.TagMemory.Wpf.Views;
 using BrasaZa.UI.Infrastructure;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using Prism.Modularity;
 
 namespace BrasaZa.TagMemory.Wpf

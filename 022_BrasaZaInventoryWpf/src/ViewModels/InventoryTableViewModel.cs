@@ -1,5 +1,6 @@
 using System.Linq;
 using BrasaZa.Configuration.Interfaces;
+using BrasaZa.Infrastructure;
 using BrasaZa.Inventory.Interfaces;
 using BrasaZa.Inventory.Wpf.Models;
 using BrasaZa.Inventory.Wpf.Models.Interfaces;

@@ -317,7 +317,7 @@ namespace BrasaZa.Inventory.Wpf.ViewModels
 
 			_regionManager.RequestNavigate("UniqueTagPlotRegion", "UniqueTagPlotView");
 
-			var inventoryView = (Settings.SelectedInventoryView == InventoryViewMode.ListView ? "InventoryListView" : "InventoryTableView");
+			var inventoryView = (Settings.SelectedInventoryView == InventoryViewType.ListView ? "InventoryListView" : "InventoryTableView");
 			_regionManager.RequestNavigate("InventoryDataContentRegion", inventoryView);
 		}
 

@@ -34,9 +34,9 @@ namespace BrasaZa.Inventory.Wpf.ViewModels
 		{
 			_settingsManager = settingsManager;
 			// The filters read _settings, which is set only in OnNavigatedTo; an event arriving
-			// before that finds it null.
-			eventAggregator.GetEvent<UniqueTagEvent>().Subscribe(UniqueTagUpdate, ThreadOption.UIThread, false, tagEvent => _settings.EnableUniqueTagPlot);
-			eventAggregator.GetEvent<InventoryActionEvent>().Subscribe(HandleInventoryAction, ThreadOption.UIThread, false, action => _settings.EnableUniqueTagPlot);
+			// before that is passed over.
+			eventAggregator.GetEvent<UniqueTagEvent>().Subscribe(UniqueTagUpdate, ThreadOption.UIThread, false, tagEvent => _settings?.EnableUniqueTagPlot == true);
+			eventAggregator.GetEvent<InventoryActionEvent>().Subscribe(HandleInventoryAction, ThreadOption.UIThread, false, action => _settings?.EnableUniqueTagPlot == true);
 
 			DataPoints = new ObservableCollection<DataPoint>();
 
