@@ -4,7 +4,7 @@ using BrasaZa.DataSources.Utilities;
 using BrasaZa.DataSources.Wpf.Interfaces;
 using BrasaZa.UI.Infrastructure;
 using BrasaZa.UI.Infrastructure.Events;
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism.Events;
 using Prism.Modularity;
 using BrasaZa.Atlas.Interfaces;

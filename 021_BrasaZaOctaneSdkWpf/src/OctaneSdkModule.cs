@@ -2,7 +2,8 @@ using System;
 using Prism.Events;
 using Prism.Modularity;
 using Prism.Unity;
-using Microsoft.Practices.Unity;
+using Unity;
+using Unity.Lifetime;
 using BrasaZa.UI.Infrastructure.Events;
 using BrasaZa.DataSources.Interfaces;
 using BrasaZa.DataSources.Utilities;
@@ -100,6 +101,8 @@ namespace BrasaZa.OctaneSdk.Wpf
             _container.RegisterType<IRddRecorder, RddRecorder>(new ContainerControlledLifetimeManager());
             _container.RegisterType<IFddRecorder, FddRecorder>(new ContainerControlledLifetimeManager());
             _container.RegisterType<IDiagnosticFileManager, DiagnosticFileManager>();
+            // Profile import and export for the configuration manager, through the file dialogs.
+            _container.RegisterType<IImportExportManager, ImportExportManager>();
             _sdkRegistry.RegisterSdkFactory<OctaneSdkDataSourceFactory>();
 
             // Each screen is keyed by its data source interface; inventory, location and direction

@@ -9,7 +9,7 @@ namespace BrasaZa.OctaneSdk
     /// Orders antenna configs by where their port number appears in the supplied order list. Ports
     /// not in the list sort after all listed ports, keeping no defined order among themselves.
     /// </summary>
-    internal class AntennaComparer : IComparer<AntennaConfig>
+    public class AntennaComparer : IComparer<AntennaConfig>
     {
         private readonly List<int> _antennaOrderList;
 

@@ -9,7 +9,7 @@ using BrasaZa.Inventory.Interfaces;
 using BrasaZa.UI.Infrastructure.Events;
 using BrasaZa.UI.Infrastructure.Interfaces;
 using Impinj.Atlas;
-using Microsoft.Practices.Unity;
+using Unity;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Prism.Commands;

@@ -6,7 +6,6 @@ using BrasaZa.Atlas.Wpf.Properties;
 using BrasaZa.Atlas.Wpf.ViewModels.Interfaces;
 using BrasaZa.DataSources;
 using BrasaZa.DataSources.Events;
-using BrasaZa.UI.Infrastructure.ViewModels;
 using Prism.Commands;
 using Prism.Events;
 using Prism.Mvvm;

@@ -21,5 +21,13 @@ namespace BrasaZa.Atlas.Wpf.Views
                 TextBox.SelectAll();
             }));
 		}
+
+		/// <summary>
+		/// The preset chosen in the list is loaded from the reader, with its filters.
+		/// </summary>
+		private void Preset_SelectionChanged(object sender, SelectionChangedEventArgs e)
+		{
+			((ViewModels.AtlasInventoryConfigurationViewModel)DataContext).LoadProfileCommand.Execute();
+		}
 	}
 }

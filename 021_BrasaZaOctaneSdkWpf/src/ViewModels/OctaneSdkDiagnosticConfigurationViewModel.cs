@@ -8,7 +8,6 @@ namespace BrasaZa.OctaneSdk.Wpf.ViewModels
     using BrasaZa.OctaneSdk.Diagnostics.Rdd.Interfaces;
     using BrasaZa.OctaneSdk.Wpf.ViewModels.Interfaces;
     using BrasaZa.UI.Infrastructure.Events;
-    using BrasaZa.UI.Infrastructure.Infrastructure;
     using BrasaZa.UI.Infrastructure.Interfaces;
     using Prism.Commands;
     using Prism.Events;

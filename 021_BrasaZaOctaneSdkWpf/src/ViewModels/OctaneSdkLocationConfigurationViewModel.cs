@@ -26,7 +26,7 @@ using NullableUInt = System.Nullable<System.UInt32>;
 
 namespace BrasaZa.OctaneSdk.Wpf.ViewModels
 {
-    public partial class OctaneSdkLocationConfigurationViewModel : ValidatableBindableBase, IOctaneSdkLocationConfigurationViewModel
+    public partial class OctaneSdkLocationConfigurationViewModel : ValidatableBindableBase, IOctaneSdkLocationConfigurationViewModel, IConfirmNavigationRequest
     {
         private readonly IEventAggregator _eventAggregator;
         private const string ProfileType = @"Location";
@@ -111,17 +111,17 @@ namespace BrasaZa.OctaneSdk.Wpf.ViewModels
 
             _rfModeToString = new Dictionary<NullableUInt, string>
             {
-                { (uint)OctaneSdk.ReaderMode.MaxThroughput, Properties.Resources.RfMode_MaxThroughput },
-                { (uint)OctaneSdk.ReaderMode.Hybrid, Properties.Resources.RfMode_Hybrid },
-                { (uint)OctaneSdk.ReaderMode.DenseReaderM4, Properties.Resources.RfMode_DenseReaderM4 },
-                { (uint)OctaneSdk.ReaderMode.DenseReaderM8, Properties.Resources.RfMode_DenseReaderM8 },
-                { (uint)OctaneSdk.ReaderMode.MaxMiller, Properties.Resources.RfMode_MaxMiller },
-                { (uint)OctaneSdk.ReaderMode.DenseReaderM4Two, Properties.Resources.RfMode_DenseReaderM4Two },
-                { (uint)OctaneSdk.ReaderMode.AutoSetDenseReader, Properties.Resources.RfMode_AutoSetDenseReader },
-                { (uint)OctaneSdk.ReaderMode.AutoSetDenseReaderDeepScan, Properties.Resources.RfMode_AutoSetDenseReaderDeepScan },
-                { (uint)OctaneSdk.ReaderMode.AutoSetStaticFast, Properties.Resources.RfMode_AutoSetStaticFast },
-                { (uint)OctaneSdk.ReaderMode.AutoSetStaticDrm, Properties.Resources.RfMode_AutoSetStaticDRM },
-                { (uint)OctaneSdk.ReaderMode.AutoSetCustom, Properties.Resources.RfMode_AutoSetCustom }
+                { (uint)Impinj.OctaneSdk.ReaderMode.MaxThroughput, Properties.Resources.RfMode_MaxThroughput },
+                { (uint)Impinj.OctaneSdk.ReaderMode.Hybrid, Properties.Resources.RfMode_Hybrid },
+                { (uint)Impinj.OctaneSdk.ReaderMode.DenseReaderM4, Properties.Resources.RfMode_DenseReaderM4 },
+                { (uint)Impinj.OctaneSdk.ReaderMode.DenseReaderM8, Properties.Resources.RfMode_DenseReaderM8 },
+                { (uint)Impinj.OctaneSdk.ReaderMode.MaxMiller, Properties.Resources.RfMode_MaxMiller },
+                { (uint)Impinj.OctaneSdk.ReaderMode.DenseReaderM4Two, Properties.Resources.RfMode_DenseReaderM4Two },
+                { (uint)Impinj.OctaneSdk.ReaderMode.AutoSetDenseReader, Properties.Resources.RfMode_AutoSetDenseReader },
+                { (uint)Impinj.OctaneSdk.ReaderMode.AutoSetDenseReaderDeepScan, Properties.Resources.RfMode_AutoSetDenseReaderDeepScan },
+                { (uint)Impinj.OctaneSdk.ReaderMode.AutoSetStaticFast, Properties.Resources.RfMode_AutoSetStaticFast },
+                { (uint)Impinj.OctaneSdk.ReaderMode.AutoSetStaticDrm, Properties.Resources.RfMode_AutoSetStaticDRM },
+                { (uint)Impinj.OctaneSdk.ReaderMode.AutoSetCustom, Properties.Resources.RfMode_AutoSetCustom }
             };
 
             GpiTriggerLevels = new List<GpiTriggerLevel>

@@ -27,5 +27,14 @@ namespace BrasaZa.OctaneSdk.Wpf.Views
                 TextBox.SelectAll();
             }));
         }
+
+        /// <summary>
+        /// A setting changed in the view (a text, a selection or a check box): the view model
+        /// counts it as a change to save.
+        /// </summary>
+        private void Setting_Changed(object sender, RoutedEventArgs e)
+        {
+            ((ViewModels.OctaneSdkDirectionConfigurationViewModel)DataContext).SettingPropertyChangedCommand.Execute();
+        }
     }
 }

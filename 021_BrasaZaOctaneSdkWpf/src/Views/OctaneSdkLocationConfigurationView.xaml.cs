@@ -29,5 +29,14 @@ namespace BrasaZa.OctaneSdk.Wpf.Views
                 this.TextBox.SelectAll();
             }));
         }
+
+        /// <summary>
+        /// A setting changed in the view (a text, a selection or a check box): the view model
+        /// counts it as a change to save.
+        /// </summary>
+        private void Setting_Changed(object sender, RoutedEventArgs e)
+        {
+            ((ViewModels.OctaneSdkLocationConfigurationViewModel)this.DataContext).SettingPropertyChangedCommand.Execute();
+        }
     }
 }

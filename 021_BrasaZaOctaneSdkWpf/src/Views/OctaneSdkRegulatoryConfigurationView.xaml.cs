@@ -8,7 +8,7 @@ namespace BrasaZa.OctaneSdk.Wpf.Views
     public partial class OctaneSdkRegulatoryConfigurationView : UserControl
     {
         /// <summary>
-        /// Has no logic of its own; the view is an empty grid.
+        /// Has no logic of its own.
         /// </summary>
         public OctaneSdkRegulatoryConfigurationView()
         {

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using BrasaZa.Atlas;
 using BrasaZa.Atlas.Interfaces;
 using BrasaZa.Atlas.Regulatory.Interfaces;
+using BrasaZa.Atlas.Wpf.ViewModels;
 using BrasaZa.DataSources;
 using BrasaZa.DataSources.Events;
 using BrasaZa.DataSources.Interfaces;
@@ -14,9 +15,14 @@ using BrasaZa.Inventory;
 using BrasaZa.Inventory.Events;
 using BrasaZa.Inventory.Interfaces;
 using BrasaZa.Tests.Configuration;
+using BrasaZa.Tests.DataSources;
+using BrasaZa.UI.Infrastructure.Events;
+using BrasaZa.UI.Infrastructure.Interfaces;
 using Impinj.Atlas;
 using Impinj.Atlas.Device;
 using Prism.Events;
+using Prism.Regions;
+using Prism.Unity;
 using Unity;
 using Unity.Lifetime;
 using Xunit;
@@ -129,6 +135,46 @@ namespace BrasaZa.Tests.Atlas
 
             await reader.DeleteInventoryPresetAsync("dock-door");
             Assert.Equal(new[] { "default" }, (await reader.GetReaderInventoryPresetListAsync()).Select(p => p.Id));
+        }
+
+        [Fact]
+        public async Task APresetCopiedOnTheInventoryTabIsSavedAndDeletedOnTheReader()
+        {
+            static async Task Until(Func<bool> condition)
+            {
+                for (var end = DateTime.UtcNow + Timeout; !condition(); await Task.Delay(20)) Assert.True(DateTime.UtcNow < end, "Timed out.");
+            }
+            IAtlasInventoryDataSource reader = await AddReader();
+            var dialogs = new TestDialogs();
+            _container.RegisterInstance<IDialogs>(dialogs);
+            var saved = new TaskCompletionSource<ShowcaseType>(TaskCreationOptions.RunContinuationsAsynchronously);
+            _container.Resolve<IEventAggregator>().GetEvent<ConfigurationViewCollapseEvent>().Subscribe(s => saved.TrySetResult(s), ThreadOption.PublisherThread, true, null);
+            // The tab as the reader's configuration host reaches it, its view model standing for the view.
+            var regions = new RegionManager(_container);
+            regions.Regions.Add(new SingleActiveRegion { Name = "DataSourceConfigurationRegion" });
+            _container.RegisterTypeForNavigation<AtlasInventoryConfigurationViewModel>("AtlasInventoryConfigurationView");
+            regions.RequestNavigate("DataSourceConfigurationRegion", "AtlasInventoryConfigurationView", new NavigationParameters { { "DataSource", reader } });
+            var screen = (AtlasInventoryConfigurationViewModel)regions.Regions["DataSourceConfigurationRegion"].ActiveViews.Single();
+            await Until(() => screen.SelectedPresetDescription != null);
+            // As the view loads the preset its list shows.
+            screen.LoadProfileCommand.Execute();
+            await Until(() => screen.SelectedFilterConfiguration != null && screen.SelectedPreset != null);
+
+            screen.CopyCommand.Execute();
+            Assert.Equal("default_1", screen.NewConfigurationName);
+            screen.FinishedCopyingCommand.Execute(true);
+            await Until(() => !screen.IsEditing);
+            screen.SelectedPreset.AntennaConfigs[0].TransmitPowerCdbm = 2500;
+            screen.SaveCommand.Execute();
+            Assert.Equal(ShowcaseType.Inventory, await saved.Task.WaitAsync(Timeout));
+            Assert.Equal(2500, (await reader.GetReaderInventoryPresetAsync("default_1")).AntennaConfigs[0].TransmitPowerCdbm);
+            var settings = await _container.Resolve<IDataSourceSettingsManager>().LoadSettings(Serial);
+            Assert.Equal(("default_1", "default_1"), (settings.ShowcaseSourceSettings["Inventory"].LastSelectedProfile, reader.PresetId));
+
+            screen.DeleteCommand.Execute();
+            await Until(() => screen.PresetDescriptionList.All(p => p.Id != "default_1"));
+            Assert.Equal(new[] { "default" }, (await reader.GetReaderInventoryPresetListAsync()).Select(p => p.Id));
+            Assert.Empty(dialogs.Shown);
         }
 
         [Fact]
