@@ -1,7 +1,7 @@
 // Stand-in for the reader SDK's antenna geometry helpers, written from the callers in this project. The geometry is the
 // simulated reader's own: a spatial model (xArray, xSpan, M700) has its antennas in rings around its centre, ring 1 being
-// the centre antennas and each further ring eight antennas, one in each of the sectors 2..9 going round; any other
-// model has its ports 1..n and neither sectors nor rings.
+// the centre antennas (the centre sector, 1) and each further ring eight antennas, one in each of the sectors 2..9 going
+// round; any other model has its ports 1..n and neither sectors nor rings.
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
@@ -52,7 +52,7 @@ namespace Impinj.OctaneSdk
 
         public static IEnumerable<ushort> GetAvailableSectors(ReaderModel model)
         {
-            return IsSpatial(model) ? Enumerable.Range(FirstSector, SectorsPerRing).Select(s => (ushort)s).ToList() : new List<ushort>();
+            return IsSpatial(model) ? Enumerable.Range(1, SectorsPerRing + 1).Select(s => (ushort)s).ToList() : new List<ushort>();
         }
 
         public static IEnumerable<ushort> GetAntennaIdsBySector(ushort sector, ReaderModel model)
@@ -66,7 +66,7 @@ namespace Impinj.OctaneSdk
             return Antennas(model).Where(a => wanted.Contains(a.Ring)).Select(a => a.Id).ToList();
         }
 
-        /// <summary>Each antenna of a spatial model with its ring and sector (0 for the centre ones).</summary>
+        /// <summary>Each antenna of a spatial model with its ring and sector (both 1 for the centre ones).</summary>
         private static IEnumerable<(ushort Id, ushort Ring, ushort Sector)> Antennas(ReaderModel model)
         {
             if (!IsSpatial(model)) yield break;
@@ -76,7 +76,7 @@ namespace Impinj.OctaneSdk
             {
                 if (id <= centre)
                 {
-                    yield return ((ushort)id, 1, 0);
+                    yield return ((ushort)id, 1, 1);
                     continue;
                 }
                 int k = id - centre - 1;

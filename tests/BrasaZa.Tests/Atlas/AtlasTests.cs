@@ -41,6 +41,12 @@ namespace BrasaZa.Tests.Atlas
         private readonly IUnityContainer _container;
         private readonly IDataSourceLifeTimeManager _lifeTime;
         private readonly string _hostname;
+        private readonly TestDialogs _dialogs = new TestDialogs();
+        private readonly RegionManager _regions;
+
+        private class Elsewhere
+        {
+        }
 
         public AtlasTests()
         {
@@ -58,6 +64,28 @@ namespace BrasaZa.Tests.Atlas
             _container.Resolve<IInventoryDataSourceManager>();
             _container.Resolve<ISdkRegistry>().RegisterSdkFactory<AtlasDataSourceFactory>();
             _lifeTime = _container.Resolve<IDataSourceLifeTimeManager>();
+            // The reader's configuration tabs as its configuration host reaches them, their view models standing for
+            // the views under the view names; the dialogs as the UI module registers them.
+            _container.RegisterInstance<IDialogs>(_dialogs);
+            _regions = new RegionManager(_container);
+            _regions.Regions.Add(new SingleActiveRegion { Name = "DataSourceConfigurationRegion" });
+            _container.RegisterTypeForNavigation<AtlasInventoryConfigurationViewModel>("AtlasInventoryConfigurationView");
+            _container.RegisterTypeForNavigation<AtlasRegulatoryConfigurationViewModel>("AtlasRegulatoryConfigurationView");
+            _container.RegisterTypeForNavigation<Elsewhere>();
+        }
+
+        private T Open<T>(IDataSource reader, string view)
+        {
+            _regions.RequestNavigate("DataSourceConfigurationRegion", view, new NavigationParameters { { "DataSource", reader } });
+            return (T)_regions.Regions["DataSourceConfigurationRegion"].ActiveViews.Single();
+        }
+
+        private static async Task Until(Func<bool> condition)
+        {
+            for (var end = DateTime.UtcNow + Timeout; !condition(); await Task.Delay(20))
+            {
+                Assert.True(DateTime.UtcNow < end, "Timed out.");
+            }
         }
 
         public void Dispose()
@@ -140,21 +168,10 @@ namespace BrasaZa.Tests.Atlas
         [Fact]
         public async Task APresetCopiedOnTheInventoryTabIsSavedAndDeletedOnTheReader()
         {
-            static async Task Until(Func<bool> condition)
-            {
-                for (var end = DateTime.UtcNow + Timeout; !condition(); await Task.Delay(20)) Assert.True(DateTime.UtcNow < end, "Timed out.");
-            }
             IAtlasInventoryDataSource reader = await AddReader();
-            var dialogs = new TestDialogs();
-            _container.RegisterInstance<IDialogs>(dialogs);
             var saved = new TaskCompletionSource<ShowcaseType>(TaskCreationOptions.RunContinuationsAsynchronously);
             _container.Resolve<IEventAggregator>().GetEvent<ConfigurationViewCollapseEvent>().Subscribe(s => saved.TrySetResult(s), ThreadOption.PublisherThread, true, null);
-            // The tab as the reader's configuration host reaches it, its view model standing for the view.
-            var regions = new RegionManager(_container);
-            regions.Regions.Add(new SingleActiveRegion { Name = "DataSourceConfigurationRegion" });
-            _container.RegisterTypeForNavigation<AtlasInventoryConfigurationViewModel>("AtlasInventoryConfigurationView");
-            regions.RequestNavigate("DataSourceConfigurationRegion", "AtlasInventoryConfigurationView", new NavigationParameters { { "DataSource", reader } });
-            var screen = (AtlasInventoryConfigurationViewModel)regions.Regions["DataSourceConfigurationRegion"].ActiveViews.Single();
+            var screen = Open<AtlasInventoryConfigurationViewModel>(reader, "AtlasInventoryConfigurationView");
             await Until(() => screen.SelectedPresetDescription != null);
             // As the view loads the preset its list shows.
             screen.LoadProfileCommand.Execute();
@@ -174,7 +191,26 @@ namespace BrasaZa.Tests.Atlas
             screen.DeleteCommand.Execute();
             await Until(() => screen.PresetDescriptionList.All(p => p.Id != "default_1"));
             Assert.Equal(new[] { "default" }, (await reader.GetReaderInventoryPresetListAsync()).Select(p => p.Id));
-            Assert.Empty(dialogs.Shown);
+            Assert.Empty(_dialogs.Shown);
+        }
+
+        [Fact]
+        public async Task TheRegulatoryTabRunsTheTestWithinTheReadersLimitsUntilItIsLeft()
+        {
+            var reader = await AddReader();
+            var screen = Open<AtlasRegulatoryConfigurationViewModel>(reader, "AtlasRegulatoryConfigurationView");
+            await Until(() => screen.RegulatoryRequest.AntennaPort != 0);
+            await Task.Delay(100);
+            // The first port and channel, the highest power and the lowest FPGA mode.
+            var request = screen.RegulatoryRequest;
+            Assert.Equal((1, 902750, 3000, 0, RegulatoryTestType.CarrierWave), (request.AntennaPort, request.ChannelFrequencyKHz, request.TransmitPowerCdbm, request.FpgaMode, request.TestType));
+
+            var status = new System.Net.Http.HttpClient();
+            screen.StartRegulatoryTestCommand.Execute();
+            await Until(() => ((IAtlasRegulatoryDataSource)reader).IsRunning);
+            Assert.Contains("running", await status.GetStringAsync(_device.BaseUrl + "/status"));
+            _regions.RequestNavigate("DataSourceConfigurationRegion", nameof(Elsewhere));
+            await Until(() => status.GetStringAsync(_device.BaseUrl + "/status").Result.Contains("idle"));
         }
 
         [Fact]

@@ -10,6 +10,7 @@ using BrasaZa.DataSources.Interfaces;
 using BrasaZa.Infrastructure;
 using BrasaZa.Inventory.Interfaces;
 using BrasaZa.Location.Interfaces;
+using BrasaZa.OctaneSdk.Interfaces;
 using BrasaZa.OctaneSdk.Wpf;
 using BrasaZa.OctaneSdk.Wpf.ViewModels;
 using BrasaZa.Tests.Configuration;
@@ -59,6 +60,7 @@ namespace BrasaZa.Tests.OctaneSdk
             // Under the view names the configuration view registry gives the tabs.
             _container.RegisterTypeForNavigation<OctaneSdkInventoryConfigurationViewModel>("OctaneSdkInventoryConfigurationView");
             _container.RegisterTypeForNavigation<OctaneSdkLocationConfigurationViewModel>("OctaneSdkLocationConfigurationView");
+            _container.RegisterTypeForNavigation<OctaneSdkDirectionConfigurationViewModel>("OctaneSdkDirectionConfigurationView");
             _container.RegisterTypeForNavigation<OctaneSdkRegulatoryConfigurationViewModel>("OctaneSdkRegulatoryConfigurationView");
             _container.RegisterTypeForNavigation<Elsewhere>();
             var events = _container.Resolve<IEventAggregator>();
@@ -86,6 +88,7 @@ namespace BrasaZa.Tests.OctaneSdk
             var screen = (T)_regions.Regions[Region].ActiveViews.Single();
             if (screen is OctaneSdkInventoryConfigurationViewModel inventory) await Until(() => inventory.NewConfigurationName != null);
             if (screen is OctaneSdkLocationConfigurationViewModel location) await Until(() => location.NewConfigurationName != null);
+            if (screen is OctaneSdkDirectionConfigurationViewModel direction) await Until(() => direction.NewConfigurationName != null);
             await Task.Delay(100);
             return screen;
         }
@@ -195,6 +198,57 @@ namespace BrasaZa.Tests.OctaneSdk
             Assert.Equal("Overwrite Default", _dialogs.Shown.Single());
             Assert.Equal(("Default", true), (reader.Configuration.Name, reader.Configuration.IsModifiable));
             Assert.Same(screen.SelectedConfiguration, reader.Configuration);
+        }
+
+        [Fact]
+        public async Task AntennasPickedBySectorAndRingReplaceTheInventoryAntennaList()
+        {
+            var screen = await Open<OctaneSdkInventoryConfigurationViewModel>(await Add("{\"model\":\"XSpan\"}"), "OctaneSdkInventoryConfigurationView");
+            // As the view shows the request: the picker's view model gets it, and closing the picker runs the callback.
+            OctaneSdkAntennaPickerViewModel picker = null;
+            screen.SelectAntennasRequest.Raised += (sender, e) =>
+            {
+                picker = _container.Resolve<OctaneSdkAntennaPickerViewModel>();
+                (picker.Notification, picker.FinishInteraction) = (e.Context, e.Callback);
+            };
+            screen.SelectAntennasCommand.Execute();
+            picker.AllEnableCommand.Execute();
+            picker.SectorEnableCommand.Execute(3);
+            picker.RingEnableCommand.Execute(1);
+            picker.OkCommand.Execute();
+
+            // The xSpan's centre ring (ports 1 to 5) and its sector 3 (port 7).
+            Assert.Equal("1, 2, 3, 4, 5, 7", screen.AntennaListString);
+            screen.SelectAntennasCommand.Execute();
+            picker.SectorEnableCommand.Execute(1);
+            picker.CancelCommand.Execute();
+            Assert.Equal("1, 2, 3, 4, 5, 7", screen.AntennaListString);
+        }
+
+        [Fact]
+        public async Task DirectionSectorsKeepTheirNeighboursOffNeedTwoOnAndAreSavedToTheReader()
+        {
+            var reader = (IOctaneDirectionDataSource)await Add("{\"model\":\"XSpan\"}");
+            var screen = await Open<OctaneSdkDirectionConfigurationViewModel>(reader, "OctaneSdkDirectionConfigurationView");
+            // As a sector's toggle button does: it flips the sector, then the view model turns its neighbours off.
+            void Click(int sector)
+            {
+                var button = screen.SectorList.Single(s => s.Sector == sector);
+                button.Enabled = !button.Enabled;
+                screen.EnableSectorCommand.Execute(button);
+            }
+            Click(2);
+            Click(4);
+            Click(6);
+            Assert.Equal(new[] { 8 }, screen.SectorList.Where(s => s.Enabled).Select(s => s.Sector));
+            Assert.Equal(new[] { "At least two sectors must be enabled." }, Errors(screen, nameof(screen.SectorList)));
+            Assert.False(screen.SaveCommand.CanExecute());
+
+            Click(2);
+            screen.SaveCommand.Execute();
+            await Until(() => _collapsed.Contains(ShowcaseType.Direction));
+            Assert.Equal(new ushort[] { 2, 8 }, reader.Configuration.Content.SpatialConfig.Direction.EnabledSectorIDs);
+            Assert.Equal(("2", "8", "", ""), (reader.SectorNames.Left, reader.SectorNames.Top, reader.SectorNames.Right, reader.SectorNames.Bottom));
         }
 
         [Fact]
