@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using BrasaZa.Atlas;
 using BrasaZa.Atlas.Interfaces;
 using BrasaZa.Atlas.Regulatory.Interfaces;
+using BrasaZa.Atlas.Wpf.ViewModels;
 using BrasaZa.DataSources;
 using BrasaZa.DataSources.Events;
 using BrasaZa.DataSources.Interfaces;
@@ -14,9 +15,14 @@ using BrasaZa.Inventory;
 using BrasaZa.Inventory.Events;
 using BrasaZa.Inventory.Interfaces;
 using BrasaZa.Tests.Configuration;
+using BrasaZa.Tests.DataSources;
+using BrasaZa.UI.Infrastructure.Events;
+using BrasaZa.UI.Infrastructure.Interfaces;
 using Impinj.Atlas;
 using Impinj.Atlas.Device;
 using Prism.Events;
+using Prism.Regions;
+using Prism.Unity;
 using Unity;
 using Unity.Lifetime;
 using Xunit;
@@ -35,6 +41,12 @@ namespace BrasaZa.Tests.Atlas
         private readonly IUnityContainer _container;
         private readonly IDataSourceLifeTimeManager _lifeTime;
         private readonly string _hostname;
+        private readonly TestDialogs _dialogs = new TestDialogs();
+        private readonly RegionManager _regions;
+
+        private class Elsewhere
+        {
+        }
 
         public AtlasTests()
         {
@@ -52,6 +64,28 @@ namespace BrasaZa.Tests.Atlas
             _container.Resolve<IInventoryDataSourceManager>();
             _container.Resolve<ISdkRegistry>().RegisterSdkFactory<AtlasDataSourceFactory>();
             _lifeTime = _container.Resolve<IDataSourceLifeTimeManager>();
+            // The reader's configuration tabs as its configuration host reaches them, their view models standing for
+            // the views under the view names; the dialogs as the UI module registers them.
+            _container.RegisterInstance<IDialogs>(_dialogs);
+            _regions = new RegionManager(_container);
+            _regions.Regions.Add(new SingleActiveRegion { Name = "DataSourceConfigurationRegion" });
+            _container.RegisterTypeForNavigation<AtlasInventoryConfigurationViewModel>("AtlasInventoryConfigurationView");
+            _container.RegisterTypeForNavigation<AtlasRegulatoryConfigurationViewModel>("AtlasRegulatoryConfigurationView");
+            _container.RegisterTypeForNavigation<Elsewhere>();
+        }
+
+        private T Open<T>(IDataSource reader, string view)
+        {
+            _regions.RequestNavigate("DataSourceConfigurationRegion", view, new NavigationParameters { { "DataSource", reader } });
+            return (T)_regions.Regions["DataSourceConfigurationRegion"].ActiveViews.Single();
+        }
+
+        private static async Task Until(Func<bool> condition)
+        {
+            for (var end = DateTime.UtcNow + Timeout; !condition(); await Task.Delay(20))
+            {
+                Assert.True(DateTime.UtcNow < end, "Timed out.");
+            }
         }
 
         public void Dispose()
@@ -129,6 +163,54 @@ namespace BrasaZa.Tests.Atlas
 
             await reader.DeleteInventoryPresetAsync("dock-door");
             Assert.Equal(new[] { "default" }, (await reader.GetReaderInventoryPresetListAsync()).Select(p => p.Id));
+        }
+
+        [Fact]
+        public async Task APresetCopiedOnTheInventoryTabIsSavedAndDeletedOnTheReader()
+        {
+            IAtlasInventoryDataSource reader = await AddReader();
+            var saved = new TaskCompletionSource<ShowcaseType>(TaskCreationOptions.RunContinuationsAsynchronously);
+            _container.Resolve<IEventAggregator>().GetEvent<ConfigurationViewCollapseEvent>().Subscribe(s => saved.TrySetResult(s), ThreadOption.PublisherThread, true, null);
+            var screen = Open<AtlasInventoryConfigurationViewModel>(reader, "AtlasInventoryConfigurationView");
+            await Until(() => screen.SelectedPresetDescription != null);
+            // As the view loads the preset its list shows.
+            screen.LoadProfileCommand.Execute();
+            await Until(() => screen.SelectedFilterConfiguration != null && screen.SelectedPreset != null);
+
+            screen.CopyCommand.Execute();
+            Assert.Equal("default_1", screen.NewConfigurationName);
+            screen.FinishedCopyingCommand.Execute(true);
+            await Until(() => !screen.IsEditing);
+            screen.SelectedPreset.AntennaConfigs[0].TransmitPowerCdbm = 2500;
+            screen.SaveCommand.Execute();
+            Assert.Equal(ShowcaseType.Inventory, await saved.Task.WaitAsync(Timeout));
+            Assert.Equal(2500, (await reader.GetReaderInventoryPresetAsync("default_1")).AntennaConfigs[0].TransmitPowerCdbm);
+            var settings = await _container.Resolve<IDataSourceSettingsManager>().LoadSettings(Serial);
+            Assert.Equal(("default_1", "default_1"), (settings.ShowcaseSourceSettings["Inventory"].LastSelectedProfile, reader.PresetId));
+
+            screen.DeleteCommand.Execute();
+            await Until(() => screen.PresetDescriptionList.All(p => p.Id != "default_1"));
+            Assert.Equal(new[] { "default" }, (await reader.GetReaderInventoryPresetListAsync()).Select(p => p.Id));
+            Assert.Empty(_dialogs.Shown);
+        }
+
+        [Fact]
+        public async Task TheRegulatoryTabRunsTheTestWithinTheReadersLimitsUntilItIsLeft()
+        {
+            var reader = await AddReader();
+            var screen = Open<AtlasRegulatoryConfigurationViewModel>(reader, "AtlasRegulatoryConfigurationView");
+            await Until(() => screen.RegulatoryRequest.AntennaPort != 0);
+            await Task.Delay(100);
+            // The first port and channel, the highest power and the lowest FPGA mode.
+            var request = screen.RegulatoryRequest;
+            Assert.Equal((1, 902750, 3000, 0, RegulatoryTestType.CarrierWave), (request.AntennaPort, request.ChannelFrequencyKHz, request.TransmitPowerCdbm, request.FpgaMode, request.TestType));
+
+            var status = new System.Net.Http.HttpClient();
+            screen.StartRegulatoryTestCommand.Execute();
+            await Until(() => ((IAtlasRegulatoryDataSource)reader).IsRunning);
+            Assert.Contains("running", await status.GetStringAsync(_device.BaseUrl + "/status"));
+            _regions.RequestNavigate("DataSourceConfigurationRegion", nameof(Elsewhere));
+            await Until(() => status.GetStringAsync(_device.BaseUrl + "/status").Result.Contains("idle"));
         }
 
         [Fact]
