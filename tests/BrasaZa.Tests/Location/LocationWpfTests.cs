@@ -17,6 +17,7 @@ using Prism.Regions;
 using Prism.Unity;
 using Unity;
 using Unity.Lifetime;
+using BrasaZa.Tests.DataSources;
 using Xunit;
 using static BrasaZa.Tests.OctaneSdk.SimulatedReaders;
 
@@ -29,28 +30,6 @@ namespace BrasaZa.Tests.Location
         }
 
         /// <summary>The user picks the given floor-plan file.</summary>
-        private class PickFile : IDialogs
-        {
-            private readonly string _path;
-
-            public PickFile(string path) => _path = path;
-
-            public string OpenAndGetFilePath(string filter) => _path;
-
-            public IEnumerable<string> OpenAndGetFilePaths(string filter) => null;
-
-            public string OpenDialogAndGetSavePath(string defaultFileName, string filter) => "";
-
-            public string SelectFolder(string initialPath) => null;
-
-            public void ShowOkError(string message)
-            {
-            }
-
-            public Task<MessageDialogResult> ShowMetroDialogAffirmativeAndNegativeAsync(object context, string title, string message,
-                string affirmativeText, string negativeText) => Task.FromResult(MessageDialogResult.Negative);
-        }
-
         private readonly TestSettingsPaths _paths = new TestSettingsPaths();
 
         public void Dispose() => _paths.Dispose();
@@ -64,7 +43,7 @@ namespace BrasaZa.Tests.Location
             var container = CreateContainer(_paths);
             var regions = new RegionManager(container);
             container.RegisterInstance<IRegionManager>(regions);
-            container.RegisterInstance<IDialogs>(new PickFile("/plans/hall.png"));
+            container.RegisterInstance<IDialogs>(new TestDialogs { FilePath = "/plans/hall.png" });
             regions.Regions.Add(new SingleActiveRegion { Name = "ContentRegion" });
             regions.Regions.Add(new SingleActiveRegion { Name = "ShowcaseGuestRegion" });
             container.RegisterTypeForNavigation<LocationConfigurationViewModel>("LocationConfigurationView");

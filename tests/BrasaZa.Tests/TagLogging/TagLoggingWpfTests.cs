@@ -12,6 +12,7 @@ using BrasaZa.UI.Infrastructure.Interfaces;
 using MahApps.Metro.Controls.Dialogs;
 using Prism.Events;
 using Unity;
+using BrasaZa.Tests.DataSources;
 using Xunit;
 
 namespace BrasaZa.Tests.TagLogging
@@ -22,26 +23,10 @@ namespace BrasaZa.Tests.TagLogging
         private readonly IUnityContainer _container;
 
         /// <summary>A folder dialog where the user picks the given folder.</summary>
-        private class FolderDialog : IDialogs
-        {
-            public string Folder { get; set; }
-            public string SelectFolder(string initialPath) => Folder;
-            public string OpenAndGetFilePath(string filter) => null;
-            public IEnumerable<string> OpenAndGetFilePaths(string filter) => null;
-            public string OpenDialogAndGetSavePath(string defaultFileName, string filter) => string.Empty;
-
-            public void ShowOkError(string message)
-            {
-            }
-
-            public Task<MessageDialogResult> ShowMetroDialogAffirmativeAndNegativeAsync(object context, string title, string message,
-                string affirmativeText, string negativeText) => Task.FromResult(MessageDialogResult.Negative);
-        }
-
         public TagLoggingWpfTests()
         {
             _container = _paths.CreateContainer();
-            _container.RegisterInstance<IDialogs>(new FolderDialog { Folder = Path.Combine(_paths.Root, "Logs") });
+            _container.RegisterInstance<IDialogs>(new TestDialogs { FilePath = Path.Combine(_paths.Root, "Logs") });
         }
 
         public void Dispose() => _paths.Dispose();
