@@ -2,7 +2,8 @@ using BrasaZa.Services.Interfaces;
 using BrasaZa.UI.Infrastructure;
 using BrasaZa.UI.Infrastructure.Interfaces;
 using BrasaZa.UI.Wpf.Views;
-using Microsoft.Practices.Unity;
+using MahApps.Metro.Controls.Dialogs;
+using Unity;
 using Prism.Modularity;
 using Prism.Regions;
 using Prism.Unity;
@@ -23,6 +24,7 @@ namespace BrasaZa.UI.Wpf
             // Registers MainView under its type name, which is the key RequestNavigate uses below.
             _container.RegisterTypeForNavigation<MainView>();
             _container.RegisterType<IDialogs, Dialogs>();
+            _container.RegisterInstance(DialogCoordinator.Instance);
             _container.RegisterType<global::BrasaZa.Toi.Wpf.Interfaces.IToiUIManager, global::BrasaZa.Toi.Wpf.ToiUIManager>();
             _settingsViewManager.RegisterSettings<AboutView>("About");
             // Navigation comes last, after the view and the services it may resolve are

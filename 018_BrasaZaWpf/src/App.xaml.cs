@@ -1,5 +1,5 @@
 using Arction.Wpf.SemibindableCharting;
-using Microsoft.Practices.Unity;
+using Unity;
 using Prism.Events;
 using System.Windows;
 using System.Windows.Threading;

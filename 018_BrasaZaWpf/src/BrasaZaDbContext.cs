@@ -29,25 +29,26 @@ namespace BrasaZa.Wpf
 
 		/// <summary>
 		/// SemVersion has no column type of its own; each version is stored as its string form and
-		/// parsed back.
+		/// parsed back (strictly, with the parser's default length limit written out, since an
+		/// expression tree takes no optional arguments).
 		/// </summary>
 		protected override void OnModelCreating(ModelBuilder modelBuilder)
 		{
 			modelBuilder.Entity<StoredSettings>().Property(s => s.DataSourceSettingsDefaultVersion).HasConversion(
 				v => v.ToString(),
-				v => Semver.SemVersion.Parse(v, true));
+				v => Semver.SemVersion.Parse(v, Semver.SemVersionStyles.Strict, 1024));
 
 			modelBuilder.Entity<StoredSettings>().Property(s => s.SettingsDefaultVersion).HasConversion(
 				v => v.ToString(),
-				v => Semver.SemVersion.Parse(v, true));
+				v => Semver.SemVersion.Parse(v, Semver.SemVersionStyles.Strict, 1024));
 
 			modelBuilder.Entity<StoredSettings>().Property(s => s.ToiExportVersion).HasConversion(
 				v => v.ToString(),
-				v => Semver.SemVersion.Parse(v, true));
+				v => Semver.SemVersion.Parse(v, Semver.SemVersionStyles.Strict, 1024));
 
 			modelBuilder.Entity<StoredSettings>().Property(s => s.ToiStorageVersion).HasConversion(
 				v => v.ToString(),
-				v => Semver.SemVersion.Parse(v, true));
+				v => Semver.SemVersion.Parse(v, Semver.SemVersionStyles.Strict, 1024));
 
 			// Seed row read by BrasaZaSettings through First(); without it startup finds no
 			// settings.

@@ -31,7 +31,7 @@ namespace BrasaZa.UI.Wpf.ViewModels
             try
             {
                 // The started process is only disposed here, not waited on or closed.
-                using (System.Diagnostics.Process.Start(@"Docs\BrasaZaUserGuide.pdf"))
+                using (System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(@"Docs\BrasaZaUserGuide.pdf") { UseShellExecute = true }))
                 {
                 }
             }

@@ -43,8 +43,7 @@ namespace BrasaZa.Wpf.Migrations
         }
 
         /// <summary>
-        /// This model has no EngineeringModeEnabled, even though Up adds it; the next step's model
-        /// is the first to include it, so this one is left as written.
+        /// The model after this step, with the EngineeringModeEnabled column Up adds and updates.
         /// </summary>
         protected override void BuildTargetModel(ModelBuilder modelBuilder)
         {
@@ -63,6 +62,8 @@ namespace BrasaZa.Wpf.Migrations
                     b.Property<string>("DataSourceSettingsFilename");
 
                     b.Property<TimeSpan>("DiagnosticTempFileRecordLength");
+
+                    b.Property<bool>("EngineeringModeEnabled");
 
                     b.Property<string>("ProfileExtension");
 
