@@ -13,6 +13,7 @@ namespace Impinj.OctaneSdk
         private LLRPClient reader;
         private volatile SimulatedReader _device;
         private uint _modelNumber;
+        private readonly string _address;
 
         public event ImpinjReaderEventHandler<TagReport> TagsReported;
         public event ImpinjReaderEventHandler<LocationReport> LocationReported;
@@ -22,6 +23,19 @@ namespace Impinj.OctaneSdk
         public event ImpinjReaderEventHandler<ReaderStoppedEvent> ReaderStopped;
         public event ImpinjReaderEventHandler<TagOpReport> TagOpComplete;
         public event ImpinjReaderEventHandler<GpiEvent> GpiChanged;
+
+        public ImpinjReader()
+        {
+        }
+
+        /// <summary>A reader to connect to with Connect().</summary>
+        public ImpinjReader(string address, string name)
+        {
+            _address = address;
+        }
+
+        /// <summary>Milliseconds to wait for the connection (the simulated reader answers at once).</summary>
+        public int ConnectTimeout { get; set; }
 
         public bool IsConnected => _device != null;
 
@@ -40,6 +54,10 @@ namespace Impinj.OctaneSdk
             _device = device;
         }
 
+        public void Connect() => Connect(_address);
+
+        public void Connect(string address) => Connect(address, false);
+
         public void Disconnect()
         {
             SimulatedReader device = _device;
@@ -55,6 +73,8 @@ namespace Impinj.OctaneSdk
 
         /// <summary>Replaces the reader's settings (a copy is kept) and its op sequences.</summary>
         public void ApplySettings(Settings settings) => Device.ApplySettings(settings);
+
+        public void ApplyDefaultSettings() => ApplySettings(QueryDefaultSettings());
 
         public void Start() => Device.Start();
 

@@ -18,7 +18,7 @@ using TestStack.White.WindowsAPI;
 namespace BrasaZa.FunctionalTests.Steps
 {
     [Binding]
-    public sealed class ReaderConfigurationSteps : Steps
+    public sealed class ReaderConfigurationSteps : TechTalk.SpecFlow.Steps
     {
         [Given(@"I select profile ""([^""]+)""")]
         [When(@"I select profile ""([^""]+)""")]

@@ -9,7 +9,7 @@ using NUnit.Framework;
 using TechTalk.SpecFlow;
 using TestStack.White.UIItems;
 using TestStack.White.Utility;
-using TestStack.White.WindowsAPI.KeyboardInput;
+using static TestStack.White.WindowsAPI.KeyboardInput;
 
 namespace BrasaZa.FunctionalTests.Steps
 {

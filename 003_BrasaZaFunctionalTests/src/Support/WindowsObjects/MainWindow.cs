@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Windows.Automation;
-using BrasaZa.FunctionalTests.Matrix;
 using TestStack.White.UIItems;
 using TestStack.White.UIItems.Finders;
 using TestStack.White.UIItems.ListBoxItems;
