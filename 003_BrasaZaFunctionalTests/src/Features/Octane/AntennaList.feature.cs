@@ -16,7 +16,7 @@ namespace BrasaZa.FunctionalTests.Features.Octane
         public virtual void FeatureSetup()
         {
             testRunner = TechTalk.SpecFlow.TestRunnerManager.GetTestRunner();
-            TechTalk.SpecFlow.FeatureInfo featureInfo = new TechTalk.SpecFlow.FeatureInfo(new System.Globalization.CultureInfo("en-US"), "Antenna List", "    In order to select specific antennas and their order of read\r\n    As an BrasaZa" +
+            TechTalk.SpecFlow.FeatureInfo featureInfo = new TechTalk.SpecFlow.FeatureInfo(new System.Globalization.CultureInfo("en-US"), "Features/Octane", "Antenna List", "    In order to select specific antennas and their order of read\r\n    As an BrasaZa" +
                     " user\r\n    I want to be able to specify antennas and their order of read", TechTalk.SpecFlow.ProgrammingLanguage.CSharp, ((string[])(null)));
             testRunner.OnFeatureStart(featureInfo);
         }
@@ -68,7 +68,7 @@ namespace BrasaZa.FunctionalTests.Features.Octane
                     "R420",
                     "tagemulator",
                     "ignore"};
-            TechTalk.SpecFlow.ScenarioInfo scenarioInfo = new TechTalk.SpecFlow.ScenarioInfo("The antenna list is populated for the config", null, tagsOfScenario);
+            TechTalk.SpecFlow.ScenarioInfo scenarioInfo = new TechTalk.SpecFlow.ScenarioInfo("The antenna list is populated for the config", null, tagsOfScenario, new System.Collections.Specialized.OrderedDictionary());
 #line 8
 this.ScenarioInitialize(scenarioInfo);
 #line hidden
@@ -111,7 +111,7 @@ this.ScenarioInitialize(scenarioInfo);
                     "R700",
                     "USA",
                     "ignore"};
-            TechTalk.SpecFlow.ScenarioInfo scenarioInfo = new TechTalk.SpecFlow.ScenarioInfo("The antenna list can be specified", null, tagsOfScenario);
+            TechTalk.SpecFlow.ScenarioInfo scenarioInfo = new TechTalk.SpecFlow.ScenarioInfo("The antenna list can be specified", null, tagsOfScenario, new System.Collections.Specialized.OrderedDictionary());
 #line 19
 this.ScenarioInitialize(scenarioInfo);
 #line hidden
@@ -152,7 +152,7 @@ this.ScenarioInitialize(scenarioInfo);
             string[] tagsOfScenario = new string[] {
                     "octane",
                     "R420"};
-            TechTalk.SpecFlow.ScenarioInfo scenarioInfo = new TechTalk.SpecFlow.ScenarioInfo("A sub list of antennas can be specified", null, tagsOfScenario);
+            TechTalk.SpecFlow.ScenarioInfo scenarioInfo = new TechTalk.SpecFlow.ScenarioInfo("A sub list of antennas can be specified", null, tagsOfScenario, new System.Collections.Specialized.OrderedDictionary());
 #line 31
 this.ScenarioInitialize(scenarioInfo);
 #line hidden
@@ -197,7 +197,7 @@ this.ScenarioInitialize(scenarioInfo);
                     "R700",
                     "USA",
                     "ignore"};
-            TechTalk.SpecFlow.ScenarioInfo scenarioInfo = new TechTalk.SpecFlow.ScenarioInfo("The antenna list can be cleared", null, tagsOfScenario);
+            TechTalk.SpecFlow.ScenarioInfo scenarioInfo = new TechTalk.SpecFlow.ScenarioInfo("The antenna list can be cleared", null, tagsOfScenario, new System.Collections.Specialized.OrderedDictionary());
 #line 43
 this.ScenarioInitialize(scenarioInfo);
 #line hidden
@@ -244,7 +244,7 @@ this.ScenarioInitialize(scenarioInfo);
             string[] tagsOfScenario = new string[] {
                     "octane",
                     "R420"};
-            TechTalk.SpecFlow.ScenarioInfo scenarioInfo = new TechTalk.SpecFlow.ScenarioInfo("All the antennas can be selected", null, tagsOfScenario);
+            TechTalk.SpecFlow.ScenarioInfo scenarioInfo = new TechTalk.SpecFlow.ScenarioInfo("All the antennas can be selected", null, tagsOfScenario, new System.Collections.Specialized.OrderedDictionary());
 #line 57
 this.ScenarioInitialize(scenarioInfo);
 #line hidden
@@ -302,7 +302,7 @@ this.ScenarioInitialize(scenarioInfo);
                 tagsOfScenario = System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Concat(tagsOfScenario, exampleTags));
             }
             TechTalk.SpecFlow.ScenarioInfo scenarioInfo = new TechTalk.SpecFlow.ScenarioInfo("Only a set of positive integers within the range of the available antennas can" +
-                    " be defined.", null, tagsOfScenario);
+                    " be defined.", null, tagsOfScenario, new System.Collections.Specialized.OrderedDictionary());
 #line 71
 this.ScenarioInitialize(scenarioInfo);
 #line hidden
@@ -346,7 +346,7 @@ this.ScenarioInitialize(scenarioInfo);
             string[] tagsOfScenario = new string[] {
                     "octane",
                     "R120"};
-            TechTalk.SpecFlow.ScenarioInfo scenarioInfo = new TechTalk.SpecFlow.ScenarioInfo("The Optimize and Select buttons are missing for R120", null, tagsOfScenario);
+            TechTalk.SpecFlow.ScenarioInfo scenarioInfo = new TechTalk.SpecFlow.ScenarioInfo("The Optimize and Select buttons are missing for R120", null, tagsOfScenario, new System.Collections.Specialized.OrderedDictionary());
 #line 86
 this.ScenarioInitialize(scenarioInfo);
 #line hidden
@@ -388,7 +388,7 @@ this.ScenarioInitialize(scenarioInfo);
             string[] tagsOfScenario = new string[] {
                     "octane",
                     "R220"};
-            TechTalk.SpecFlow.ScenarioInfo scenarioInfo = new TechTalk.SpecFlow.ScenarioInfo("The Optimize and Select buttons are missing for R220", null, tagsOfScenario);
+            TechTalk.SpecFlow.ScenarioInfo scenarioInfo = new TechTalk.SpecFlow.ScenarioInfo("The Optimize and Select buttons are missing for R220", null, tagsOfScenario, new System.Collections.Specialized.OrderedDictionary());
 #line 98
 this.ScenarioInitialize(scenarioInfo);
 #line hidden
@@ -429,7 +429,7 @@ this.ScenarioInitialize(scenarioInfo);
             string[] tagsOfScenario = new string[] {
                     "octane",
                     "R420"};
-            TechTalk.SpecFlow.ScenarioInfo scenarioInfo = new TechTalk.SpecFlow.ScenarioInfo("The Optimize and Select buttons are missing for R420", null, tagsOfScenario);
+            TechTalk.SpecFlow.ScenarioInfo scenarioInfo = new TechTalk.SpecFlow.ScenarioInfo("The Optimize and Select buttons are missing for R420", null, tagsOfScenario, new System.Collections.Specialized.OrderedDictionary());
 #line 110
 this.ScenarioInitialize(scenarioInfo);
 #line hidden
@@ -470,7 +470,7 @@ this.ScenarioInitialize(scenarioInfo);
             string[] tagsOfScenario = new string[] {
                     "octane",
                     "R640"};
-            TechTalk.SpecFlow.ScenarioInfo scenarioInfo = new TechTalk.SpecFlow.ScenarioInfo("The Optimize and Select buttons are missing for R640", null, tagsOfScenario);
+            TechTalk.SpecFlow.ScenarioInfo scenarioInfo = new TechTalk.SpecFlow.ScenarioInfo("The Optimize and Select buttons are missing for R640", null, tagsOfScenario, new System.Collections.Specialized.OrderedDictionary());
 #line 122
 this.ScenarioInitialize(scenarioInfo);
 #line hidden
@@ -511,7 +511,7 @@ this.ScenarioInitialize(scenarioInfo);
             string[] tagsOfScenario = new string[] {
                     "octane",
                     "R660"};
-            TechTalk.SpecFlow.ScenarioInfo scenarioInfo = new TechTalk.SpecFlow.ScenarioInfo("The Optimize button is missing and Select button is visible for R660", null, tagsOfScenario);
+            TechTalk.SpecFlow.ScenarioInfo scenarioInfo = new TechTalk.SpecFlow.ScenarioInfo("The Optimize button is missing and Select button is visible for R660", null, tagsOfScenario, new System.Collections.Specialized.OrderedDictionary());
 #line 134
 this.ScenarioInitialize(scenarioInfo);
 #line hidden
@@ -552,7 +552,7 @@ this.ScenarioInitialize(scenarioInfo);
             string[] tagsOfScenario = new string[] {
                     "octane",
                     "R680"};
-            TechTalk.SpecFlow.ScenarioInfo scenarioInfo = new TechTalk.SpecFlow.ScenarioInfo("The Optimize and Select buttons are visible for R680", null, tagsOfScenario);
+            TechTalk.SpecFlow.ScenarioInfo scenarioInfo = new TechTalk.SpecFlow.ScenarioInfo("The Optimize and Select buttons are visible for R680", null, tagsOfScenario, new System.Collections.Specialized.OrderedDictionary());
 #line 146
 this.ScenarioInitialize(scenarioInfo);
 #line hidden
@@ -593,7 +593,7 @@ this.ScenarioInitialize(scenarioInfo);
             string[] tagsOfScenario = new string[] {
                     "octane",
                     "R680"};
-            TechTalk.SpecFlow.ScenarioInfo scenarioInfo = new TechTalk.SpecFlow.ScenarioInfo("The optimized list of antennas for an XArray can be used", null, tagsOfScenario);
+            TechTalk.SpecFlow.ScenarioInfo scenarioInfo = new TechTalk.SpecFlow.ScenarioInfo("The optimized list of antennas for an XArray can be used", null, tagsOfScenario, new System.Collections.Specialized.OrderedDictionary());
 #line 158
 this.ScenarioInitialize(scenarioInfo);
 #line hidden
