@@ -144,7 +144,8 @@ namespace BrasaZa.Tests.Inventory
             var started = Published<ShowcaseStartFinishedEvent>();
             _events.GetEvent<ShowcaseStartRequestedEvent>().Publish();
             await started;
-            SpinWait.SpinUntil(() => screen.UniqueTagEpcs.Count == 2 && list.DataCollection.Count == 2, Timeout);
+            // Each tag read twice: the first read of each has been handed on in full, logged too.
+            SpinWait.SpinUntil(() => screen.UniqueTagEpcs.Count == 2 && list.DataCollection.Count == 2 && list.DataCollection.All(r => r.ReadCount >= 2), Timeout);
             Assert.Equal((2, 2), (screen.UniqueTagEpcs.Count, list.DataCollection.Count));
             Assert.False(list.NavigateToTagMemoryAccessCommand.CanExecute(list.DataCollection[0]));
             var stopped = Published<ShowcaseStopFinishedEvent>();
