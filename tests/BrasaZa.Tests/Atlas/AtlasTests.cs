@@ -133,8 +133,9 @@ namespace BrasaZa.Tests.Atlas
                     if (reports.Select(r => (r.Epc.ToString(), r.AntennaId)).Distinct().Count() == 3) allSeen.TrySetResult(true);
                 }
             };
-            aggregator.GetEvent<DataSourceExceptionEvent>().Subscribe(e => error.TrySetResult(e));
-            aggregator.GetEvent<InventoryActionEvent>().Subscribe(a => { if (a == DataSourceAction.Stop) stopped.TrySetResult(true); });
+            // Kept alive: the aggregator holds subscribers weakly, and these closures have no other owner.
+            aggregator.GetEvent<DataSourceExceptionEvent>().Subscribe(e => error.TrySetResult(e), ThreadOption.PublisherThread, true, null);
+            aggregator.GetEvent<InventoryActionEvent>().Subscribe(a => { if (a == DataSourceAction.Stop) stopped.TrySetResult(true); }, ThreadOption.PublisherThread, true, null);
 
             await manager.StartAsync();
             await allSeen.Task.WaitAsync(Timeout);
