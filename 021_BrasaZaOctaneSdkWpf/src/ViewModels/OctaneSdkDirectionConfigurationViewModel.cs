@@ -156,7 +156,7 @@ namespace BrasaZa.OctaneSdk.Wpf.ViewModels
             SelectedOctaneSdkDataSource = (IOctaneDirectionDataSource)navigationContext.Parameters["DataSource"];
 
             List<DataSourceConfig<Settings>> directionProfiles = await _configurationManager.GetProfiles(ProfileType,
-                    SelectedOctaneSdkDataSource.ModelNumber, SelectedOctaneSdkDataSource.UniqueId);
+                    SelectedOctaneSdkDataSource.ModelNumber, SelectedOctaneSdkDataSource.UniqueId, SelectedOctaneSdkDataSource.AntennaCount);
 
             ConfigurationList = new ObservableCollection<DataSourceConfig<Settings>>(directionProfiles);
 
@@ -385,7 +385,7 @@ namespace BrasaZa.OctaneSdk.Wpf.ViewModels
                     // this name while it is being saved.
                     ConfigurationList.Add(importedProfile);
                     await _configurationManager.SaveProfile(SelectedOctaneSdkDataSource.UniqueId,
-                                        ProfileType, importedProfile);
+                                        ProfileType, importedProfile, SelectedOctaneSdkDataSource.AntennaCount);
 
                     if (importedProfileIsDuplicate)
                     {
@@ -438,7 +438,7 @@ namespace BrasaZa.OctaneSdk.Wpf.ViewModels
             var profile = currentIndex == -1
                 ? _originalSelectedConfiguration
                 : await _configurationManager.ReloadProfile(ProfileType, SelectedOctaneSdkDataSource.ModelNumber,
-                    SelectedOctaneSdkDataSource.UniqueId, SelectedConfiguration.Name);
+                    SelectedOctaneSdkDataSource.UniqueId, SelectedConfiguration.Name, SelectedOctaneSdkDataSource.AntennaCount);
             ConfigurationList[currentIndex] = profile;
             SelectedConfiguration = profile;
         }
@@ -547,14 +547,14 @@ namespace BrasaZa.OctaneSdk.Wpf.ViewModels
                 if (profile.IsModifiable)
                 {
                     await _configurationManager.SaveProfile(SelectedOctaneSdkDataSource.UniqueId,
-                                        ProfileType, profile);
+                                        ProfileType, profile, SelectedOctaneSdkDataSource.AntennaCount);
                 }
             }
 
             // Iterate over a copy, because each profile is removed from ToDelete inside the loop.
             foreach (var profile in ToDelete.ToList())
             {
-                _configurationManager.DeleteProfile(SelectedOctaneSdkDataSource.UniqueId, ProfileType, profile);
+                _configurationManager.DeleteProfile(SelectedOctaneSdkDataSource.UniqueId, ProfileType, profile, SelectedOctaneSdkDataSource.AntennaCount);
                 ToDelete.Remove(profile);
             }
 
@@ -603,7 +603,7 @@ namespace BrasaZa.OctaneSdk.Wpf.ViewModels
             // reselecting by name. If the selected profile was unsaved, no matching name is found
             // and nothing is selected.
             List<DataSourceConfig<Settings>> directionProfiles = await _configurationManager.GetProfiles(ProfileType,
-                    SelectedOctaneSdkDataSource.ModelNumber, SelectedOctaneSdkDataSource.UniqueId);
+                    SelectedOctaneSdkDataSource.ModelNumber, SelectedOctaneSdkDataSource.UniqueId, SelectedOctaneSdkDataSource.AntennaCount);
 
             ConfigurationList = new ObservableCollection<DataSourceConfig<Settings>>(directionProfiles);
             SelectedConfiguration = ConfigurationList.FirstOrDefault(c => c.Name == selectedConfigurationName);

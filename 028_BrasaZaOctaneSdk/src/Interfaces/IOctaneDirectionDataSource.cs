@@ -12,5 +12,7 @@ namespace BrasaZa.OctaneSdk.Interfaces
         /// The sector names, which can be reset to the enabled sectors.
         /// </summary>
         new IResettableDirectionSectorNames SectorNames { get; }
+
+        uint AntennaCount { get; }
     }
 }

@@ -8,6 +8,7 @@ using BrasaZa.DataSources;
 using BrasaZa.DataSources.Events;
 using BrasaZa.DataSources.Interfaces;
 using BrasaZa.Infrastructure;
+using BrasaZa.Infrastructure.Events;
 using BrasaZa.Inventory.Interfaces;
 using BrasaZa.Location.Interfaces;
 using BrasaZa.OctaneSdk.Interfaces;
@@ -249,6 +250,27 @@ namespace BrasaZa.Tests.OctaneSdk
             await Until(() => _collapsed.Contains(ShowcaseType.Direction));
             Assert.Equal(new ushort[] { 2, 8 }, reader.Configuration.Content.SpatialConfig.Direction.EnabledSectorIDs);
             Assert.Equal(("2", "8", "", ""), (reader.SectorNames.Left, reader.SectorNames.Top, reader.SectorNames.Right, reader.SectorNames.Bottom));
+        }
+
+        [Fact]
+        public async Task ADirectionProfileSavedAsCustomOnAnXArrayIsTheOneItLoadsAfterARestart()
+        {
+            var reader = (IOctaneDirectionDataSource)await Add("{\"model\":\"XArray\"}");
+            var screen = await Open<OctaneSdkDirectionConfigurationViewModel>(reader, "OctaneSdkDirectionConfigurationView");
+            screen.CopyCommand.Execute();
+            screen.NewConfigurationName = "Dock door";
+            screen.FinishCopyingCommand.Execute(true);
+            screen.SelectedConfiguration.Content.SpatialConfig.Direction.TagAgeIntervalSeconds = 7;
+            screen.SettingPropertyChangedCommand.Execute();
+            screen.SaveCommand.Execute();
+            await Until(() => _collapsed.Contains(ShowcaseType.Direction));
+            _container.Resolve<IEventAggregator>().GetEvent<ApplicationShutdownEvent>().Publish();
+
+            // The next start connects the saved reader as the bootstrapper does.
+            var readers = CreateContainer(_paths).Resolve<IDataSourceLifeTimeManager>();
+            await readers.AddDataSource(reader.Hostname, "", Kind, reader.UniqueId);
+            var restarted = (IOctaneDirectionDataSource)readers.DataSources.Single();
+            Assert.Equal(("Dock door", 7), (restarted.Configuration.Name, (int)restarted.Configuration.Content.SpatialConfig.Direction.TagAgeIntervalSeconds));
         }
 
         [Fact]
