@@ -1,5 +1,6 @@
 // Stand-in for the chart library's axes, written from the calls this program makes: a range (bindable Minimum and
-// Maximum) mapped linearly onto the chart control's width (X) or height (Y, growing upward), and RangeChanged.
+// Maximum) mapped linearly onto the chart control's width (X) or height (Y, growing upward), and RangeChanged. A change
+// of a Y range first brings X to the view's fixed aspect (ViewXY.KeepAspect).
 using System;
 using System.Windows;
 using Arction.Wpf.SemibindableCharting.Views.ViewXY;
@@ -104,6 +105,7 @@ namespace Arction.Wpf.SemibindableCharting.Axes
 
         private void RaiseRangeChanged()
         {
+            if (_vertical) View?.KeepAspect();
             var args = new RangeChangedEventArgs(Minimum, Maximum);
             RangeChanged?.Invoke(this, args);
             if (!args.CancelRendering) View?.Chart?.InvalidateVisual();

@@ -86,6 +86,13 @@ namespace Arction.Wpf.SemibindableCharting
 
         public void EndUpdate() => InvalidateVisual();
 
+        /// <summary>A new size brings X to the view's fixed aspect before SizeChanged is raised.</summary>
+        protected override void OnRenderSizeChanged(SizeChangedInfo sizeInfo)
+        {
+            ViewXY?.KeepAspect();
+            base.OnRenderSizeChanged(sizeInfo);
+        }
+
         protected override void OnRender(DrawingContext dc)
         {
             // A transparent background so that the whole control takes mouse input.

@@ -2,6 +2,7 @@
 // cursors, legend boxes and map, and the annotation and series collections, which XAML can bind (a view model
 // builds them), e.g. <ViewXY Annotations="{Binding Annotations}" FreeformPointLineSeries="{Binding SeriesCollection}"
 // IntensityGridSeries="{Binding HeatSeriesCollection}">. A change to those collections redraws the chart.
+// The view keeps a fixed aspect, one unit as long on X as on Y: X follows Y's range by the graph's width/height.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -98,6 +99,16 @@ namespace Arction.Wpf.SemibindableCharting.Views.ViewXY
             }));
 
         private void Redraw(object sender, NotifyCollectionChangedEventArgs e) => Chart?.InvalidateVisual();
+
+        /// <summary>The fixed aspect: X keeps its centre and spans Y's range times the graph's width/height. Run
+        /// when Y's range changes (before RangeChanged is raised) and when the graph is resized; not while it has no size.</summary>
+        internal void KeepAspect()
+        {
+            if (Chart == null || Chart.ActualHeight <= 0 || XAxes.Count == 0 || YAxes.Count == 0) return;
+            double centre = (XAxes[0].Minimum + XAxes[0].Maximum) / 2;
+            double half = (YAxes[0].Maximum - YAxes[0].Minimum) / 2 * Chart.ActualWidth / Chart.ActualHeight;
+            XAxes[0].SetRange(centre - half, centre + half);
+        }
 
         private void Adopt(IList axes)
         {
