@@ -93,7 +93,11 @@ namespace BrasaZa.Configuration
 
         protected void DeleteObject(string subFolder, string fileName)
         {
-            File.Delete(Path.Combine(_rootLocation, subFolder, fileName));
+            var path = Path.Combine(_rootLocation, subFolder, fileName);
+            if (File.Exists(path))
+            {
+                File.Delete(path);
+            }
         }
 
         /// <summary>

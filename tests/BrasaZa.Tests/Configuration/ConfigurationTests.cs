@@ -78,6 +78,14 @@ namespace BrasaZa.Tests.Configuration
             await Assert.ThrowsAsync<FileNotFoundException>(() => manager.LoadProfile<ProfileContent>("370-21-0001", "Location", "Default"));
         }
 
+        [Fact]
+        public void DeletingWhatWasNeverSavedDoesNotThrow()
+        {
+            // The storage layer a tag list's deletion reaches (a list holds a WPF Color, so cannot be built
+            // here): the reader's folder, like a data folder's Tois, does not exist yet.
+            _container.Resolve<ICustomProfileManager>().DeleteProfile("370-21-0001", "Inventory", "Dock door", 4);
+        }
+
         [Theory]
         [InlineData("Inventory", null, "any antenna count")]
         [InlineData("Inventory", 4u, "any antenna count")]
