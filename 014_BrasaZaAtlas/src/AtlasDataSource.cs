@@ -225,6 +225,11 @@ namespace BrasaZa.Atlas
             await _atlasInventory.RestoreConfiguration();
         }
 
+        public Task LoadInventoryConfiguration()
+        {
+            return _atlasInventory.LoadInventoryConfiguration();
+        }
+
         // Forwarded things over from inventory.
         public Task<ObservableCollection<ResourceDescription>> GetReaderInventoryPresetListAsync()
         {

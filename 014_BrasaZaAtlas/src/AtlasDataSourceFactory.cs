@@ -38,7 +38,8 @@ namespace BrasaZa.Atlas
             // any caller reads it.
             atlasReader.UpdateTxPowerTable(schemaResponse);
 
-            IDataSource atlasDataSource = new AtlasDataSource(atlasReader, new AtlasInventory(atlasReader), new AtlasRegulatory(atlasReader));
+            var atlasInventory = new AtlasInventory(atlasReader, schemaResponse);
+            IDataSource atlasDataSource = new AtlasDataSource(atlasReader, atlasInventory, new AtlasRegulatory(atlasReader));
             DataSourceSettings settings = await _atlasConfigurationManager.LoadSettings(atlasReader.UniqueId);
             if (atlasDataSource is IAtlasInventoryDataSource it2Source)
             {
@@ -53,6 +54,7 @@ namespace BrasaZa.Atlas
                 }
 
                 it2Source.PresetId = inventorySettings.LastSelectedProfile;
+                await atlasInventory.LoadInventoryConfiguration();
             }
 
             // Kind, hostname and nickname are overwritten on every connect so the stored entry
@@ -60,6 +62,8 @@ namespace BrasaZa.Atlas
             settings.DataSourceKind = DataSourceKind;
             settings.Hostname = hostname;
             settings.Nickname = nickname;
+            settings.UniqueId = atlasReader.UniqueId;
+            settings.UseTLS = useTLS;
             await _atlasConfigurationManager.SaveSettings(atlasReader.UniqueId, settings);
 
             return atlasDataSource;

@@ -24,10 +24,12 @@ namespace BrasaZa.Atlas
         /// </summary>
         private const string TempConfigPresetId = "it2-temp-config";
         private string _originalPresetId;
+        private readonly InventorySchemaAndPresetsResponse _inventorySchema;
 
-        public AtlasInventory(IAtlasReader atlasReader)
+        public AtlasInventory(IAtlasReader atlasReader, InventorySchemaAndPresetsResponse inventorySchema)
         {
             _atlasReader = atlasReader ?? throw new ArgumentNullException(nameof(atlasReader));
+            _inventorySchema = inventorySchema;
         }
 
         public IDataSource ParentDataSource { get; set; }
@@ -101,7 +103,7 @@ namespace BrasaZa.Atlas
 
             PresetId = config.Id;
 
-            InventoryConfiguration = new AtlasInventoryDataSourceConfiguration(config);
+            InventoryConfiguration = new AtlasInventoryDataSourceConfiguration(config, _inventorySchema);
         }
 
         public async Task RestoreConfiguration()
@@ -112,6 +114,16 @@ namespace BrasaZa.Atlas
 
             PresetId = _originalPresetId;
             _originalPresetId = null;
+            await LoadInventoryConfiguration();
+        }
+
+        /// <summary>
+        /// Builds the configuration of the current preset, its GPI settings from the reader's
+        /// inventory schema.
+        /// </summary>
+        public async Task LoadInventoryConfiguration()
+        {
+            InventoryConfiguration = new AtlasInventoryDataSourceConfiguration(await GetReaderInventoryPresetAsync(PresetId), _inventorySchema);
         }
 
         public IInventoryDataSourceConfiguration InventoryConfiguration { get; set; }

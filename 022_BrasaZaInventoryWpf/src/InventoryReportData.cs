@@ -218,7 +218,7 @@ namespace BrasaZa.Inventory.Wpf
         /// <summary>
         /// Concatenated EPC and TID text used as a dictionary key for a tag.
         /// </summary>
-        public string EpcTidKey => _inventoryTagReport.Epc.ToString() + _inventoryTagReport.Tid.ToString();
+        public string EpcTidKey => _inventoryTagReport.Epc.ToString() + _inventoryTagReport.Tid?.ToString();
     }
 
 }

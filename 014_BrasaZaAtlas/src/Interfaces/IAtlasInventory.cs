@@ -34,5 +34,6 @@ namespace BrasaZa.Atlas.Interfaces
         Task DeleteInventoryPresetAsync(string presetId);
         Task CreateTemporaryConfiguration();
         Task RestoreConfiguration();
+        Task LoadInventoryConfiguration();
     }
 }

@@ -25,5 +25,10 @@ namespace BrasaZa.Atlas.Interfaces
         #endregion
 
         Task<InventorySchemaAndPresetsResponse> GetReaderInventorySchemaAsync();
+
+        /// <summary>
+        /// Builds the inventory configuration of the current preset again, e.g. after it was saved.
+        /// </summary>
+        Task LoadInventoryConfiguration();
     }
 }

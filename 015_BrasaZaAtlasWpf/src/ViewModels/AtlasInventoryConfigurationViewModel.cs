@@ -407,9 +407,9 @@ namespace BrasaZa.Atlas.Wpf.ViewModels
             string tempOriginalPresetId = _originalPresetId;
 
             // This snapshot of both filters and the link is taken before UpdateFilterConfiguration
-            // can set the selection to null or remove a filter. If the reader rejects the preset,
-            // the snapshot is put back so the screen again shows two filters. This relies on the
-            // selection holding at least two filters, which the load and initialize steps ensure.
+            // can set the selection to null or remove a filter, and is put back after the call so
+            // the screen and the next save again find two filters. This relies on the selection
+            // holding at least two filters, which the load and initialize steps ensure.
             var newConfig = new InventoryFilterConfiguration
             {
                 Filters = new ObservableCollection<TagFilter>()
@@ -444,12 +444,15 @@ namespace BrasaZa.Atlas.Wpf.ViewModels
                 return;
             }
 
+            SelectedFilterConfiguration = newConfig;
+
             // The last selected profile is stored under the "Inventory" key of the showcase
             // settings; a missing entry is created with defaults.
             DataSourceSettings settings = await _dataSourceSettingsManager.LoadSettings(SelectedAtlasDataSource.UniqueId);
             settings.ShowcaseSourceSettings[ProfileType].LastSelectedProfile = SelectedPreset.Id;
 
             SelectedAtlasDataSource.PresetId = SelectedPresetDescription.Id;
+            await SelectedAtlasDataSource.LoadInventoryConfiguration();
             await _dataSourceSettingsManager.SaveSettings(SelectedAtlasDataSource.UniqueId, settings);
 
             // Publishing the collapse event closes the configuration view, and it happens only

@@ -52,7 +52,7 @@ namespace BrasaZa.Tests.Atlas
         {
             Directory.CreateDirectory(_paths.Root);
             var description = Path.Combine(_paths.Root, "reader.json");
-            File.WriteAllText(description, "{\"serialNumber\":\"" + Serial + "\",\"model\":\"R700\",\"antennaCount\":4," +
+            File.WriteAllText(description, "{\"serialNumber\":\"" + Serial + "\",\"model\":\"R700\",\"antennaCount\":4,\"gpiCount\":2," +
                 "\"tags\":[{\"epc\":\"E2801160600002054C5A1B1F\",\"antennas\":[1,2],\"rssi\":-52.5}," +
                 "{\"epc\":\"300833B2DDD9014000000001\",\"antennas\":[3],\"rssi\":-61.25}]}");
             _device = AtlasDevice.Start(description);
@@ -113,6 +113,26 @@ namespace BrasaZa.Tests.Atlas
             await Assert.ThrowsAsync<DataSourceException>(() => _lifeTime.AddDataSource(_hostname, "Dock", "Atlas"));
             await _lifeTime.AddDataSource(_hostname, "Dock", "Atlas", Serial);
             Assert.Equal(Serial, Assert.IsAssignableFrom<IUnreachableDataSource>(_lifeTime.DataSources.Single()).UniqueId);
+        }
+
+        [Fact]
+        public async Task AReaderOffAtTheNextStartIsListedAsAPlaceholderThatRetryReconnects()
+        {
+            await AddReader();
+            _device.Dispose();
+            // The next start adds each stored reader as the bootstrapper does.
+            var restart = _paths.CreateContainer();
+            restart.Resolve<ISdkRegistry>().RegisterSdkFactory<AtlasDataSourceFactory>();
+            var lifeTime = restart.Resolve<IDataSourceLifeTimeManager>();
+            foreach (var s in await restart.Resolve<IDataSourceSettingsManager>().LoadAllSettings())
+            {
+                await lifeTime.AddDataSource(s.Hostname, s.Nickname, s.DataSourceKind, s.UniqueId, s.UseTLS);
+            }
+            var placeholder = Assert.IsAssignableFrom<IUnreachableDataSource>(lifeTime.DataSources.Single());
+
+            using var device = AtlasDevice.Start(Path.Combine(_paths.Root, "reader.json"), _device.Port);
+            await lifeTime.RetryConnectionToUnreachableDataSource(placeholder);
+            Assert.Equal(Serial, Assert.IsType<AtlasDataSource>(lifeTime.DataSources.Single()).UniqueId);
         }
 
         [Fact]
@@ -188,6 +208,12 @@ namespace BrasaZa.Tests.Atlas
             Assert.Equal(2500, (await reader.GetReaderInventoryPresetAsync("default_1")).AntennaConfigs[0].TransmitPowerCdbm);
             var settings = await _container.Resolve<IDataSourceSettingsManager>().LoadSettings(Serial);
             Assert.Equal(("default_1", "default_1"), (settings.ShowcaseSourceSettings["Inventory"].LastSelectedProfile, reader.PresetId));
+            // Saved again with GPI 1 starting a run, the tab still on screen: the reader's inventory configuration follows.
+            saved = new TaskCompletionSource<ShowcaseType>(TaskCreationOptions.RunContinuationsAsynchronously);
+            screen.InventoryDataSourceConfiguration.GpiConfiguration.GpiControls[0].StartIsEnabled = true;
+            screen.SaveCommand.Execute();
+            await saved.Task.WaitAsync(Timeout);
+            Assert.True(reader.InventoryConfiguration.GpiConfiguration.GpiControls.Single(g => g.Port == 1).StartIsEnabled);
 
             screen.DeleteCommand.Execute();
             await Until(() => screen.PresetDescriptionList.All(p => p.Id != "default_1"));

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using BrasaZa.Atlas;
 using BrasaZa.Configuration.Interfaces;
 using BrasaZa.DataSources.Interfaces;
 using BrasaZa.Infrastructure;
@@ -21,6 +22,7 @@ using BrasaZa.Showcases.Interfaces;
 using BrasaZa.TagLogging;
 using BrasaZa.TagLogging.Interfaces;
 using BrasaZa.Tests.Configuration;
+using Impinj.Atlas.Device;
 using Prism.Events;
 using Prism.Regions;
 using Prism.Unity;
@@ -123,6 +125,16 @@ namespace BrasaZa.Tests.Inventory
             return screen;
         }
 
+        /// <summary>Session logging on, as the tag logging settings page saves it; returns the session CSV's folder.</summary>
+        private async Task<string> LogTags()
+        {
+            var settingsManager = _container.Resolve<ISettingsManager>();
+            var logging = await settingsManager.LoadSettings<TagLoggingConfiguration>("TagLogging");
+            (logging.EnableTagLogging, logging.SavePath, logging.Prefix) = (true, Path.Combine(_paths.Root, "TagLogs"), "dock");
+            await settingsManager.SaveSettings("TagLogging", logging);
+            return logging.SavePath;
+        }
+
         private Task Published<TEvent>() where TEvent : PubSubEvent, new()
         {
             var published = new TaskCompletionSource<bool>(TaskCreationOptions.RunContinuationsAsynchronously);
@@ -133,10 +145,7 @@ namespace BrasaZa.Tests.Inventory
         [Fact]
         public async Task AContinuousRunStartedFromTheHostListsTheDescribedTagsWritesTheSessionLogAndOffersATagToTagMemory()
         {
-            var settingsManager = _container.Resolve<ISettingsManager>();
-            var logging = await settingsManager.LoadSettings<TagLoggingConfiguration>("TagLogging");
-            (logging.EnableTagLogging, logging.SavePath, logging.Prefix) = (true, Path.Combine(_paths.Root, "TagLogs"), "dock");
-            await settingsManager.SaveSettings("TagLogging", logging);
+            var logs = await LogTags();
             var reader = await Add("{\"model\":\"SpeedwayR420\"," + Tags + "}");
             var screen = await Screen(InventoryRunScenario.Continuous);
             var list = Assert.IsType<InventoryListViewModel>(_regions.Regions["InventoryDataContentRegion"].ActiveViews.Single());
@@ -154,7 +163,7 @@ namespace BrasaZa.Tests.Inventory
 
             Assert.False(reader.IsRunning);
             Assert.Equal(new[] { Epc, Other }, screen.UniqueTagEpcs.Select(e => e.ToString()).OrderByDescending(e => e));
-            var lines = File.ReadAllLines(Directory.GetFiles(Path.Combine(_paths.Root, "TagLogs"), "dock__*.csv").Single());
+            var lines = File.ReadAllLines(Directory.GetFiles(logs, "dock__*.csv").Single());
             Assert.StartsWith("// ReaderName=" + reader.Hostname + ",", lines[1]);
             Assert.Equal(_container.Resolve<IInventoryDataSourceManager>().GetFieldHeader(), lines[2]);
             Assert.Equal(new[] { Epc, Other }, lines.Skip(3).Select(l => l.Split(',')[1]).Distinct().OrderByDescending(e => e));
@@ -166,6 +175,37 @@ namespace BrasaZa.Tests.Inventory
             Assert.True(list.NavigateToTagMemoryAccessCommand.CanExecute(row));
             list.NavigateToTagMemoryAccessCommand.Execute(row);
             Assert.Equal((Epc, "E2801160200074CF", reader.Hostname), (requested.Epc.ToString(), requested.Tid.ToString(), requested.LastReadFrom));
+        }
+
+        [Fact]
+        public async Task AnAtlasReaderBesideAnOctaneReaderIsListedAndLoggedInTheSameRun()
+        {
+            const string AtlasEpc = "E2003411B802011803051234";
+            var logs = await LogTags();
+            var octane = await Add("{\"model\":\"SpeedwayR420\"," + Tags + "}");
+            var description = Path.Combine(_paths.Root, "atlas.json");
+            File.WriteAllText(description, "{\"serialNumber\":\"370-21-0002\",\"tags\":[{\"epc\":\"" + AtlasEpc + "\",\"antennas\":[1]}]}");
+            using var device = AtlasDevice.Start(description);
+            // As AtlasModule registers its reader kind.
+            _container.Resolve<ISdkRegistry>().RegisterSdkFactory<AtlasDataSourceFactory>();
+            await _container.Resolve<IDataSourceLifeTimeManager>().AddDataSource(device.Host + ":" + device.Port, "", "Atlas");
+            var atlas = _container.Resolve<IInventoryDataSourceManager>().DataSources.Single(ds => ds != octane);
+            await Screen(InventoryRunScenario.Continuous);
+            var list = Assert.IsType<InventoryListViewModel>(_regions.Regions["InventoryDataContentRegion"].ActiveViews.Single());
+
+            var started = Published<ShowcaseStartFinishedEvent>();
+            _events.GetEvent<ShowcaseStartRequestedEvent>().Publish();
+            await started;
+            SpinWait.SpinUntil(() => list.DataCollection.Count == 3 && list.DataCollection.All(r => r.ReadCount >= 2), Timeout);
+            var stopped = Published<ShowcaseStopFinishedEvent>();
+            _events.GetEvent<ShowcaseStopRequestedEvent>().Publish();
+            await stopped;
+
+            Assert.Equal((false, false), (octane.IsRunning, atlas.IsRunning));
+            var tags = new[] { AtlasEpc, Epc, Other }.OrderBy(e => e);
+            Assert.Equal(tags, list.DataCollection.Select(r => r.Epc.ToString()).OrderBy(e => e));
+            var lines = File.ReadAllLines(Directory.GetFiles(logs, "dock__*.csv").Single());
+            Assert.Equal(tags, lines.Where(l => !l.StartsWith("/")).Select(l => l.Split(',')[1]).Distinct().OrderBy(e => e));
         }
 
         [Theory]
