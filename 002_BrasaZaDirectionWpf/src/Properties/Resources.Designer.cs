@@ -59,9 +59,21 @@ namespace BrasaZa.Direction.Wpf.Properties {
             }
         }
         
+        public static string Direction_FirstSeen {
+            get {
+                return ResourceManager.GetString("Direction_FirstSeen", resourceCulture);
+            }
+        }
+        
         public static string Direction_InactiveTags {
             get {
                 return ResourceManager.GetString("Direction_InactiveTags", resourceCulture);
+            }
+        }
+        
+        public static string Direction_LastSeen {
+            get {
+                return ResourceManager.GetString("Direction_LastSeen", resourceCulture);
             }
         }
         
@@ -80,6 +92,12 @@ namespace BrasaZa.Direction.Wpf.Properties {
         public static string Direction_Report_Type {
             get {
                 return ResourceManager.GetString("Direction_Report_Type", resourceCulture);
+            }
+        }
+        
+        public static string Direction_SecondsInView {
+            get {
+                return ResourceManager.GetString("Direction_SecondsInView", resourceCulture);
             }
         }
         

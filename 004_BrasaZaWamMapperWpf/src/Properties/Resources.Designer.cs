@@ -57,6 +57,33 @@ namespace BrasaZa.WamMapper.Wpf.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Any Report.
+        /// </summary>
+        public static string WamMapperColorSchemeAnyReport {
+            get {
+                return ResourceManager.GetString("WamMapperColorSchemeAnyReport", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Both Polarizations.
+        /// </summary>
+        public static string WamMapperColorSchemeBothPolarizations {
+            get {
+                return ResourceManager.GetString("WamMapperColorSchemeBothPolarizations", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Heat Map.
+        /// </summary>
+        public static string WamMapperColorSchemeHeatMap {
+            get {
+                return ResourceManager.GetString("WamMapperColorSchemeHeatMap", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Display?.
         /// </summary>
         public static string WamMapperConfigDisplayHeader {
@@ -125,6 +152,33 @@ namespace BrasaZa.WamMapper.Wpf.Properties {
         public static string WamMapperConfigView_SelectFile {
             get {
                 return ResourceManager.GetString("WamMapperConfigView_SelectFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Horizontal.
+        /// </summary>
+        public static string WamMapperHeatMapSchemeHorizontal {
+            get {
+                return ResourceManager.GetString("WamMapperHeatMapSchemeHorizontal", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Total.
+        /// </summary>
+        public static string WamMapperHeatMapSchemeTotal {
+            get {
+                return ResourceManager.GetString("WamMapperHeatMapSchemeTotal", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Vertical.
+        /// </summary>
+        public static string WamMapperHeatMapSchemeVertical {
+            get {
+                return ResourceManager.GetString("WamMapperHeatMapSchemeVertical", resourceCulture);
             }
         }
         

@@ -156,6 +156,17 @@ namespace BrasaZa.Location.Wpf.Properties
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Restore.
+        /// </summary>
+        public static string CustomDisplaySettings_RestoreWindow
+        {
+            get
+            {
+                return ResourceManager.GetString("CustomDisplaySettings_RestoreWindow", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to Stray Tag Color.
         /// </summary>
         public static string CustomDisplaySettings_StrayTagColor
@@ -486,6 +497,17 @@ namespace BrasaZa.Location.Wpf.Properties
         }
 
         /// <summary>
+        ///   Looks up a localized string similar to Clear Selection.
+        /// </summary>
+        public static string LocationCustomFloorPlanView_ClearSelectionButton
+        {
+            get
+            {
+                return ResourceManager.GetString("LocationCustomFloorPlanView_ClearSelectionButton", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized string similar to Delete.
         /// </summary>
         public static string LocationCustomFloorPlanView_DeleteKeepOutAreaButton
@@ -603,6 +625,28 @@ namespace BrasaZa.Location.Wpf.Properties
             get
             {
                 return ResourceManager.GetString("LocationTOISummaryView_Title", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Start.
+        /// </summary>
+        public static string LocationView_StartButton
+        {
+            get
+            {
+                return ResourceManager.GetString("LocationView_StartButton", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Stop.
+        /// </summary>
+        public static string LocationView_StopButton
+        {
+            get
+            {
+                return ResourceManager.GetString("LocationView_StopButton", resourceCulture);
             }
         }
 

@@ -94,6 +94,11 @@ namespace BrasaZa.DataSources.Wpf.Properties
             get { return ResourceManager.GetString("AddDataSource_Title", resourceCulture); }
         }
 
+        public static string AddDataSource_Tls
+        {
+            get { return ResourceManager.GetString("AddDataSource_Tls", resourceCulture); }
+        }
+
         public static string AddDataSource_TlsExceptionMessage
         {
             get { return ResourceManager.GetString("AddDataSource_TlsExceptionMessage", resourceCulture); }
