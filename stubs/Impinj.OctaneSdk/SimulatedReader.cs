@@ -5,6 +5,7 @@
 // start/stop triggers; while running it reports tags (inventory), locations (xArray) or directions (spatial models)
 // from the described field. Handlers are invoked with no lock held, so they may call Stop/Disconnect. The GPO levels
 // set are written beside the description as `<address>.gpos` (a JSON array, port 1 first), where they can be read.
+// At a loopback IP address, the reader serves its diagnostic streams (DiagnosticsServer) while a client is connected.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -50,6 +51,7 @@ namespace Impinj.OctaneSdk
         private DateTime? _startAt;
         private DateTime _lastUpdate;
         private uint _intervalReads;
+        private DiagnosticsServer _diagnostics;
 
         private SimulatedReader(string address, string path, ReaderDescription description, List<SimTag> field)
         {
@@ -105,6 +107,8 @@ namespace Impinj.OctaneSdk
             lock (_lock)
             {
                 _clients.Add(client);
+                if (_clients.Count == 1)
+                    _diagnostics = DiagnosticsServer.Start(_address, $"reader {_address} model {Model} serial {_description.SerialNumber ?? "SIM-" + _address} antennas {AntennaCount}");
                 EnsureLoop();
                 return (uint)Model;
             }
@@ -112,7 +116,12 @@ namespace Impinj.OctaneSdk
 
         internal void Detach(ImpinjReader client)
         {
-            lock (_lock) _clients.Remove(client);
+            lock (_lock)
+            {
+                if (!_clients.Remove(client) || _clients.Count > 0) return;
+                _diagnostics?.Stop();
+                _diagnostics = null;
+            }
         }
 
         internal FeatureSet QueryFeatureSet()
@@ -339,7 +348,10 @@ namespace Impinj.OctaneSdk
                 lock (_lock)
                 {
                     if (Reload(deliveries) && (_clients.Count > 0 || _running || (_armed && _settings.AutoStart.Mode == AutoStartMode.GpiTrigger)))
+                    {
                         Cycle(deliveries);
+                        _diagnostics?.Flush();
+                    }
                     else
                         looping = _looping = false;
                 }
@@ -407,6 +419,7 @@ namespace Impinj.OctaneSdk
                 BeginRun();
                 Deliver(deliveries, c => c.OnReaderStarted());
             }
+            _diagnostics?.Trace($"{now:O} cycle {_cycle} {(_running ? "running" : "idle")} gpis {string.Concat(_gpiLevels.Select(l => l ? '1' : '0'))}");
             if (!_running) return;
 
             settings = _settings;
@@ -445,6 +458,7 @@ namespace Impinj.OctaneSdk
                     RfDopplerFrequency = settings.Report.IncludeDopplerFrequency ? tag.Description.Doppler : 0
                 }).ToList();
                 if (reads.Count == 0) continue;
+                reads.ForEach(r => _diagnostics?.Trace(FormattableString.Invariant($"{now:O} read {r.Epc.ToHexString()} antenna {r.AntennaPortNumber} rssi {r.PeakRssiInDbm} channel {r.ChannelInMhz}")));
                 report.Tags.AddRange(reads);
 
                 var ops = new TagOpReport();

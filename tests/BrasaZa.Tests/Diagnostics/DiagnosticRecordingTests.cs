@@ -3,16 +3,21 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading.Tasks;
+using BrasaZa.DataSources.Interfaces;
+using BrasaZa.Inventory.Interfaces;
 using BrasaZa.OctaneSdk.Diagnostics;
 using BrasaZa.OctaneSdk.Diagnostics.Fdd.Interfaces;
 using BrasaZa.OctaneSdk.Diagnostics.Interfaces;
 using BrasaZa.OctaneSdk.Diagnostics.Rdd;
 using BrasaZa.OctaneSdk.Diagnostics.Rdd.Interfaces;
 using BrasaZa.OctaneSdk.Diagnostics.Fdd;
+using BrasaZa.Tests.Configuration;
 using Unity;
 using Unity.Lifetime;
 using Xunit;
+using static BrasaZa.Tests.OctaneSdk.SimulatedReaders;
 
 namespace BrasaZa.Tests.Diagnostics
 {
@@ -32,6 +37,20 @@ namespace BrasaZa.Tests.Diagnostics
             return frame;
         }
 
+        /// <summary>Registered as the Octane SDK module registers them.</summary>
+        private static IUnityContainer RegisterDiagnostics(IUnityContainer container, string temp)
+        {
+            container.RegisterInstance<IOctaneDiagnosticsSettings>(new DiagnosticsSettings { DiagnosticTempDirectory = temp });
+            container.RegisterType<IDiagnosticFileTimer, DiagnosticFileDiagnosticFileTimer>();
+            container.RegisterType<IDiagnosticsClient, DiagnosticsClient>();
+            container.RegisterType<IDiagnosticPipeline, DiagnosticPipeline>();
+            container.RegisterType<IRddFileManager, RddFileManager>();
+            container.RegisterType<IRddRecorder, RddRecorder>(new ContainerControlledLifetimeManager());
+            container.RegisterType<IFddRecorder, FddRecorder>(new ContainerControlledLifetimeManager());
+            container.RegisterType<IDiagnosticFileManager, DiagnosticFileManager>();
+            return container;
+        }
+
         [Fact]
         public async Task RddAndFddRecordingsHoldWhatTheReaderSent()
         {
@@ -40,16 +59,7 @@ namespace BrasaZa.Tests.Diagnostics
             var dictionaryFrame = RddFrame(0xC9, 0x55);
             var fpgaData = Enumerable.Range(0, 10000).Select(i => (byte)i).ToArray();
 
-            // Registered as the Octane SDK module registers them.
-            var container = new UnityContainer();
-            container.RegisterInstance<IOctaneDiagnosticsSettings>(new DiagnosticsSettings { DiagnosticTempDirectory = Path.Combine(root, "temp") });
-            container.RegisterType<IDiagnosticFileTimer, DiagnosticFileDiagnosticFileTimer>();
-            container.RegisterType<IDiagnosticsClient, DiagnosticsClient>();
-            container.RegisterType<IDiagnosticPipeline, DiagnosticPipeline>();
-            container.RegisterType<IRddFileManager, RddFileManager>();
-            container.RegisterType<IRddRecorder, RddRecorder>(new ContainerControlledLifetimeManager());
-            container.RegisterType<IFddRecorder, FddRecorder>(new ContainerControlledLifetimeManager());
-            container.RegisterType<IDiagnosticFileManager, DiagnosticFileManager>();
+            var container = RegisterDiagnostics(new UnityContainer(), Path.Combine(root, "temp"));
 
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -85,6 +95,63 @@ namespace BrasaZa.Tests.Diagnostics
             Assert.Equal(fpgaData, File.ReadAllBytes(fddFile));
             // The reference (dictionary) frame is placed before the data frames.
             Assert.Equal(dictionaryFrame.Concat(dataFrame).ToArray(), File.ReadAllBytes(rddFile));
+            Directory.Delete(root, true);
+        }
+
+        /// <summary>This test's simulated reader: a loopback address no other test uses.</summary>
+        private const string Reader = "127.0.0.24";
+
+        /// <summary>Skipped where port 80 of the reader's address cannot be bound, as then the reader serves nothing.</summary>
+        private sealed class Port80FactAttribute : FactAttribute
+        {
+            public Port80FactAttribute()
+            {
+                var listener = new TcpListener(IPAddress.Parse(Reader), 80);
+                try
+                {
+                    listener.Start();
+                    listener.Stop();
+                }
+                catch (SocketException ex)
+                {
+                    Skip = $"Port 80 of {Reader} cannot be bound here ({ex.SocketErrorCode}), so the simulated reader serves no diagnostics.";
+                }
+            }
+        }
+
+        [Port80Fact]
+        public async Task ACaptureOnASimulatedReaderRecordsWhatItReadsWhileConnected()
+        {
+            using var paths = new TestSettingsPaths();
+            var root = Path.Combine(Path.GetTempPath(), "brasaza-diag-" + Guid.NewGuid().ToString("N"));
+            var container = RegisterDiagnostics(CreateContainer(paths), Path.Combine(root, "temp"));
+            const string epc = "E2801160600002054C5A1B1F";
+            Describe("{\"model\":\"SpeedwayR420\",\"serialNumber\":\"SIM-DIAG\",\"tags\":[{\"epc\":\"" + epc + "\",\"antennas\":[2]}]}", Reader);
+            var inventory = container.Resolve<IInventoryDataSourceManager>();
+            await container.Resolve<IDataSourceLifeTimeManager>().AddDataSource(Reader, "", Kind);
+            var (fddRecorder, rddRecorder) = (container.Resolve<IFddRecorder>(), container.Resolve<IRddRecorder>());
+            var fddFile = Path.Combine(root, "save", Reader, "capture.fdd");
+            var rddFile = Path.ChangeExtension(fddFile, ".rdd");
+
+            // The inventory run connects the program to the reader; the recorders start and stop as the tab's Start and Stop call them.
+            await inventory.StartAsync();
+            await fddRecorder.Start(fddFile, Reader, "root", "impinj", 10);
+            await rddRecorder.Start(rddFile, Reader, "root", "impinj", 10);
+            await Task.Delay(1500);
+            await rddRecorder.Stop().WaitAsync(TimeSpan.FromSeconds(5));
+            await fddRecorder.Stop().WaitAsync(TimeSpan.FromSeconds(5));
+            await inventory.StopAsync();
+
+            // A line per cycle and per tag read: the FDD text as is, the RDD in frames after the reader's reference frame.
+            var fdd = File.ReadAllText(fddFile);
+            var rdd = File.ReadAllBytes(rddFile);
+            Assert.True(fdd.Split('\n').Count(l => l.Contains(" cycle ")) >= 3, fdd);
+            Assert.Contains($" read {epc} antenna 2 rssi -60 ", fdd);
+            Assert.True(rdd.Length >= 4 * 8192 && rdd[5] == 0xC9, $"{rdd.Length} bytes");
+            Assert.Contains("model SpeedwayR420 serial SIM-DIAG", Encoding.UTF8.GetString(rdd, 0, 8192));
+            Assert.Contains($" read {epc} antenna 2 ", Encoding.UTF8.GetString(rdd, 8192, rdd.Length - 8192));
+            // Disconnected, the reader serves nothing.
+            Assert.ThrowsAny<SocketException>(() => new TcpClient().Connect(IPAddress.Parse(Reader), 80));
             Directory.Delete(root, true);
         }
     }
