@@ -142,6 +142,23 @@ namespace BrasaZa.Tests.Inventory
             return published.Task.WaitAsync(Timeout);
         }
 
+        /// <summary>As the interface thread runs them in the program: one continuation at a time.</summary>
+        private sealed class OneAtATime : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state) => Task.Run(() => { lock (this) d(state); });
+        }
+
+        /// <summary>The Stop button: the screen's stop handlers then finish one after the other, as on the interface thread.</summary>
+        private async Task StopRun()
+        {
+            var stopped = Published<ShowcaseStopFinishedEvent>();
+            var context = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(new OneAtATime());
+            _events.GetEvent<ShowcaseStopRequestedEvent>().Publish();
+            SynchronizationContext.SetSynchronizationContext(context);
+            await stopped;
+        }
+
         [Fact]
         public async Task AContinuousRunStartedFromTheHostListsTheDescribedTagsWritesTheSessionLogAndOffersATagToTagMemory()
         {
@@ -157,9 +174,7 @@ namespace BrasaZa.Tests.Inventory
             SpinWait.SpinUntil(() => screen.UniqueTagEpcs.Count == 2 && list.DataCollection.Count == 2 && list.DataCollection.All(r => r.ReadCount >= 2), Timeout);
             Assert.Equal((2, 2), (screen.UniqueTagEpcs.Count, list.DataCollection.Count));
             Assert.False(list.NavigateToTagMemoryAccessCommand.CanExecute(list.DataCollection[0]));
-            var stopped = Published<ShowcaseStopFinishedEvent>();
-            _events.GetEvent<ShowcaseStopRequestedEvent>().Publish();
-            await stopped;
+            await StopRun();
 
             Assert.False(reader.IsRunning);
             Assert.Equal(new[] { Epc, Other }, screen.UniqueTagEpcs.Select(e => e.ToString()).OrderByDescending(e => e));
@@ -197,9 +212,7 @@ namespace BrasaZa.Tests.Inventory
             _events.GetEvent<ShowcaseStartRequestedEvent>().Publish();
             await started;
             SpinWait.SpinUntil(() => list.DataCollection.Count == 3 && list.DataCollection.All(r => r.ReadCount >= 2), Timeout);
-            var stopped = Published<ShowcaseStopFinishedEvent>();
-            _events.GetEvent<ShowcaseStopRequestedEvent>().Publish();
-            await stopped;
+            await StopRun();
 
             Assert.Equal((false, false), (octane.IsRunning, atlas.IsRunning));
             var tags = new[] { AtlasEpc, Epc, Other }.OrderBy(e => e);
@@ -232,9 +245,7 @@ namespace BrasaZa.Tests.Inventory
             {
                 // A warning still starts the run.
                 await started;
-                var stopped = Published<ShowcaseStopFinishedEvent>();
-                _events.GetEvent<ShowcaseStopRequestedEvent>().Publish();
-                await stopped;
+                await StopRun();
             }
         }
 
