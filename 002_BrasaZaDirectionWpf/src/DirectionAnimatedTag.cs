@@ -65,7 +65,7 @@ namespace BrasaZa.Direction.Wpf
                 // After a U-turn exit back at the first sector, "Uturn" is prefixed only once. For
                 // example "LeftSector" becomes "UturnLeftSector", and the StartsWith check stops a
                 // second prefix on the next read.
-                if (ReportType == DirectionReportType.UturnExit && CurrentSector == FirstSector && !_sectorPosition.StartsWith("Uturn"))
+                if (ReportType == DirectionReportType.UturnExit && CurrentSector == FirstSector && _sectorPosition != null && !_sectorPosition.StartsWith("Uturn"))
                 {
                     _sectorPosition = "Uturn" + _sectorPosition;
                 }
