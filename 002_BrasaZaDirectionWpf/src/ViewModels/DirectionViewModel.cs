@@ -162,17 +162,20 @@ namespace BrasaZa.Direction.Wpf.ViewModels
                     // The exit row's own timer is stopped and starts at zero, so the time already
                     // counted is carried over to keep the row's displayed duration.
                     directionTagReport.InViewTime = directionReport.InViewTime;
+                    directionReport.StopDispatcherTimer();
                     TagCollection[TagCollection.IndexOf(directionReport)] = directionTagReport;
                     UpdateTagCounts();
 
                     break;
                 case DirectionReportType.UturnEntrance:
                     
-                    // A repeated entrance only refreshes the row. Its replacement starts a fresh
-                    // timer at zero, and the old row's timer is not stopped here.
+                    // A repeated entrance only refreshes the row. Its replacement carries over the
+                    // time already counted, and the old row's timer is stopped here.
                     if (directionReport != null
                         && directionReport.DirectionReportType == DirectionReportType.UturnEntrance)
                     {
+                        directionTagReport.InViewTime = directionReport.InViewTime;
+                        directionReport.StopDispatcherTimer();
                         TagCollection[TagCollection.IndexOf(directionReport)] = directionTagReport;
                     }
                     else
