@@ -17,8 +17,8 @@ namespace BrasaZa.FunctionalTests.Steps
     [Binding]
     public sealed class Buttons
     {
-        [When(@"I click the (.+) button")]
-        [Given(@"I click the (.+) button")]
+        [When(@"I click the (?!dialog )(.+) button")]
+        [Given(@"I click the (?!dialog )(.+) button")]
         public void WhenIClickTheButton(string buttonName)
         {
             var brasaZaApp = ScenarioContext.Current.Get<BrasaZaApp>("Application");
