@@ -272,8 +272,8 @@ namespace BrasaZa.FunctionalTests.Steps
             var currentProfile = ScenarioContext.Current.Get<string>("CurrentProfile");
             // The reader's stored profile is polled until its antenna count matches, because the
             // UI change reaches the reader through its web interface with a delay.
-            Retry.For(() => atlasClient.ProfilesInventoryPresetsGetAsync(currentProfile).GetAwaiter().GetResult().AntennaConfigs.Count == expectedNumOfAntennas,
-                Constants.RetryDefaultTimeSpan);
+            Assert.That(Retry.For(() => atlasClient.ProfilesInventoryPresetsGetAsync(currentProfile).GetAwaiter().GetResult().AntennaConfigs.Count == expectedNumOfAntennas,
+                Constants.RetryDefaultTimeSpan), Is.True);
             Assert.Pass();
         }
 
