@@ -71,10 +71,10 @@ namespace BrasaZa.FunctionalTests.Steps
             BrasaZaApp app = ScenarioContext.Current.Get<BrasaZaApp>("Application");
             IEnumerable<string> rows = app.Main.InventoryTagReportsList.Rows.Select(r => ((Label)r.Cells[columnName]).Text);
 
-            // Has.All applies to the whole Not.Null.Or.Empty expression. Each cell must be
-            // non-null, or else empty, so an empty string also passes. An empty list passes
+            // Has.All applies to the whole Not.Null.And.Not.Empty expression. Each cell must be
+            // non-null and not an empty string. An empty list passes
             // trivially.
-            Assert.That(rows, Has.All.Not.Null.Or.Empty);
+            Assert.That(rows, Has.All.Not.Null.And.Not.Empty);
         }
 
         [When(@"I get the number of tag reads")]
