@@ -87,9 +87,9 @@ namespace BrasaZa.FunctionalTests.Steps
         public void DoNotSeeAnErrorMessageBox()
         {
             var brasaZaApp = ScenarioContext.Current.Get<BrasaZaApp>("Application");
-            // This asserts the same condition as the step that expects an error box: that reading
-            // ErrorWindow throws nothing.
-            Assert.That(() => brasaZaApp.Main.ErrorWindow, Throws.Nothing);
+            // This asserts the opposite of the step that expects an error box: that reading
+            // ErrorWindow throws.
+            Assert.That(() => brasaZaApp.Main.ErrorWindow, Throws.Exception);
         }
 
         [Then("I see the (\\d+)\\w{2} reader toggle switch is (not )?grayed out")]
