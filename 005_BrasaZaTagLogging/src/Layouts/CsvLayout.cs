@@ -52,7 +52,7 @@ namespace BrasaZa.TagLogging.Layouts
                     }
 
                     // Replace the power level in the configuration header text for the log file.
-                    ConfigurationHeaderText = ConfigurationHeaderText.Remove(powerStartIndex, powerEndIndex - powerStartIndex).Insert(powerStartIndex, value.ToString() );
+                    ConfigurationHeaderText = ConfigurationHeaderText.Remove(powerStartIndex, powerEndIndex - powerStartIndex).Insert(powerStartIndex, value.ToString(System.Globalization.CultureInfo.InvariantCulture) );
                 }
             }
         }
