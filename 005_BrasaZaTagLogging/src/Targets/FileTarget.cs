@@ -22,7 +22,7 @@ namespace BrasaZa.TagLogging.Targets
 
         public void Open()
         {
-            // With no path nothing is opened, and Close would then fail on the missing writer.
+            // With no path nothing is opened, and Close then has no writer to close.
             if (string.IsNullOrEmpty(_path))
             {
                 return;
@@ -42,7 +42,7 @@ namespace BrasaZa.TagLogging.Targets
         public void Close()
         {
             // Closing flushes buffered rows; Reset then drops the layout's hold on the writer.
-            _streamWriter.Close();
+            _streamWriter?.Close();
             Layout.Reset();
         }
 
