@@ -241,6 +241,11 @@ namespace Org.LLRP.LTK.LLRPV1.EvreviaInt
                         break;
                     }
                 }
+                else if (par_param == null)
+                {
+                    cursor = cursorTemp;
+                    break;
+                }
             } // end while 
             return tmpParam;
         }
@@ -562,6 +567,11 @@ namespace Org.LLRP.LTK.LLRPV1.EvreviaInt
                         cursor = cursorTemp;
                         break;
                     }
+                }
+                else if (par_param == null)
+                {
+                    cursor = cursorTemp;
+                    break;
                 }
             } // end while 
             return tmpParam;
