@@ -303,9 +303,9 @@ namespace Org.LLRP.LTK.LLRPV1.EvreviaInt
   
             try
             {
-                // Read as a 16-bit value, so IDs above 65535 throw and are dropped by the empty
+                // Read as a 32-bit value; a missing or malformed ID is dropped by the empty
                 // catch, leaving the default ID.
-                tmp_msg.MSG_ID = System.Convert.ToUInt16(XmlUtil.GetNodeAttrValue(msg_root, "MessageID"));
+                tmp_msg.MSG_ID = System.Convert.ToUInt32(XmlUtil.GetNodeAttrValue(msg_root, "MessageID"));
             }
             catch
             {
