@@ -223,8 +223,8 @@ namespace Org.LLRP.LTK.LLRPV1.EvreviaInt
             try
             {
                 // A missing or non-numeric MessageID is ignored, which leaves the default ID. Only
-                // values that fit 16 bits are taken.
-                temp.MSG_ID = Convert.ToUInt16(XmlUtil.GetNodeAttrValue(root, "MessageID"));
+                // values that fit 32 bits are taken.
+                temp.MSG_ID = Convert.ToUInt32(XmlUtil.GetNodeAttrValue(root, "MessageID"));
             }
             catch
             {
