@@ -288,9 +288,9 @@ MSG_IMPINJ_TCS_COMMAND : MSG_CUSTOM_MESSAGE
 
         try
         {
-            // The ID is parsed as a 16-bit value, so IDs above 65535 throw and are swallowed,
-            // leaving the default ID.
-            impinjtcscommand.MSG_ID = (uint)Convert.ToUInt16(
+            // The ID is parsed as a 32-bit value; an unparsable ID is swallowed, leaving the
+            // default ID.
+            impinjtcscommand.MSG_ID = Convert.ToUInt32(
                 XmlUtil.GetNodeAttrValue(local, "MessageID"));
         }
         catch{}
