@@ -261,9 +261,9 @@ namespace Org.LLRP.LTK.LLRPV1.EvreviaInt
             MSG_IMPINJ_TCS_RESPONSE msg = new MSG_IMPINJ_TCS_RESPONSE();
             try
             {
-                // MessageID goes through a 16-bit conversion; a missing, non-numeric or larger
+                // MessageID goes through a 32-bit conversion; a missing, non-numeric or out-of-range
                 // value throws and is ignored, leaving the default ID.
-                msg.MSG_ID = (uint) Convert.ToUInt16(XmlUtil.GetNodeAttrValue(doc.DocumentElement, "MessageID"));
+                msg.MSG_ID = Convert.ToUInt32(XmlUtil.GetNodeAttrValue(doc.DocumentElement, "MessageID"));
             }
             catch
             {
