@@ -185,15 +185,15 @@ namespace Org.LLRP.LTK.LLRPV1.EvreviaInt
 			 tmpInst.Data = (byte)val; 
 
             // The bits left before paraEnd are taken as nested custom parameters. One that decodes
-            // but is refused rewinds the cursor and ends the loop. A null result does not stop the
-            // loop here.
+            // but is refused rewinds the cursor and ends the loop. A null result also rewinds the
+            // cursor and ends the loop.
             while (cursor < paraEnd)
             {
                 int custStart = cursor;
                 ICustom_Parameter val_custom = CustomParamDecodeFactory.DecodeCustomParameter(
                     ref bit_array, ref cursor, length);
-                if (val_custom != null  && cursor <= paraEnd &&
-                    tmpInst.AddCustomParameter(val_custom) == false)
+                if (val_custom == null || (cursor <= paraEnd &&
+                    tmpInst.AddCustomParameter(val_custom) == false))
                 {
                     cursor = custStart;
                     break;
