@@ -178,8 +178,8 @@ namespace Org.LLRP.LTK.LLRPV1.EvreviaInt
                 int custStart = cursor;
                 ICustom_Parameter val_custom = CustomParamDecodeFactory.DecodeCustomParameter(
                     ref bit_array, ref cursor, length);
-                if (val_custom != null  && cursor <= paraEnd &&
-                    tmpInst.AddCustomParameter(val_custom) == false)
+                if (val_custom == null || (cursor <= paraEnd &&
+                    tmpInst.AddCustomParameter(val_custom) == false))
                 {
                     cursor = custStart;
                     break;
