@@ -257,6 +257,11 @@ namespace Org.LLRP.LTK.LLRPV1.EvreviaInt
                         break;
                     }
                 }
+                else
+                {
+                    cursor = pos;
+                    break;
+                }
 
 		    }
 
