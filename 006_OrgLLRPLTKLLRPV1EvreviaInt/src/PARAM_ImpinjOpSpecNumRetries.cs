@@ -277,6 +277,11 @@ namespace Org.LLRP.LTK.LLRPV1.EvreviaInt
 						break;
 					}
 				}
+				else if(custpar == null)
+				{
+					cursor = cursor_cust;
+					break;
+				}
 			}
 
 
