@@ -287,6 +287,11 @@ namespace Org.LLRP.LTK.LLRPV1.EvreviaInt
                             break;
                         }
                     }
+                    else if (myCustomParam == null)
+                    {
+                        cursor = tmpCursor;
+                        break;
+                    }
                 }
 
             return theParam;
