@@ -357,6 +357,11 @@ namespace Org.LLRP.LTK.LLRPV1.EvreviaInt
                         break;
                     }
                 }
+                else if (custParam == null)
+                {
+                    cursor = oldCursorStart;
+                    break;
+                }
             }
             return newObject;
         }
