@@ -18,6 +18,7 @@ namespace BrasaZa.Location
         #region Fields
 
         private readonly IEventAggregator _eventAggregator;
+        private readonly List<ILocationDataSource> _startedDataSources = new List<ILocationDataSource>();
 
         #endregion
 
@@ -75,8 +76,10 @@ namespace BrasaZa.Location
             _eventAggregator.GetEvent<LocationActionEvent>().Publish(Infrastructure.DataSourceAction.Start);
             //Call StartAsync on all data sources
             var startTasks = new List<Task>(EnabledDataSources.Count);
+            _startedDataSources.Clear();
             foreach (var dataSource in EnabledDataSources)
             {
+                _startedDataSources.Add(dataSource);
                 // Each reader is subscribed and started on its own task, so one slow reader does
                 // not hold up the others.
                 startTasks.Add(Task.Run(async () =>
@@ -94,12 +97,12 @@ namespace BrasaZa.Location
         }
 
         /// <summary>
-        /// Readers are stopped one after another. A reader that was enabled after StartAsync gets
-        /// unsubscribed without ever having been subscribed, which is harmless.
+        /// Readers are stopped one after another. Only the readers started by the last StartAsync
+        /// are stopped and unsubscribed, whether or not they are still enabled.
         /// </summary>
         public async Task StopAsync()
         {
-            foreach (var dataSource in DataSources.Where(d => d.IsUserEnabled))
+            foreach (var dataSource in _startedDataSources.ToList())
             {
                 await dataSource.StopAsync();
                 dataSource.LocationReport -= DataSourceOnLocationReport;
