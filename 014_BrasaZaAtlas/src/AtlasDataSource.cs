@@ -123,8 +123,8 @@ namespace BrasaZa.Atlas
         Task IInventoryDataSource.StartAsync()
         {
             _atlasInventory.InventoryReport += AtlasInventoryOnInventoryReport;
-            // Streaming errors are subscribed on every start, while stop unsubscribes only the tag
-            // report handler, so each extra start adds another forwarding of the same error.
+            // Streaming errors are subscribed on every start and unsubscribed on stop, like the tag
+            // report handler.
             _atlasReader.StreamingErrorEvent += AtlasReaderOnStreamingErrorEvent;
             return _atlasInventory.StartAsync();
         }
@@ -137,6 +137,7 @@ namespace BrasaZa.Atlas
         {
             await _atlasInventory.StopAsync();
             _atlasInventory.InventoryReport -= AtlasInventoryOnInventoryReport;
+            _atlasReader.StreamingErrorEvent -= AtlasReaderOnStreamingErrorEvent;
         }
 
         /// <summary>
