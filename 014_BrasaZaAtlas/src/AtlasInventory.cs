@@ -58,7 +58,15 @@ namespace BrasaZa.Atlas
             _inventoryRequest = await GetReaderInventoryPresetAsync(PresetId);
 
             _atlasReader.TagInventoryEvent += AtlasReaderOnTagInventoryEvent;
-            await _atlasReader.StartAsync(PresetId);
+            try
+            {
+                await _atlasReader.StartAsync(PresetId);
+            }
+            catch
+            {
+                _atlasReader.TagInventoryEvent -= AtlasReaderOnTagInventoryEvent;
+                throw;
+            }
             IsRunning = true;
         }
 
