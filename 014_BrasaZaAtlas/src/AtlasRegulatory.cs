@@ -54,9 +54,9 @@ namespace BrasaZa.Atlas
                 RegulatorySchema = await _atlasReader.GetReaderRegulatorySchemaAsync();
                 var minAntPort = GetConfigurationProperty<int>(RegulatorySchema, "antennaPort", "minimum");
                 var maxAntPort = GetConfigurationProperty<int>(RegulatorySchema, "antennaPort", "maximum");
-                // Enumerable.Range takes a start and a count, so the second argument is used as a
-                // count. For example, minimum 1 and maximum 4 give ports 1 through 4.
-                AntennaPorts = Enumerable.Range(minAntPort, maxAntPort).ToList();
+                // Enumerable.Range takes a start and a count, so the count is derived from the
+                // minimum and maximum. For example, minimum 1 and maximum 4 give ports 1 through 4.
+                AntennaPorts = Enumerable.Range(minAntPort, maxAntPort - minAntPort + 1).ToList();
                 ChannelFrequenciesKHz = GetConfigurationProperty<List<int>>
                                                 (RegulatorySchema,  "channelFrequencyKHz",  "enum");
 
