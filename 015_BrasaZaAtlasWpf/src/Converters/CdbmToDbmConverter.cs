@@ -29,8 +29,8 @@ namespace BrasaZa.Atlas.Wpf.Converters
             }
 
             // The cast truncates toward zero, so 33.555 dBm becomes 3355 cdBm rather than being
-            // rounded. Parsing uses the current culture, not the culture argument.
-            return (int)(double.Parse(value.ToString()) * 100);
+            // rounded. Parsing uses the culture argument.
+            return (int)(System.Convert.ToDouble(value, culture) * 100);
         }
     }
 }
