@@ -28,9 +28,9 @@ namespace BrasaZa.Atlas.Wpf.Converters
                 throw new ArgumentNullException(nameof(value));
             }
 
-            // The cast truncates, so 917.7505 MHz becomes 917750 kHz. Text that is not a number
-            // throws FormatException.
-            return (int)(double.Parse(value.ToString()) * 1000);
+            // Rounds to the nearest whole kHz, so 917.7506 MHz becomes 917751 kHz. Text that is not
+            // a number in the culture argument throws FormatException.
+            return (int)Math.Round(System.Convert.ToDouble(value, culture) * 1000);
         }
     }
 }
