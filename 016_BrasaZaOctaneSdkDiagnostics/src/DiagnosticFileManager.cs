@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using BrasaZa.OctaneSdk.Diagnostics.Interfaces;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace BrasaZa.OctaneSdk.Diagnostics
@@ -14,6 +15,7 @@ namespace BrasaZa.OctaneSdk.Diagnostics
 
       private readonly IDiagnosticFileTimer _diagnosticFileTimer;
       private readonly string _tempDirectory;
+      private readonly SemaphoreSlim _tempFileLock = new SemaphoreSlim(1, 1);
 
       private string _diagnosticFileExtension;
       private int _tempDiagnosticFileIndex;
@@ -86,8 +88,16 @@ namespace BrasaZa.OctaneSdk.Diagnostics
 
     public async Task WriteSequence(ReadOnlySequence<byte> sequence)
     {
-      await WriteSequenceToStream(_tempDiagnosticFileStream, sequence)
-        .ConfigureAwait(false);
+      await _tempFileLock.WaitAsync().ConfigureAwait(false);
+      try
+      {
+        await WriteSequenceToStream(_tempDiagnosticFileStream, sequence)
+          .ConfigureAwait(false);
+      }
+      finally
+      {
+        _tempFileLock.Release();
+      }
     }
     public async Task WriteSequenceToStream(Stream stream, ReadOnlySequence<byte> frame)
       {
@@ -135,17 +145,25 @@ namespace BrasaZa.OctaneSdk.Diagnostics
 
       private void NextTempDiagnosticFile()
       {
-        // Close previous stream
-        _tempDiagnosticFileStream?.Dispose();
+        _tempFileLock.Wait();
+        try
+        {
+          // Close previous stream
+          _tempDiagnosticFileStream?.Dispose();
 
-        // Delete Old Files
-        PruneOldFiles();
+          // Delete Old Files
+          PruneOldFiles();
 
-        // Create a new temp file name
-        var tempFileName = Path.Combine(_tempDirectory, string.Format("{0}{1}", _tempDiagnosticFileIndex++, _diagnosticFileExtension));
+          // Create a new temp file name
+          var tempFileName = Path.Combine(_tempDirectory, string.Format("{0}{1}", _tempDiagnosticFileIndex++, _diagnosticFileExtension));
 
-        // Start a new temp file stream
-        _tempDiagnosticFileStream = new FileStream(tempFileName, FileMode.Create);
+          // Start a new temp file stream
+          _tempDiagnosticFileStream = new FileStream(tempFileName, FileMode.Create);
+        }
+        finally
+        {
+          _tempFileLock.Release();
+        }
       }
 
       /// <summary>
@@ -175,7 +193,11 @@ namespace BrasaZa.OctaneSdk.Diagnostics
         var files = TempDiagnosticFiles.OrderBy(f => int.Parse(Path.GetFileNameWithoutExtension(f)));
 
         // Make sure the directory exists
-        Directory.CreateDirectory(Path.GetDirectoryName(_diagnosticFileName));
+        var diagnosticDirectory = Path.GetDirectoryName(_diagnosticFileName);
+        if (!string.IsNullOrEmpty(diagnosticDirectory))
+        {
+          Directory.CreateDirectory(diagnosticDirectory);
+        }
 
         // Open The Final Diagnostics File Stream
         using (FileStream diagnosticsFileStream = new FileStream(_diagnosticFileName, FileMode.Create))
