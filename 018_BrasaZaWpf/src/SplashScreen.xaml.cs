@@ -36,6 +36,10 @@ namespace BrasaZa.Wpf
 			{
 				base.OnClosing(e);
 			}
+			else
+			{
+				e.Cancel = true;
+			}
 		}
 	}
 }
