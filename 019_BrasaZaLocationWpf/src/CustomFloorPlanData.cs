@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 
 namespace BrasaZa.Location.Wpf
 {
@@ -194,8 +195,8 @@ namespace BrasaZa.Location.Wpf
         public override string ToString()
         {
             // Writes x1,y1,x2,y2 in the same comma order that LinesIntoRegions reads back. The
-            // number format follows the current culture.
-            return string.Format(string.Format("{0},{1},{2},{3}", _x1, _y1, _x2, _y2));
+            // number format is culture-invariant.
+            return string.Format(string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", _x1, _y1, _x2, _y2));
         }
     }
 
@@ -287,16 +288,26 @@ namespace BrasaZa.Location.Wpf
                 var coords = line.Split(',');
                 double x1, y1, x2, y2;
                 if (coords.Length == 4 &&
-                    double.TryParse(coords[0], out x1) &&
-                    double.TryParse(coords[1], out y1) &&
-                    double.TryParse(coords[2], out x2) &&
-                    double.TryParse(coords[3], out y2))
+                    TryParseCoordinate(coords[0], out x1) &&
+                    TryParseCoordinate(coords[1], out y1) &&
+                    TryParseCoordinate(coords[2], out x2) &&
+                    TryParseCoordinate(coords[3], out y2))
                 {
                     _regions.Add(new GraphicsRegion(x1, y1, x2, y2));
                     ++nComments;
                 }
             }
             return nComments;
+        }
+
+        /// <summary>
+        /// Reads a number as ToString writes it (culture-invariant), or else in the current culture, in
+        /// which text saved before was written (e.g. a Swedish -50 has a Unicode minus sign).
+        /// </summary>
+        private static bool TryParseCoordinate(string text, out double value)
+        {
+            return double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value) ||
+                   double.TryParse(text, out value);
         }
 
         public override string ToString()
