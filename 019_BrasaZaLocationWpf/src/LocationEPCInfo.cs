@@ -91,7 +91,7 @@ namespace BrasaZa.Location.Wpf
             }
             var doAnimate = true;
             // A skip repeats the last known position with no animation. If nothing is known, the
-            // enqueued position may be null.
+            // given position is enqueued.
             if (isSkip)
             {
                 // If this is a skip point, use the last position in the queue as the new point so there's no animation
@@ -101,7 +101,7 @@ namespace BrasaZa.Location.Wpf
                 }
                 else
                 {
-                    newComputedPosition = CurrentComputedPosition;
+                    newComputedPosition = CurrentComputedPosition ?? newComputedPosition;
                 }
                 doAnimate = false;
             }
