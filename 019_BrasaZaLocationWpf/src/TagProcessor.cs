@@ -1148,14 +1148,14 @@ namespace BrasaZa.Location.Wpf
           {
              // Rebuilt from scratch on every Start. A duplicate EPC across files keeps the file
              // enumerated last.
-             _epcTOIInfoMap.Clear();
+             var epcTOIInfoMap = new Dictionary<string, EpcTOIInfo>();
 
              foreach (var enabledTag in _enabledTagOfInterestManager.EnabledTagsOfInterest)
              {
                 foreach (var tag in enabledTag.TagsOfInterest.Tags)
                 {
                    var epcString = tag.Epc.ToString();
-                   _epcTOIInfoMap[epcString] = new EpcTOIInfo()
+                   epcTOIInfoMap[epcString] = new EpcTOIInfo()
                    {
                       TOIFilename = enabledTag.TagsOfInterest.Name,
                       TagColor = tag.Color
@@ -1163,6 +1163,7 @@ namespace BrasaZa.Location.Wpf
                 }
              }
 
+             _epcTOIInfoMap = epcTOIInfoMap;
           });
       }
 
