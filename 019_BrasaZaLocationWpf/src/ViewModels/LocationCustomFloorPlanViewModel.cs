@@ -131,8 +131,9 @@ namespace BrasaZa.Location.Wpf.ViewModels
                 if (keepOutAreaAnnotation.Selected)
                 {
                     keepOutAreaAnnotations.Remove(keepOutAreaAnnotation);
-                    // The annotation is disposed but Remove is not called on Annotations here.
-                    keepOutAreaAnnotation.Dispose();
+                    // The events are detached and the annotation is removed from the chart and disposed.
+                    SetResetKeepoutAreasEvents(false, keepOutAreaAnnotation);
+                    Annotations.RemoveAndDispose(Annotations.IndexOf(keepOutAreaAnnotation));
                     IsModified = true;
                     break;
                 }
@@ -217,9 +218,9 @@ namespace BrasaZa.Location.Wpf.ViewModels
                     floorPlanData.VisibleGridLines = IsGridVisible;
                     if (floorPlan != null)
                     {
-                        // The cast to uint drops the fraction, and a negative angle does not keep
-                        // its value.
-                        floorPlanData.RotationDegrees = (uint) floorPlan.RotateAngle;
+                        // The angle is brought into the range 0 to 360 first; the cast to uint
+                        // drops the fraction.
+                        floorPlanData.RotationDegrees = (uint) (((floorPlan.RotateAngle % 360) + 360) % 360);
                         // Converts the on-screen size back to axis units (cm): axis span divided
                         // by its pixel span gives cm per pixel, times the annotation's pixel
                         // width. Example: span 200000 cm over 1000 px is 200 cm per px, so a 3 px
@@ -784,7 +785,9 @@ namespace BrasaZa.Location.Wpf.ViewModels
             }
             catch (Exception)
             {
-                // NO OP - No floor plan found;
+                // No floor plan found; the partly built annotation is discarded.
+                floorPlan?.Dispose();
+                floorPlan = null;
             }
 
             // Outside the try block so that every UIBeginUpdate is paired with an end, even when
