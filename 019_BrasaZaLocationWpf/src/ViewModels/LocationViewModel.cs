@@ -328,6 +328,8 @@ namespace BrasaZa.Location.Wpf.ViewModels
             set
             {
                 SetProperty(ref _isRunning, value);
+                StartCommand?.RaiseCanExecuteChanged();
+                StopCommand?.RaiseCanExecuteChanged();
             }
         }
 
@@ -775,9 +777,12 @@ namespace BrasaZa.Location.Wpf.ViewModels
                 }
                 System.Drawing.Bitmap old_Bitmap = b;
                 // The PNG is written to memory and BitmapFrame.Create reads it from there. The
-                // stream position is not reset to zero before that call.
+                // stream position is reset to zero before that call.
                 MemoryStream stream_out = new MemoryStream();
                 old_Bitmap.Save(stream_out, System.Drawing.Imaging.ImageFormat.Png);
+                old_Bitmap.Dispose();
+                base_img.Dispose();
+                stream_out.Position = 0;
                 bitmap = BitmapFrame.Create(stream_out);
             }
             catch (Exception)
