@@ -238,7 +238,7 @@ namespace BrasaZa.Location.Wpf.Views
         private int XCoordToValue(float coordinate)
         {
             double value;
-            LocationChart.ViewXY.XAxes[0].CoordToValue((int)coordinate, out value, false, true);
+            LocationChart.ViewXY.XAxes[0].CoordToValue((int)coordinate, out value, false, false);
             return (int)value;
         }
 
