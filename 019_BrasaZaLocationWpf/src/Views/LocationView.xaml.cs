@@ -382,6 +382,7 @@ namespace BrasaZa.Location.Wpf.Views
 
 					var memory = new MemoryStream();
 					encoder.Save(memory);
+					memory.Position = 0;
 
 					_xarrayImageBitmapFrame = BitmapFrame.Create(memory);
 				}
