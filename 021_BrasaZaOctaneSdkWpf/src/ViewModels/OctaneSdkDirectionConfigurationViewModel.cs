@@ -836,7 +836,7 @@ namespace BrasaZa.OctaneSdk.Wpf.ViewModels
             {
                 SetErrors(() => NewConfigurationName, Resources.DirectionConfiguration_NewConfigNameNullOrWhiteSpace);
             }
-            else if (ConfigurationList.Where(c => c != SelectedConfiguration).Any(c => c.Name == NewConfigurationName))
+            else if (ConfigurationList.Where(c => IsEditing || c != SelectedConfiguration).Any(c => c.Name == NewConfigurationName.Trim()))
             {
                 SetErrors(() => NewConfigurationName, Resources.DirectionConfiguration_ValidateAlreadyInUse);
             }
