@@ -550,6 +550,7 @@ namespace BrasaZa.OctaneSdk.Wpf.ViewModels
                 // The current selection is kept so that a failed apply can restore it along with
                 // the previous data-source configuration.
                 _originalSelectedConfiguration = SelectedConfiguration.Clone();
+                var previousSelectedConfiguration = SelectedConfiguration;
                 SelectedConfiguration = importedProfile;
 
                 SaveTxFrequencies();
@@ -565,7 +566,7 @@ namespace BrasaZa.OctaneSdk.Wpf.ViewModels
                 }
                 catch (Exception exc)
                 {
-                    SelectedConfiguration = _originalSelectedConfiguration;
+                    SelectedConfiguration = previousSelectedConfiguration;
                     SelectedOctaneSdkDataSource.Configuration = _originalConfiguration;
                     _eventAggregator.GetEvent<DataSourceExceptionEvent>().Publish(new DataSourceException(Resources.ApplyConfiguration_ExceptionMessage, exc));
                     _settingPropertyChanged = false;
