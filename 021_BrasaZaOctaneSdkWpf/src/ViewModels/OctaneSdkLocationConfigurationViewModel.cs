@@ -464,6 +464,7 @@ namespace BrasaZa.OctaneSdk.Wpf.ViewModels
 
                     //otherwise, apply configuration
                     importedProfile.IsModifiable = true;
+                    var previousSelectedConfiguration = SelectedConfiguration;
                     _originalSelectedConfiguration = SelectedConfiguration.Clone();
                     SelectedConfiguration = importedProfile;
                     SaveTxFrequencies();
@@ -477,7 +478,7 @@ namespace BrasaZa.OctaneSdk.Wpf.ViewModels
                         // If applying fails, both the selection and the reader's configuration go
                         // back to their state before the import, and nothing is saved or added to
                         // the list.
-                        SelectedConfiguration = _originalSelectedConfiguration;
+                        SelectedConfiguration = previousSelectedConfiguration;
                         SelectedOctaneSdkDataSource.Configuration = _originalConfiguration;
                         _eventAggregator.GetEvent<DataSourceExceptionEvent>().Publish(
                             new DataSourceException(
@@ -681,6 +682,8 @@ namespace BrasaZa.OctaneSdk.Wpf.ViewModels
             ResetCommand.RaiseCanExecuteChanged();
             DeleteCommand.RaiseCanExecuteChanged();
             CancelCommand.RaiseCanExecuteChanged();
+            CopyCommand.RaiseCanExecuteChanged();
+            FinishCopyingCommand.RaiseCanExecuteChanged();
         }
 
         /// <summary>
@@ -858,9 +861,9 @@ namespace BrasaZa.OctaneSdk.Wpf.ViewModels
                 SetErrors(() => NewConfigurationName, Resources.LocationConfiguration_NewConfigNameNullOrWhiteSpace);
                 return;
             }
-            // The selected profile is left out of the duplicate check, so its own name does not
-            // count as a clash.
-            if (ConfigurationList.Where(c => c != SelectedConfiguration).Any(c => c.Name == NewConfigurationName))
+            // While no copy is being edited, the selected profile is left out of the duplicate
+            // check, so its own name does not count as a clash.
+            if (ConfigurationList.Where(c => IsEditing || c != SelectedConfiguration).Any(c => c.Name == NewConfigurationName))
             {
                 SetErrors(() => NewConfigurationName, Resources.LocationConfiguration_ValidateAlreadyInUse);
                 return;
