@@ -205,7 +205,7 @@ namespace BrasaZa.OctaneSdk.Wpf.ViewModels
             // Leaving the view drops engineering mode and stops transmission, so the reader is not
             // left transmitting.
             EngineeringModeEnabled = false;
-            SelectedDataSource.Stop();
+            SelectedDataSource?.Stop();
         }
  
         // IConfirmNavigationRequest
