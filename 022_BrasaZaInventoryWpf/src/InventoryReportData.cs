@@ -115,15 +115,15 @@ namespace BrasaZa.Inventory.Wpf
             LastReadFrom = inventoryTagReport.DataSource.TryGetTarget(out var ds)
                 ? string.IsNullOrWhiteSpace(ds.Nickname) ? ds.Hostname : ds.Nickname
                 : null;
-            // ReadCount is incremented before the average, so the count passed in already includes
-            // the current read.
+            // ReadCount is incremented before the average, so the count passed in is ReadCount - 1,
+            // the reads already in the mean.
             ReadCount++;
             LastRssi = inventoryTagReport.PeakRssiInDbm;
             // The first read seeds the average; later reads are averaged in linear power, not in
             // dB.
             RssiAverage = RssiAverage == null
                 ? inventoryTagReport.PeakRssiInDbm
-                : TrueAverage(RssiAverage.Value, inventoryTagReport.PeakRssiInDbm, ReadCount);
+                : TrueAverage(RssiAverage.Value, inventoryTagReport.PeakRssiInDbm, ReadCount - 1);
             RssiMaximum = RssiMaximum == null 
                 ? inventoryTagReport.PeakRssiInDbm 
                 : Math.Max(RssiMaximum.Value, inventoryTagReport.PeakRssiInDbm);
