@@ -88,9 +88,8 @@ namespace BrasaZa.Inventory.Wpf.Models
         {
             var tagsOfInterestsList = enabledTagsOfInterests.ToList();
             _tagsOfInterest = tagsOfInterestsList.ToDictionary(interest => interest.Name, interest => new HashSet<Epc>(interest.Tags.Select(t => t.Epc)));
-            // The expected total sums list sizes, so a tag in two lists counts twice in the
-            // denominator.
-            AllFiles = new IncrementalPercent(_tagsOfInterest.Sum(pair => pair.Value.Count));
+            // The expected total counts each distinct tag once, even when it is in several lists.
+            AllFiles = new IncrementalPercent(_tagsOfInterest.Values.SelectMany(tags => tags).Distinct().Count());
             var enabledDataSourcesList = enabledDataSources.ToList();
             foreach (var dataSource in enabledDataSourcesList)
             {
