@@ -90,9 +90,9 @@ namespace BrasaZa.Inventory.Wpf.Models
 
         public void IncrementCount(Epc epc, IDataSource dataSource)
         {
-            // Any stops at the first list that accepts the tag, so later lists holding the same
-            // EPC are not incremented.
-            if (Summaries.OfType<ToiTagSummary>().Select(s => s.Increment(epc, dataSource)).Any(r => r))
+            // Every list that accepts the tag is incremented, so lists holding the same EPC
+            // each count it.
+            if (Summaries.OfType<ToiTagSummary>().Select(s => s.Increment(epc, dataSource)).ToList().Any(r => r))
             {
                 // Repeat reads of a listed tag still update the per-list rows but add to the
                 // totals only once.
