@@ -341,6 +341,8 @@ namespace BrasaZa.Inventory.Wpf.ViewModels
 					// Stop then Start resets the session clock when a GPI auto-start arrives, so
 					// elapsed time and rate restart from that trigger.
 					_sessionStopWatch.Stop();
+					_lastSeen = TimeSpan.Zero;
+					_newTags = 0;
 					_sessionStopWatch.Start();
 				}
 			}
