@@ -33,6 +33,8 @@ namespace BrasaZa.Inventory
         public List<IInventoryDataSource> EnabledDataSources => DataSources.Where(ds => ds.IsUserEnabled).ToList();
         public bool IsRunning { get; private set; } = false;
 
+        private readonly List<IInventoryDataSource> _startedDataSources = new List<IInventoryDataSource>();
+
         public bool HasEnabledDataSources => this.DataSources.Any(ds => ds.IsUserEnabled);
 
         public InventoryDataSourceManager(IEventAggregator eventAggregator)
@@ -60,8 +62,10 @@ namespace BrasaZa.Inventory
             this.IsRunning = true;
             this._eventAggregator.GetEvent<InventoryActionEvent>().Publish(DataSourceAction.Start);
             var taskList = new List<Task>(EnabledDataSources.Count);
+            _startedDataSources.Clear();
             foreach (var dataSource in EnabledDataSources)
             {
+                _startedDataSources.Add(dataSource);
                 // Handlers are attached before the source starts, so reads arriving straight away
                 // are still forwarded.
                 taskList.Add(Task.Run(async () =>
@@ -107,9 +111,9 @@ namespace BrasaZa.Inventory
 
         public async Task StopAsync()
         {
-            // Only sources enabled at the time of stopping are stopped and detached. Handlers are
-            // removed after each stop completes.
-            foreach (var dataSource in this.DataSources.Where(d=>d.IsUserEnabled))
+            // Sources started by the last StartAsync are stopped and detached, whether or not they
+            // are still enabled. Handlers are removed after each stop completes.
+            foreach (var dataSource in _startedDataSources.ToList())
             {
                 await dataSource.StopAsync();
                 dataSource.InventoryReport -= DataSourceOnInventoryReport;
