@@ -92,8 +92,6 @@ namespace BrasaZa.OctaneSdk
                 {
                     _autoStopConfig.GpiPortNumber = Port;
                     _autoStopConfig.Mode = AutoStopMode.GpiTrigger;
-                    // This writes the auto start delay, not an auto stop field.
-                    _autoStartConfig.FirstDelayInMs = 0;
                     _autoStopConfig.GpiLevel = StopTriggerLevel == GpiTriggerLevel.High;
                     _gpiConfig.IsEnabled = true;
                 }
