@@ -40,7 +40,10 @@ namespace BrasaZa.OctaneSdk
             }
 
             // Handlers are attached only when a run actually starts, so a disabled facade never
-            // reacts to reader events. Each start adds them again without removing earlier ones.
+            // reacts to reader events. Each start removes earlier copies before adding them again.
+            _octaneReader.TagOpComplete -= OnTagOperationComplete;
+            _octaneReader.ReaderStarted -= OctaneReaderOnReaderStarted;
+            _octaneReader.ReaderStopped -= OctaneReaderOnReaderStopped;
             _octaneReader.TagOpComplete += OnTagOperationComplete;
             _octaneReader.ReaderStarted += OctaneReaderOnReaderStarted;
             _octaneReader.ReaderStopped += OctaneReaderOnReaderStopped;
@@ -62,6 +65,9 @@ namespace BrasaZa.OctaneSdk
             }
 
             // Same wiring as the read path, so Stop detaches the handlers in either case.
+            _octaneReader.TagOpComplete -= OnTagOperationComplete;
+            _octaneReader.ReaderStarted -= OctaneReaderOnReaderStarted;
+            _octaneReader.ReaderStopped -= OctaneReaderOnReaderStopped;
             _octaneReader.TagOpComplete += OnTagOperationComplete;
             _octaneReader.ReaderStarted += OctaneReaderOnReaderStarted;
             _octaneReader.ReaderStopped += OctaneReaderOnReaderStopped;
