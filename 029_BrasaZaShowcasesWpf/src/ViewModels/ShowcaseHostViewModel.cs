@@ -178,7 +178,7 @@ namespace BrasaZa.Showcases.Wpf.ViewModels
         private void OnEnabledReadersChanged()
         {
             // Uses whichever manager was set last. Before the first ShowcaseActive it is null.
-            _hasDataSources = _dataSourceManager.HasEnabledDataSources;
+            _hasDataSources = _dataSourceManager?.HasEnabledDataSources ?? false;
             RaiseCommandExecuteChanged();
         }
 
