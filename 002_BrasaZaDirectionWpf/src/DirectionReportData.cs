@@ -16,7 +16,6 @@ namespace BrasaZa.Direction.Wpf
 
         private readonly DispatcherTimer _inViewTimer;
         private uint _inViewTime;
-        private uint SecondsSinceFirstSeen;
 
         public short _lastSeenSector;
 
@@ -65,12 +64,12 @@ namespace BrasaZa.Direction.Wpf
         }
 
         /// <summary>
-        /// Each one-second tick adds one, so after 5 ticks InViewTime is 5. The count starts at
-        /// zero for every new instance.
+        /// Each one-second tick adds one to InViewTime, so a value carried over from a replaced row
+        /// keeps counting. A new instance starts at zero.
         /// </summary>
         internal void OnDispatcherTimerTick(object sender, EventArgs e)
         {
-            InViewTime = ++SecondsSinceFirstSeen;
+            InViewTime++;
         }
     }
 }
