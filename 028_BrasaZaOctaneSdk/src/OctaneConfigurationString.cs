@@ -50,7 +50,7 @@ namespace BrasaZa.OctaneSdk
                 foreach (var ac in settings.Antennas.AntennaConfigs.Where(a => a.IsEnabled))
                 {
                     //Just in case that SDK "logicals" switch its first port to be the second port, we'll report accurate Antenna+Power Assignments - Tags return the value of the second port instead of the first in cases that we've observed.
-                    power.Append($"{ac.PortNumber}=>{ac.TxPowerInDbm},");
+                    power.Append(FormattableString.Invariant($"{ac.PortNumber}=>{ac.TxPowerInDbm},"));
                 }
 
                 powerString = power.ToString();
@@ -67,7 +67,7 @@ namespace BrasaZa.OctaneSdk
             // antenna's configured TxPowerInDbm, not the txPower value computed above.
             if (allAntennasHaveSamePower)
             {
-                powerStringBuilder.Append("PowerInDbm=" + settings.Antennas.AntennaConfigs.First(ac => ac.IsEnabled).TxPowerInDbm + ", ");
+                powerStringBuilder.Append("PowerInDbm=" + settings.Antennas.AntennaConfigs.First(ac => ac.IsEnabled).TxPowerInDbm.ToString(System.Globalization.CultureInfo.InvariantCulture) + ", ");
             }
             else
             {
@@ -108,7 +108,7 @@ namespace BrasaZa.OctaneSdk
             // string.Join over a single value yields just that value's text.
             profileString.Append("RFMode=" + string.Join(",", settings.RfMode) + ", ");
             profileString.Append($"Session={settings.Session}, ");
-            profileString.Append($"TxPowerInDbm={settings.SpatialConfig.Location.TxPowerInDbm}, ");
+            profileString.Append(FormattableString.Invariant($"TxPowerInDbm={settings.SpatialConfig.Location.TxPowerInDbm}, "));
             profileString.Append($"Gen2FilteringMode={settings.Filters.Mode}, ");
             profileString.Append($"EntryReportEnabled={settings.SpatialConfig.Location.EntryReportEnabled}, ");
             profileString.Append($"UpdateReportEnabled={settings.SpatialConfig.Location.UpdateReportEnabled}, ");
