@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Threading.Tasks;
 using BrasaZa.Configuration.Interfaces;
@@ -114,6 +115,14 @@ namespace BrasaZa.Tests.TagLogging
             Assert.Equal(5, lines.Length);
             Assert.Matches($"^127\\.0\\.0\\.1,{taken.Ticks},[^,]+,Entry,{Epc},120,-35,4,\"4,15\",0$", lines[3]);
             Assert.Matches("^127\\.0\\.0\\.1,\\d+,[^,]+,\"Diagnostic : 3,7,9\",CycleTime: 12,TotalReads: 40,UniqueTags: 2$", lines[4]);
+        }
+
+        [Fact]
+        public async Task MarginTestPowerIsWrittenWithAPointInACultureWithADecimalComma()
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("") { NumberFormat = { NumberDecimalSeparator = "," } };
+            var lines = await Session(await Configure(true, "dock"), 4, "// Mode=1,PowerInDbm=30,Session=2", "Epc", _ => { }, 25.5);
+            Assert.Equal("// Mode=1,PowerInDbm=25.5,Session=2", lines[1]);
         }
 
         [Theory]
