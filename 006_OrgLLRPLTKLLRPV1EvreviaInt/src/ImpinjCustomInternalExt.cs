@@ -262,8 +262,8 @@ namespace Org.LLRP.LTK.LLRPV1.EvreviaInt
                 int subStartPosition = cursor;
                 ICustom_Parameter custom;
                 custom = CustomParamDecodeFactory.DecodeCustomParameter(ref bit_array, ref cursor, length);
-                // A nested parameter that decodes to null, or that runs past this parameter's end,
-                // is left out but the loop still goes on.
+                // A nested parameter that runs past this parameter's end is left out; one that
+                // decodes to null ends the loop.
                 if (custom != null && cursor <= current_endpos)
                 {
                     // A nested parameter this type does not accept rewinds the cursor to its start
@@ -271,6 +271,7 @@ namespace Org.LLRP.LTK.LLRPV1.EvreviaInt
                     // bytes inside this parameter's length are then left unread.
                     if (!newParameter.AddCustomParameter(custom)) { cursor = subStartPosition; break; }
                 }
+                else if (custom == null) break;
             }
             return newParameter;
         }
@@ -593,6 +594,7 @@ namespace Org.LLRP.LTK.LLRPV1.EvreviaInt
                     // that item for the caller.
                     if (!newParameter.AddCustomParameter(custom)) { cursor = subStartPosition; break; }
                 }
+                else if (custom == null) break;
             }
             return newParameter;
         }
@@ -902,6 +904,7 @@ namespace Org.LLRP.LTK.LLRPV1.EvreviaInt
                     // cursor, and decoding stops there.
                     if (!newParameter.AddCustomParameter(custom)) { cursor = subStartPosition; break; }
                 }
+                else if (custom == null) break;
             }
             return newParameter;
         }
