@@ -453,6 +453,8 @@ namespace Org.LLRP.LTK.LLRPV1.EvreviaInt
 						break;
 					}
 				}
+				else
+					break;
 			} // end while
 
 			return obj;
@@ -865,6 +867,8 @@ namespace Org.LLRP.LTK.LLRPV1.EvreviaInt
 						break;
 					}
 				}
+				else
+					break;
 			} // end while
 
 			return obj;
