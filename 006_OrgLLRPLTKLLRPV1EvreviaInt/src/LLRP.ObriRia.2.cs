@@ -382,6 +382,8 @@ namespace Org.LLRP.LTK.LLRPV1.EvreviaInt
                     }
                   }
                  }
+                 else
+                    break;
               }
 
 
@@ -871,6 +873,8 @@ namespace Org.LLRP.LTK.LLRPV1.EvreviaInt
                     }
                   }
                  }
+                 else
+                    break;
               }
 
 
