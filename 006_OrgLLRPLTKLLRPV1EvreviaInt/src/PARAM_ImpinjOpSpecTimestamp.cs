@@ -277,6 +277,8 @@ namespace Org.LLRP.LTK.LLRPV1.EvreviaInt
 						break;
 					}
 				}
+				else if(custpar == null)
+					break;
 			}
 
 
