@@ -248,6 +248,8 @@ namespace Org.LLRP.LTK.LLRPV1.EvreviaInt
                         break;
                     }
                 }
+                else
+                    break;
 
 		    }
 
