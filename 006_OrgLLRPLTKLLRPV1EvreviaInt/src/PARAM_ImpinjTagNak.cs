@@ -247,6 +247,8 @@ namespace Org.LLRP.LTK.LLRPV1.EvreviaInt
                         break;
                     }
                 }
+                else
+                    break;
 
 		    }
 
