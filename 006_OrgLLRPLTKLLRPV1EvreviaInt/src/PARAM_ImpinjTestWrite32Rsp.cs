@@ -339,8 +339,8 @@ PARAM_ImpinjTestWrite32Rsp : PARAM_Custom
                 // decoder.
                 int lastParamEnd = cursor;
                 ICustom_Parameter customParam = CustomParamDecodeFactory.DecodeCustomParameter(ref bit_array, ref cursor, length);
-                // If the factory returns null, or decodes past this parameter's end, nothing
-                // resets the cursor, so the loop depends on the cursor having moved.
+                // A null result ends the loop; one that decodes past this parameter's end is
+                // dropped, with the cursor left past the end.
                 if (customParam != null && cursor <= thisParamEndCursor)
                 {
                     if (! impinjtestwrite32rsp.AddCustomParameter(customParam))
@@ -349,6 +349,8 @@ PARAM_ImpinjTestWrite32Rsp : PARAM_Custom
                         break;
                     }
                 }
+                else if (customParam == null)
+                    break;
             }
         }
         return impinjtestwrite32rsp;
