@@ -274,6 +274,8 @@ namespace Org.LLRP.LTK.LLRPV1.EvreviaInt
                             break;
                         }
                     }
+                    else if (myCustomParam == null)
+                        break;
                 }
 
             return theParam;
