@@ -241,7 +241,7 @@ namespace Org.LLRP.LTK.LLRPV1.EvreviaInt
             try
             {
                 // An invalid or out-of-range MessageID is swallowed and the default ID kept.
-                msg.MSG_ID = (uint) Convert.ToUInt16(XmlUtil.GetNodeAttrValue(doc.DocumentElement, "MessageID"));
+                msg.MSG_ID = Convert.ToUInt32(XmlUtil.GetNodeAttrValue(doc.DocumentElement, "MessageID"));
             }
             catch
             {
