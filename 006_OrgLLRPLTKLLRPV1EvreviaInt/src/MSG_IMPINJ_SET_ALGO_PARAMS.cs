@@ -299,7 +299,7 @@ namespace Org.LLRP.LTK.LLRPV1.EvreviaInt
             try
             {
                 // A missing or out-of-range MessageID is ignored and the default ID stays.
-                tmp_msg.MSG_ID = System.Convert.ToUInt16(XmlUtil.GetNodeAttrValue(msg_root, "MessageID"));
+                tmp_msg.MSG_ID = System.Convert.ToUInt32(XmlUtil.GetNodeAttrValue(msg_root, "MessageID"));
             }
             catch
             {
