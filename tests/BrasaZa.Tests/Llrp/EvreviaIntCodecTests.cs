@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Linq;
+using System.Threading.Tasks;
 using System.Xml;
 using Org.LLRP.LTK.LLRPV1;
 using Org.LLRP.LTK.LLRPV1.DataType;
@@ -97,6 +98,23 @@ namespace BrasaZa.Tests.Llrp
             Assert.Equal((byte)0, rsp.RspStatus);
             Assert.Equal((byte)2, rsp.NtfStatus);
             Assert.Equal(new ushort[] { 0x1234, 0xABCD }, rsp.Data.ToArray());
+        }
+
+        [Theory]
+        [InlineData(typeof(PARAM_ImpinjTestWrite32Cmd))]
+        [InlineData(typeof(PARAM_ImpinjForkliftReadRsp))]
+        public void TrailingBytesThatAreNoCustomParameter_EndTheDecode(Type type)
+        {
+            var bytes = Bytes(Encode((IParameter)Activator.CreateInstance(type))).Concat(new byte[4]).ToArray();
+            bytes[3] += 4; // the length now covers four zero bytes after the fields
+            var bits = new BitArray(bytes.SelectMany(b => Enumerable.Range(0, 8).Select(i => (b & (0x80 >> i)) != 0)).ToArray());
+            int cursor = 0;
+
+            var decode = Task.Run(() => CustomParamDecodeFactory.DecodeCustomParameter(ref bits, ref cursor, bits.Length));
+
+            Assert.True(decode.Wait(5000), "decoding hangs");
+            Assert.IsType(type, decode.Result);
+            Assert.Equal(bits.Length - 32, cursor);
         }
     }
 }
