@@ -116,5 +116,13 @@ namespace BrasaZa.Tests.Llrp
             Assert.IsType(type, decode.Result);
             Assert.Equal(bits.Length - 32, cursor);
         }
+
+        [Fact]
+        public void MessageId_Above16Bits_SurvivesXmlRoundTrip()
+        {
+            var msg = new MSG_IMPINJ_SET_ALGO_PARAMS_RESPONSE { MSG_ID = 70000 };
+
+            Assert.Equal(70000u, MSG_IMPINJ_SET_ALGO_PARAMS_RESPONSE.FromString(msg.ToString()).MSG_ID);
+        }
     }
 }
