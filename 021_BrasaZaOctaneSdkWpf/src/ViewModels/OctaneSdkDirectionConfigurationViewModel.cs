@@ -342,9 +342,10 @@ namespace BrasaZa.OctaneSdk.Wpf.ViewModels
                     }
 
                     importedProfile.IsModifiable = true;
-                    // Keep a copy of the current selection so it can be restored if the reader
+                    // Keep the current selection so it can be restored if the reader
                     // rejects the imported profile.
                     _originalSelectedConfiguration = SelectedConfiguration.Clone();
+                    var previousSelectedConfiguration = SelectedConfiguration;
                     SelectedConfiguration = importedProfile;
                     // The imported profile takes the sectors enabled on screen rather than its
                     // own, in the same way Save does.
@@ -364,7 +365,7 @@ namespace BrasaZa.OctaneSdk.Wpf.ViewModels
                     }
                     catch (Exception ex)
                     {
-                        SelectedConfiguration = _originalSelectedConfiguration;
+                        SelectedConfiguration = previousSelectedConfiguration;
                         SelectedOctaneSdkDataSource.Configuration = _originalConfiguration;
 
                         _eventAggregator.GetEvent<DataSourceExceptionEvent>()
@@ -630,6 +631,8 @@ namespace BrasaZa.OctaneSdk.Wpf.ViewModels
             ResetCommand.RaiseCanExecuteChanged();
             DeleteCommand.RaiseCanExecuteChanged();
             CancelCommand.RaiseCanExecuteChanged();
+            CopyCommand.RaiseCanExecuteChanged();
+            FinishCopyingCommand.RaiseCanExecuteChanged();
         }
 
         #endregion Config Management
