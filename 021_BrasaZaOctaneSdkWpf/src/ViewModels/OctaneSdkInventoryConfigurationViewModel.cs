@@ -805,6 +805,7 @@ namespace BrasaZa.OctaneSdk.Wpf.ViewModels
             ResetCommand.RaiseCanExecuteChanged();
             DeleteCommand.RaiseCanExecuteChanged();
             CancelCommand.RaiseCanExecuteChanged();
+            CopyCommand.RaiseCanExecuteChanged();
         }
 
         public Dictionary<uint?, string> RfModes
