@@ -202,6 +202,21 @@ namespace BrasaZa.Tests.OctaneSdk
         }
 
         [Fact]
+        public async Task AnImportTheReaderRefusesLeavesTheListedProfileSelected()
+        {
+            var reader = await Add("{\"model\":\"SpeedwayR420\"}");
+            var screen = await Open<OctaneSdkInventoryConfigurationViewModel>(reader, "OctaneSdkInventoryConfigurationView");
+            var original = screen.SelectedConfiguration;
+            _dialogs.FilePath = Path.Combine(_paths.Root, "Default.profile");
+            screen.ExportCommand.Execute();
+
+            Remove(reader.Hostname);
+            screen.ImportCommand.Execute();
+            await Until(() => _errors.Count == 1);
+            Assert.Same(original, screen.SelectedConfiguration);
+        }
+
+        [Fact]
         public async Task AntennasPickedBySectorAndRingReplaceTheInventoryAntennaList()
         {
             var screen = await Open<OctaneSdkInventoryConfigurationViewModel>(await Add("{\"model\":\"XSpan\"}"), "OctaneSdkInventoryConfigurationView");
