@@ -268,6 +268,22 @@ namespace BrasaZa.Tests.OctaneSdk
         }
 
         [Fact]
+        public async Task ADirectionProfileIsNotCopiedUnderANameInUseAndItsCopyCanBeSaved()
+        {
+            var screen = await Open<OctaneSdkDirectionConfigurationViewModel>(await Add("{\"model\":\"XArray\"}"), "OctaneSdkDirectionConfigurationView");
+            screen.CopyCommand.Execute();
+            screen.NewConfigurationName = screen.SelectedConfiguration.Name;
+            Assert.False(screen.FinishCopyingCommand.CanExecute(true));
+
+            screen.NewConfigurationName = "Dock door";
+            screen.FinishCopyingCommand.Execute(true);
+            // The copy is edited as the view does it: the filter mode is picked and the change reported.
+            screen.TagFilterMode = TagFilterMode.None;
+            screen.SettingPropertyChangedCommand.Execute();
+            Assert.True(screen.SaveCommand.CanExecute());
+        }
+
+        [Fact]
         public async Task ADirectionProfileSavedAsCustomOnAnXArrayIsTheOneItLoadsAfterARestart()
         {
             var reader = (IOctaneDirectionDataSource)await Add("{\"model\":\"XArray\"}");
