@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -91,6 +92,29 @@ namespace BrasaZa.Tests.Location
             again.ConfigureCustomLayoutPlanView.Execute();
             var area = Assert.Single(areas);
             Assert.Equal((-50.0, 50.0, 50.0, -50.0), (area.X1, area.Y1, area.X2, area.Y2));
+        }
+
+        /// <summary>
+        /// On a Swedish machine (decimal comma, Unicode minus) a keep-out area with a fraction is saved and read back
+        /// whole, and a line saved before in that culture's numbers is still read.
+        /// </summary>
+        [Fact]
+        public void KeepOutAreasAreReadBackInACultureWithADecimalComma()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("sv-SE");
+            try
+            {
+                var text = new KeepOutAreas { Areas = new List<GraphicsRegion> { new GraphicsRegion(-50.5, 50, 50, -50) } }.ToString();
+                var areas = new KeepOutAreas();
+                areas.Load(text + "\u221250,50,50,\u221250\n");
+                Assert.Equal(new[] { (-50.5, 50.0, 50.0, -50.0), (-50.0, 50.0, 50.0, -50.0) },
+                    areas.Areas.Select(a => (a.X1, a.Y1, a.X2, a.Y2)));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         /// <summary>
