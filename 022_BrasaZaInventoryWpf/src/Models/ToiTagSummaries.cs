@@ -76,14 +76,14 @@ namespace BrasaZa.Inventory.Wpf.Models
         public ToiTagTableSummary(IEnumerable<TagsOfInterest> enabledTagsOfInterests, IEnumerable<IDataSource> enabledDataSources)
         {
             var enabledDataSourcesList = enabledDataSources.ToList();
-            var total = 0;
+            var epcs = new HashSet<Epc>();
             foreach (var tagsOfInterest in enabledTagsOfInterests)
             {
-                total += tagsOfInterest.Tags.Count;
+                epcs.UnionWith(tagsOfInterest.Tags.Select(t => t.Epc));
                 var summary = new ToiTagSummary(tagsOfInterest, enabledDataSourcesList);
                 Summaries.Add(summary);
             }
-            AllFiles = new IncrementalPercent(total);
+            AllFiles = new IncrementalPercent(epcs.Count);
             _strayTagSummary = new StrayToiTagSummary(enabledDataSourcesList);
             Summaries.Add(_strayTagSummary);
         }
