@@ -278,6 +278,17 @@ namespace BrasaZa.Tests.Inventory
         }
 
         [Fact]
+        public void ARowAveragesTheRssiOfAllItsReadsInLinearPower()
+        {
+            InventoryTagReport Read(double rssi) => new InventoryTagReport(DateTime.Now, null, null, rssi, null, 1, 920.25, 30);
+            var row = new InventoryReportData(Read(-60), TimeSpan.Zero);
+            row.NewTagRead(Read(-50), TimeSpan.FromSeconds(1));
+            row.NewTagRead(Read(-50), TimeSpan.FromSeconds(2));
+            // (1e-6 + 1e-5 + 1e-5) / 3 mW
+            Assert.Equal(10 * Math.Log10(7e-6), row.RssiAverage.Value, 6);
+        }
+
+        [Fact]
         public void UpdatesBeforeThePlotHasLoadedItsSettingsArePassedOver()
         {
             var plot = _container.Resolve<UniqueTagPlotViewModel>();
