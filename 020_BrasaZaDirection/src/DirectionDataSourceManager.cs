@@ -24,6 +24,7 @@ namespace BrasaZa.Direction
         private const string IsEnabledPropertyName = nameof(IDirectionDataSource.IsUserEnabled);
         private readonly IEventAggregator _eventAggregator;
         private IDirectionDataSource _enabledDataSource;
+        private IDirectionDataSource _startedDataSource;
         private bool _isRunning;
 
         #endregion
@@ -62,6 +63,7 @@ namespace BrasaZa.Direction
                 // If no source is enabled, dataSource is null and the next line throws
                 // NullReferenceException, which the catch below does not handle.
                 var dataSource = DataSources.FirstOrDefault(d => d.IsUserEnabled);
+                _startedDataSource = dataSource;
                 dataSource.DirectionReport += DataSourceOnDirectionReport;
                 dataSource.StreamingError += DataSourceOnStreamingError;
                 // Handlers are attached before starting, so reports and errors raised during
@@ -89,9 +91,8 @@ namespace BrasaZa.Direction
         /// </summary>
         public async Task StopAsync()
         {
-            // Single throws unless exactly one source is enabled. The source is found again by its
-            // flag rather than by what StartAsync attached to.
-            var dataSource = DataSources.Single(d => d.IsUserEnabled);
+            // The source StartAsync attached to is stopped, whether or not it is still enabled.
+            var dataSource = _startedDataSource;
             await dataSource.StopAsync();
             // Handlers are detached only after StopAsync completes, so reports raised while
             // stopping are still passed on.
