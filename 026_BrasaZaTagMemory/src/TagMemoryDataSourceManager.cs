@@ -22,6 +22,7 @@ namespace BrasaZa.TagMemory
     {
         private readonly IEventAggregator _eventAggregator;
         private ITagMemoryDataSource _enabledDataSource;
+        private ITagMemoryDataSource _startedDataSource;
         private bool _isRunning;
 
         public TagMemoryDataSourceManager(IEventAggregator eventAggregator)
@@ -77,6 +78,7 @@ namespace BrasaZa.TagMemory
             {
                 if (EnabledDataSource != null)
                 {
+                    _startedDataSource = EnabledDataSource;
                     // Associate the operation result handler with the enabled data source.
                     EnabledDataSource.TagOperationResult += DataSourceOnTagOperationResult;
                     // Handlers are attached on every start and removed in StopAsync; starting
@@ -105,9 +107,8 @@ namespace BrasaZa.TagMemory
 
         public async Task StopAsync()
         {
-            // Single throws unless exactly one source is enabled, so stopping with none or several
-            // enabled fails before IsRunning is reset.
-            var dataSource = DataSources.Single(d => d.IsUserEnabled);
+            // The source StartAsync attached to is stopped, whether or not it is still enabled.
+            var dataSource = _startedDataSource;
             await dataSource.StopAsync();
             // Handlers are removed only after the source has stopped, so results produced during
             // shutdown still reach listeners.
