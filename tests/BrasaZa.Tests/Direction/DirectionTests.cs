@@ -56,6 +56,21 @@ namespace BrasaZa.Tests.Direction
             Assert.Equal(new[] { "Start", "Stop" }, back.Calls);
         }
 
+        [Fact]
+        public async Task AReaderSwitchedOffDuringARunIsStillStoppedAtTheStop()
+        {
+            var container = _paths.CreateContainer();
+            container.RegisterType<IDirectionDataSourceManager, DirectionDataSourceManager>(new ContainerControlledLifetimeManager());
+            var manager = container.Resolve<IDirectionDataSourceManager>();
+            var dock = new FakeDirectionSource { Nickname = "Dock", IsUserEnabled = true };
+            container.Resolve<IEventAggregator>().GetEvent<AddDataSourceEvent>().Publish(dock);
+
+            await manager.StartAsync();
+            dock.IsUserEnabled = false;
+            await manager.StopAsync();
+            Assert.Equal(new[] { "Start", "Stop" }, dock.Calls);
+        }
+
         /// <summary>
         /// A tag at an xSpan is reported entering and, once out of sight, leaving by the sector it was last seen in:
         /// the reports the direction screen counts as active, then departed.

@@ -60,5 +60,24 @@ namespace BrasaZa.Tests.Inventory
             dock.Report(report);
             Assert.Equal(2, received.Count);
         }
+
+        [Fact]
+        public async Task AReaderSwitchedOffDuringARunIsStoppedAndDetachedAtTheStop()
+        {
+            var container = _paths.CreateContainer();
+            container.RegisterType<IInventoryDataSourceManager, InventoryDataSourceManager>(new ContainerControlledLifetimeManager());
+            var manager = container.Resolve<IInventoryDataSourceManager>();
+            var dock = new FakeInventorySource { Nickname = "Dock", IsUserEnabled = true };
+            container.Resolve<IEventAggregator>().GetEvent<AddDataSourceEvent>().Publish(dock);
+            var received = 0;
+            manager.TagReport += (sender, report) => received++;
+
+            await manager.StartAsync();
+            dock.IsUserEnabled = false;
+            await manager.StopAsync();
+            dock.Report(new InventoryTagReport(DateTime.Now, new Epc(new ushort[] { 0xE280, 0x1160 }), dock, -52.5, null, 2, 920.25, 30));
+            Assert.Equal(new[] { "Start", "Stop" }, dock.Calls);
+            Assert.Equal(0, received);
+        }
     }
 }
