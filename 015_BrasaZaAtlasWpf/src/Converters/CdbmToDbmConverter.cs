@@ -18,7 +18,7 @@ namespace BrasaZa.Atlas.Wpf.Converters
                 throw new ArgumentNullException(nameof(value));
             }
 
-            return (int.Parse(value.ToString()) / 100d);
+            return (int.Parse(value.ToString()) / ExtensionMethods.ConversionScalar);
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
@@ -30,7 +30,7 @@ namespace BrasaZa.Atlas.Wpf.Converters
 
             // The cast truncates toward zero, so 33.555 dBm becomes 3355 cdBm rather than being
             // rounded. Parsing uses the culture argument.
-            return (int)(System.Convert.ToDouble(value, culture) * 100);
+            return (int)(System.Convert.ToDouble(value, culture) * ExtensionMethods.ConversionScalar);
         }
     }
 }
