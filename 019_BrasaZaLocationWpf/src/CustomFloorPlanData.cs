@@ -196,7 +196,7 @@ namespace BrasaZa.Location.Wpf
         {
             // Writes x1,y1,x2,y2 in the same comma order that LinesIntoRegions reads back. The
             // number format is culture-invariant.
-            return string.Format(string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", _x1, _y1, _x2, _y2));
+            return string.Format(CultureInfo.InvariantCulture, "{0},{1},{2},{3}", _x1, _y1, _x2, _y2);
         }
     }
 
