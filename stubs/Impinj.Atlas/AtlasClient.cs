@@ -1,4 +1,4 @@
-// Stand-in for the reader REST client library: the client 014 calls, doing real HTTP and JSON calls
+// Stand-in for the reader REST client library: the client BrasaZa.Atlas calls, doing real HTTP and JSON calls
 // against a reader's web interface (base URL http://<host>:<port>/api/v0). An error status throws
 // AtlasException<ErrorResponse> when the body is an error response, else AtlasException.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for the reader REST client library: the enums 014 and 015 use. Each is written to JSON as
+// Stand-in for the reader REST client library: the enums BrasaZa.Atlas and BrasaZa.Atlas.Wpf use. Each is written to JSON as
 // its camelCase name (e.g. RfMode.DenseReaderM4 is "denseReaderM4"), the same strings the device's
 // schemas list, so JToken.ToObject<List<RfMode>>() reads a schema's "enum" array.
 using Newtonsoft.Json;

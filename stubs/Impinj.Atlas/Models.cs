@@ -1,4 +1,4 @@
-// Stand-in for the reader REST client library: the request and response bodies 014 and 015 use.
+// Stand-in for the reader REST client library: the request and response bodies BrasaZa.Atlas and BrasaZa.Atlas.Wpf use.
 // Properties go to JSON in camelCase; null properties are left out.
 using System;
 using System.Collections.ObjectModel;

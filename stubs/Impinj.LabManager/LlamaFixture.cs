@@ -1,5 +1,5 @@
 // Stand-in for the lab service client's fixtures (Impinj.LabManager, which no registry serves): a checked-out reader,
-// the machine beside it and its tag emulator, as the functional tests (003) use them. The pool hands out none; the tag
+// the machine beside it and its tag emulator, as the functional tests (BrasaZa.FunctionalTests) use them. The pool hands out none; the tag
 // emulator connection refuses.
 using System;
 using System.Collections.Generic;

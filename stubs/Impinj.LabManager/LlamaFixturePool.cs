@@ -1,5 +1,5 @@
 // Stand-in for the lab service client (Impinj.LabManager, which no registry serves) that checks out lab readers with
-// their tag emulators for the functional tests (003). There is no lab here: the pool checks out no reader and calls no
+// their tag emulators for the functional tests (BrasaZa.FunctionalTests). There is no lab here: the pool checks out no reader and calls no
 // host. The service address it is given (or the environment variable BRASAZA_LAB_SERVICE_URL, when set) is only named
 // in its answer.
 using System;

@@ -1,4 +1,4 @@
-// Stand-in for the Blend SDK's PathListBox and LayoutPath, written from the views (021) that use them: a ListBox whose
+// Stand-in for the Blend SDK's PathListBox and LayoutPath, written from the views (BrasaZa.OctaneSdk.Wpf) that use them: a ListBox whose
 // items are placed evenly along the outline of its first layout path's SourceElement, item i of n at fraction i/n of the
 // outline's length, centred on that point. The list box shows its items only (no border, no scrolling), so items on the
 // outline are not clipped.

@@ -1,4 +1,4 @@
-// Stand-in for the JSON schema type 027 loads; it hands on to NJsonSchema.
+// Stand-in for the JSON schema type BrasaZa.Toi loads; it hands on to NJsonSchema.
 using System.Threading.Tasks;
 using Newtonsoft.Json.Linq;
 

@@ -1,4 +1,4 @@
-// Stand-in for the JSON schema validation 027 calls; it hands on to NJsonSchema.
+// Stand-in for the JSON schema validation BrasaZa.Toi calls; it hands on to NJsonSchema.
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;

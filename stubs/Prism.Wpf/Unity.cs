@@ -1,5 +1,5 @@
 // Stand-in for Prism 6's Prism.Unity (UnityBootstrapper and RegisterTypeForNavigation) on Unity 5, written from
-// the calls this program makes (018 Bootstrapper and App, the modules).
+// the calls this program makes (BrasaZa.Wpf Bootstrapper and App, the modules).
 namespace Prism.Unity
 {
     using System;

@@ -1,4 +1,4 @@
-// Stand-in for the update framework's update manager interface: the members 023 calls.
+// Stand-in for the update framework's update manager interface: the members BrasaZa.Wpf.Update calls.
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

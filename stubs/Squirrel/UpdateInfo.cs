@@ -1,4 +1,4 @@
-// Stand-in for the update framework's check result: the members 023 reads.
+// Stand-in for the update framework's check result: the members BrasaZa.Wpf.Update reads.
 using System.Collections.Generic;
 
 namespace Squirrel

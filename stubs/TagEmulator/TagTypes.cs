@@ -1,5 +1,5 @@
 // Stand-in for the tag emulator's connection types (a device library, which no registry serves): the tag types the
-// functional tests (003) ask an emulator to present.
+// functional tests (BrasaZa.FunctionalTests) ask an emulator to present.
 namespace TagEmulator.Connection.Types
 {
     public enum TagTypes

@@ -1,5 +1,5 @@
 // Stand-in for TestStack.White's Application (the UI automation library, which no registry serves): the members the
-// functional tests (003) call. It starts the program and finds its top-level windows through System.Windows.Automation.
+// functional tests (BrasaZa.FunctionalTests) call. It starts the program and finds its top-level windows through System.Windows.Automation.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -1,5 +1,5 @@
 // Stand-in for TestStack.White's controls (the UI automation library, which no registry serves): the members the
-// functional tests (003) call, over the automation patterns of System.Windows.Automation.
+// functional tests (BrasaZa.FunctionalTests) call, over the automation patterns of System.Windows.Automation.
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Automation;

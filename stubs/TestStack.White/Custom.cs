@@ -1,5 +1,5 @@
 // Stand-in for TestStack.White's custom items (the UI automation library, which no registry serves): the members the
-// functional tests (003) call to declare and read their own item class.
+// functional tests (BrasaZa.FunctionalTests) call to declare and read their own item class.
 using System;
 using System.Windows.Automation;
 using TestStack.White.UIItems.Actions;

@@ -1,5 +1,5 @@
 // Stand-in for TestStack.White's mouse and keyboard (the UI automation library, which no registry serves): the members
-// the functional tests (003) call, through the Windows input API (user32).
+// the functional tests (BrasaZa.FunctionalTests) call, through the Windows input API (user32).
 using System;
 using System.Runtime.InteropServices;
 using System.Windows;

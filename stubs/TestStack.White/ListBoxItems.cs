@@ -1,5 +1,5 @@
 // Stand-in for TestStack.White's list and combo box items (the UI automation library, which no registry serves): the
-// members the functional tests (003) call, over the selection, expand/collapse and value patterns.
+// members the functional tests (BrasaZa.FunctionalTests) call, over the selection, expand/collapse and value patterns.
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Automation;

@@ -1,5 +1,5 @@
 // Stand-in for TestStack.White's Retry (the UI automation library, which no registry serves): the calls the
-// functional tests (003) make. A call is repeated while it throws (a check: while it gives false) until the time is up.
+// functional tests (BrasaZa.FunctionalTests) make. A call is repeated while it throws (a check: while it gives false) until the time is up.
 using System;
 using System.Diagnostics;
 using System.Threading;

@@ -1,5 +1,5 @@
 // Stand-in for TestStack.White's search criteria (the UI automation library, which no registry serves): the members
-// the functional tests (003) call, as automation conditions. An automation id names its element whatever its control
+// the functional tests (BrasaZa.FunctionalTests) call, as automation conditions. An automation id names its element whatever its control
 // type; any other criterion finds elements of the control type of the item class asked for.
 using System.Linq;
 using System.Windows.Automation;

@@ -1,5 +1,5 @@
 // Stand-in for TestStack.White's UI items (the UI automation library, which no registry serves): the members the
-// functional tests (003) call, each a thin layer over System.Windows.Automation (clicks and keys through the Windows
+// functional tests (BrasaZa.FunctionalTests) call, each a thin layer over System.Windows.Automation (clicks and keys through the Windows
 // input API). An item wraps the automation element it was found as.
 using System;
 using System.Collections.Generic;

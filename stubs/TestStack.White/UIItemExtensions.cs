@@ -1,5 +1,5 @@
 // Stand-in for TestStack.White's item search extensions (the UI automation library, which no registry serves): the
-// calls the functional tests (003) make to find items within an item.
+// calls the functional tests (BrasaZa.FunctionalTests) make to find items within an item.
 using System.Linq;
 using TestStack.White.UIItems.Finders;
 

@@ -1,5 +1,5 @@
 // Stand-in for TestStack.White's windows, menus and tabs (the UI automation library, which no registry serves): the
-// members the functional tests (003) call, over System.Windows.Automation.
+// members the functional tests (BrasaZa.FunctionalTests) call, over System.Windows.Automation.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// Stand-in for WpfAnimatedGif's ImageBehavior, written from the splash screen (018) that uses it: AnimatedSource shows a
+// Stand-in for WpfAnimatedGif's ImageBehavior, written from the splash screen (BrasaZa.Wpf) that uses it: AnimatedSource shows a
 // GIF in an Image by animating Image.Source through the decoded frames (each held for its GIF delay, drawn as decoded, no
 // compositing of partial frames), RepeatBehavior says how often (Forever when unset), and AnimationCompleted is raised
 // when the animation ends, or at once after loading when the source is not a GIF of more than one frame.
