@@ -41,9 +41,7 @@ namespace BrasaZa.OctaneSdk
 
             // Handlers are attached only when a run actually starts, so a disabled facade never
             // reacts to reader events. Each start removes earlier copies before adding them again.
-            _octaneReader.TagOpComplete -= OnTagOperationComplete;
-            _octaneReader.ReaderStarted -= OctaneReaderOnReaderStarted;
-            _octaneReader.ReaderStopped -= OctaneReaderOnReaderStopped;
+            DetachReaderHandlers();
             _octaneReader.TagOpComplete += OnTagOperationComplete;
             _octaneReader.ReaderStarted += OctaneReaderOnReaderStarted;
             _octaneReader.ReaderStopped += OctaneReaderOnReaderStopped;
@@ -65,9 +63,7 @@ namespace BrasaZa.OctaneSdk
             }
 
             // Same wiring as the read path, so Stop detaches the handlers in either case.
-            _octaneReader.TagOpComplete -= OnTagOperationComplete;
-            _octaneReader.ReaderStarted -= OctaneReaderOnReaderStarted;
-            _octaneReader.ReaderStopped -= OctaneReaderOnReaderStopped;
+            DetachReaderHandlers();
             _octaneReader.TagOpComplete += OnTagOperationComplete;
             _octaneReader.ReaderStarted += OctaneReaderOnReaderStarted;
             _octaneReader.ReaderStopped += OctaneReaderOnReaderStopped;
@@ -107,6 +103,11 @@ namespace BrasaZa.OctaneSdk
 
             // Handlers are removed after Stop, so a ReaderStopped raised during Stop still clears
             // IsRunning.
+            DetachReaderHandlers();
+        }
+
+        private void DetachReaderHandlers()
+        {
             _octaneReader.TagOpComplete -= OnTagOperationComplete;
             _octaneReader.ReaderStarted -= OctaneReaderOnReaderStarted;
             _octaneReader.ReaderStopped -= OctaneReaderOnReaderStopped;
