@@ -731,7 +731,7 @@ namespace BrasaZa.OctaneSdk
                 // so it does not pile up across runs that finish normally.
                 _timeoutTimer.Elapsed += OnTimeoutTimerElapsed;
             }
-            catch (OctaneSdkException error)
+            catch (Exception error) when (error is OctaneSdkException || error is FormatException)
             {
                 Stop();
                 var result = new TagMemory.TagOperationResult(DateTime.Now)
@@ -754,8 +754,8 @@ namespace BrasaZa.OctaneSdk
                 var settings = _reader.QueryDefaultSettings();
                 settings.RfMode = 1002;
 
-                // The hex string is parsed before anything is sent; a parse failure is not an
-                // OctaneSdkException, so it escapes this method with the handlers still attached.
+                // The hex string is parsed before anything is sent; a parse failure ends the
+                // operation like a reader error.
                 var tagData = TagData.FromHexString(configuration.WriteData);
 
                 var tagWriteOp = new TagWriteOp
@@ -789,7 +789,7 @@ namespace BrasaZa.OctaneSdk
                 _timeoutTimer.AutoReset = false;
                 _timeoutTimer.Elapsed += OnTimeoutTimerElapsed;
             }
-            catch (OctaneSdkException error)
+            catch (Exception error) when (error is OctaneSdkException || error is FormatException)
             {
                 Stop();
                 var result = new TagMemory.TagOperationResult(DateTime.Now)

@@ -100,10 +100,14 @@ namespace BrasaZa.Tests.TagMemory
         }
 
         [Fact]
-        public async Task AWriteWithAWrongPasswordShowsTheErrorAndAnInvalidEpcIsNotStarted()
+        public async Task AWriteWithAWrongPasswordOrNonHexDataShowsTheErrorAndAnInvalidEpcIsNotStarted()
         {
             (_screen.SelectedMemoryBank, _screen.SelectedWordOffset, _screen.AccessPassword) = (MemoryBank.User, 1, "87654321");
             _screen.AsciiData = "AB";
+            await Run(_screen.ExecuteWriteOperationCommand);
+            Assert.Equal((TagOperationStatusCode.Error, "xxxx"), (_screen.StatusCode, _screen.WordList[0].WordData));
+            // Data that is not hex ends the write as a reader error does.
+            _screen.WordList[0].WordData = "ZZZZ";
             await Run(_screen.ExecuteWriteOperationCommand);
             Assert.Equal((TagOperationStatusCode.Error, "xxxx"), (_screen.StatusCode, _screen.WordList[0].WordData));
 
