@@ -10,15 +10,19 @@ namespace BrasaZa.OctaneSdk
         private string _savePath;
         private string _prefix;
         private int _captureWindow;
+        private string _username;
+        private string _password;
 
         /// <summary>
-        /// Defaults give an empty file prefix, a capture window of 1 and a Diagnostics folder under
-        /// the user's Personal folder.
+        /// Defaults give an empty file prefix, a capture window of 1, the reader's root login and a
+        /// Diagnostics folder under the user's Personal folder.
         /// </summary>
         public DiagnosticConfiguration() : base()
         {
             Prefix = string.Empty;
             CaptureWindow = 1;
+            Username = "root";
+            Password = "impinj";
             SavePath = Path.Combine(
                 System.Environment.GetFolderPath(System.Environment.SpecialFolder.Personal),
                 "BrasaZa",
@@ -41,6 +45,21 @@ namespace BrasaZa.OctaneSdk
         {
             get { return _captureWindow; }
             set { SetProperty(ref _captureWindow, value); }
+        }
+
+        /// <summary>
+        /// The reader login the captures use.
+        /// </summary>
+        public string Username
+        {
+            get { return _username; }
+            set { SetProperty(ref _username, value); }
+        }
+
+        public string Password
+        {
+            get { return _password; }
+            set { SetProperty(ref _password, value); }
         }
 
         public event PropertyChangedEventHandler PropertyChanged;

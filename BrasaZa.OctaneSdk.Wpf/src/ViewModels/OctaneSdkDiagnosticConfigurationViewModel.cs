@@ -95,9 +95,9 @@ namespace BrasaZa.OctaneSdk.Wpf.ViewModels
             // Both files go into a folder named after the host under SavePath and share one base
             // name, with .fdd and .rdd extensions.
             await this._fddRecorder.Start(Path.Combine(this.DiagnosticConfiguration.SavePath, this.SelectedOctaneSdkDataSource.Hostname, fileName + ".fdd"),
-                this.SelectedOctaneSdkDataSource.Hostname, "root", "impinj", this.DiagnosticConfiguration.CaptureWindow);
+                this.SelectedOctaneSdkDataSource.Hostname, this.DiagnosticConfiguration.Username, this.DiagnosticConfiguration.Password, this.DiagnosticConfiguration.CaptureWindow);
             await this._rddRecorder.Start(Path.Combine(this.DiagnosticConfiguration.SavePath, this.SelectedOctaneSdkDataSource.Hostname, fileName + ".rdd"),
-                this.SelectedOctaneSdkDataSource.Hostname, "root", "impinj", this.DiagnosticConfiguration.CaptureWindow);
+                this.SelectedOctaneSdkDataSource.Hostname, this.DiagnosticConfiguration.Username, this.DiagnosticConfiguration.Password, this.DiagnosticConfiguration.CaptureWindow);
             // Set only after both starts are awaited. A failing start ends this async void method
             // before the flag is set, and the exception is not observed by the caller.
             this.IsRunning = true;
