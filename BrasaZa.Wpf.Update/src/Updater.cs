@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using BrasaZa.Wpf.Update.Interfaces;
 using BrasaZa.Wpf.Update.Models;
@@ -117,7 +118,7 @@ namespace BrasaZa.Wpf.Update
                     continue;
                 }
 
-                if (!IsValidCertificate(signedFileForRelease, out var error))
+                if (!IsValidCertificate(signedFileForRelease, out var error) || !IsSignatureOverPackage(releaseFilePath, ref error))
                 {
                     badFiles.Add($"{updateRelease.Filename}. Error: {error}");
                     result = false;
@@ -153,6 +154,29 @@ namespace BrasaZa.Wpf.Update
             }
 
             return isValid;
+        }
+
+        /// <summary>
+        /// The package's signature must sign this package's contents, so a signature file copied
+        /// into an altered package is refused.
+        /// </summary>
+        private static bool IsSignatureOverPackage(string packagePath, ref string exceptionText)
+        {
+            try
+            {
+                using (var package = new NuGet.Packaging.PackageArchiveReader(packagePath))
+                {
+                    var signature = package.GetPrimarySignatureAsync(CancellationToken.None).GetAwaiter().GetResult();
+                    signature.SignedCms.CheckSignature(true);
+                    package.ValidateIntegrityAsync(signature.SignatureContent, CancellationToken.None).GetAwaiter().GetResult();
+                }
+                return true;
+            }
+            catch (Exception e) when (e is CryptographicException || e is NuGet.Packaging.Signing.SignatureException)
+            {
+                exceptionText = $"Crypto error - {e.Message}. Please contact support@vendor.example";
+                return false;
+            }
         }
         
 
