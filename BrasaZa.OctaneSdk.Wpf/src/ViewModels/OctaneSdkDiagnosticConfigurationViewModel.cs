@@ -94,12 +94,25 @@ namespace BrasaZa.OctaneSdk.Wpf.ViewModels
             var fileName = $"{this.DiagnosticConfiguration.Prefix}_{DateTime.Now:MM-dd-yyyy_hh\\h_mm\\m_ss\\s}";
             // Both files go into a folder named after the host under SavePath and share one base
             // name, with .fdd and .rdd extensions.
-            await this._fddRecorder.Start(Path.Combine(this.DiagnosticConfiguration.SavePath, this.SelectedOctaneSdkDataSource.Hostname, fileName + ".fdd"),
-                this.SelectedOctaneSdkDataSource.Hostname, this.DiagnosticConfiguration.Username, this.DiagnosticConfiguration.Password, this.DiagnosticConfiguration.CaptureWindow);
-            await this._rddRecorder.Start(Path.Combine(this.DiagnosticConfiguration.SavePath, this.SelectedOctaneSdkDataSource.Hostname, fileName + ".rdd"),
-                this.SelectedOctaneSdkDataSource.Hostname, this.DiagnosticConfiguration.Username, this.DiagnosticConfiguration.Password, this.DiagnosticConfiguration.CaptureWindow);
-            // Set only after both starts are awaited. A failing start ends this async void method
-            // before the flag is set, and the exception is not observed by the caller.
+            try
+            {
+                await this._fddRecorder.Start(Path.Combine(this.DiagnosticConfiguration.SavePath, this.SelectedOctaneSdkDataSource.Hostname, fileName + ".fdd"),
+                    this.SelectedOctaneSdkDataSource.Hostname, this.DiagnosticConfiguration.Username, this.DiagnosticConfiguration.Password, this.DiagnosticConfiguration.CaptureWindow);
+                await this._rddRecorder.Start(Path.Combine(this.DiagnosticConfiguration.SavePath, this.SelectedOctaneSdkDataSource.Hostname, fileName + ".rdd"),
+                    this.SelectedOctaneSdkDataSource.Hostname, this.DiagnosticConfiguration.Username, this.DiagnosticConfiguration.Password, this.DiagnosticConfiguration.CaptureWindow);
+            }
+            catch (Exception e)
+            {
+                // A reader that refuses the login or cannot be reached: the error is shown, and a
+                // capture that did start is stopped again.
+                if (this._fddRecorder.IsRunning)
+                {
+                    await this._fddRecorder.Stop();
+                }
+                this._dialogs.ShowOkError(e.Message);
+                return;
+            }
+            // Set only after both starts are awaited.
             this.IsRunning = true;
             // Starting a capture also saves the current settings.
             this.Save();

@@ -13,7 +13,11 @@ using BrasaZa.OctaneSdk.Diagnostics.Interfaces;
 using BrasaZa.OctaneSdk.Diagnostics.Rdd;
 using BrasaZa.OctaneSdk.Diagnostics.Rdd.Interfaces;
 using BrasaZa.OctaneSdk.Diagnostics.Fdd;
+using BrasaZa.OctaneSdk.Wpf.ViewModels;
 using BrasaZa.Tests.Configuration;
+using BrasaZa.Tests.DataSources;
+using BrasaZa.UI.Infrastructure.Interfaces;
+using Prism.Regions;
 using Unity;
 using Unity.Lifetime;
 using Xunit;
@@ -96,6 +100,34 @@ namespace BrasaZa.Tests.Diagnostics
             // The reference (dictionary) frame is placed before the data frames.
             Assert.Equal(dictionaryFrame.Concat(dataFrame).ToArray(), File.ReadAllBytes(rddFile));
             Directory.Delete(root, true);
+        }
+
+        /// <summary>
+        /// Start on the reader's diagnostics page for a reader that serves no diagnostics (it is not connected): the
+        /// error is shown and no capture is left running.
+        /// </summary>
+        [Fact]
+        public async Task ACaptureTheReaderDoesNotServeShowsTheErrorAndLeavesNoRecorderRunning()
+        {
+            using var paths = new TestSettingsPaths();
+            var container = RegisterDiagnostics(CreateContainer(paths), Path.Combine(paths.Root, "temp"));
+            var dialogs = new TestDialogs();
+            container.RegisterInstance<IDialogs>(dialogs);
+            var address = Describe("{\"model\":\"SpeedwayR420\",\"tags\":[]}", "127.0.0.25");
+            var readers = container.Resolve<IDataSourceLifeTimeManager>();
+            await readers.AddDataSource(address, "", Kind);
+            var page = container.Resolve<OctaneSdkDiagnosticConfigurationViewModel>();
+            page.OnNavigatedTo(new NavigationContext(null, new Uri("OctaneSdkDiagnosticConfigurationView", UriKind.Relative),
+                new NavigationParameters { { "DataSource", readers.DataSources.Single(ds => ds.Hostname == address) } }));
+            while (page.DiagnosticConfiguration == null) await Task.Delay(20);
+            page.DiagnosticConfiguration.SavePath = paths.Root;
+            page.Prefix = "capture";
+
+            page.StartRddFddCaptureCommand.Execute();
+            for (var end = DateTime.UtcNow.AddSeconds(10); dialogs.Shown.Count == 0 && DateTime.UtcNow < end;) await Task.Delay(20);
+
+            Assert.Single(dialogs.Shown);
+            Assert.Equal((false, false, false), (page.IsRunning, container.Resolve<IFddRecorder>().IsRunning, container.Resolve<IRddRecorder>().IsRunning));
         }
 
         /// <summary>This test's simulated reader: a loopback address no other test uses.</summary>
