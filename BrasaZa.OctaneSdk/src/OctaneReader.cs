@@ -644,9 +644,10 @@ namespace BrasaZa.OctaneSdk
                 {
                     case TagReadOpResult readOpResult:
                         // Results are matched to the configured tag by comparing EPC hex strings,
-                        // so only the targeted tag completes the operation and other tags in the
-                        // field are ignored.
-                        if (readOpResult.Tag.Epc.ToHexString() == TagMemoryConfiguration.Epc)
+                        // in either case as the EPC may be typed in lower case, so only the
+                        // targeted tag completes the operation and other tags in the field are
+                        // ignored.
+                        if (string.Equals(readOpResult.Tag.Epc.ToHexString(), TagMemoryConfiguration.Epc, StringComparison.OrdinalIgnoreCase))
                         {
                             // Stop runs before the result is raised, so subscribers see the reader
                             // already stopped and disconnected.
@@ -665,7 +666,7 @@ namespace BrasaZa.OctaneSdk
                         }
                         break;
                     case TagWriteOpResult writeOpResult:
-                        if (writeOpResult.Tag.Epc.ToHexString() == TagMemoryConfiguration.Epc)
+                        if (string.Equals(writeOpResult.Tag.Epc.ToHexString(), TagMemoryConfiguration.Epc, StringComparison.OrdinalIgnoreCase))
                         {
                             Stop();
                             var result = new TagMemory.TagOperationResult(DateTime.Now)

@@ -92,6 +92,8 @@ namespace BrasaZa.Tests.TagMemory
 
             (_screen.SelectedWordCount, _screen.SelectedWordOffset, _screen.AccessPassword) = (1, 1, "12345678");
             _screen.AsciiData = "AB";
+            // An EPC typed in lower case names the same tag.
+            _screen.Epc = Epc.ToLowerInvariant();
             await Run(_screen.ExecuteWriteOperationCommand);
             Assert.Equal(TagOperationStatusCode.Success, _screen.StatusCode);
             (_screen.SelectedWordCount, _screen.SelectedWordOffset) = (3, 0);
