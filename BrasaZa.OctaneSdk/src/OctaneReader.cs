@@ -354,6 +354,9 @@ namespace BrasaZa.OctaneSdk
                 _reader.DirectionReported -= ReaderOnDirectionReported;
                 _reader.TagOpComplete -= OnTagOpComplete;
                 _reader.GpiChanged -= OnGpiChanged;
+                // A tag operation's timeout ends with it, so it cannot stop a later run.
+                _timeoutTimer.Enabled = false;
+                _timeoutTimer.Elapsed -= OnTimeoutTimerElapsed;
             }
 
             // Disconnect runs after the handlers are detached, so events raised while the

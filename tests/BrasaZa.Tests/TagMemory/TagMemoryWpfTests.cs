@@ -1,9 +1,11 @@
 using System;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using BrasaZa.DataSources.Interfaces;
 using BrasaZa.Infrastructure;
 using BrasaZa.Inventory;
+using BrasaZa.Inventory.Interfaces;
 using BrasaZa.Showcases.Events;
 using BrasaZa.Showcases.Wpf;
 using BrasaZa.TagLogging;
@@ -59,6 +61,8 @@ namespace BrasaZa.Tests.TagMemory
                 .RegisterInstance<IRegionManager>(regions)
                 .RegisterTypeForNavigation<TagMemoryScreen>("TagMemoryAccessView")
                 .Resolve<ITagMemoryDataSourceManager>();
+            // The inventory screen's manager too, for a run on the same reader.
+            _container.Resolve<IInventoryDataSourceManager>();
             var readers = _container.Resolve<IDataSourceLifeTimeManager>();
             readers.AddDataSource(Describe("{\"model\":\"SpeedwayR420\",\"tags\":[" + Tag + "]}"), "", Kind).Wait();
             // As the inventory list's "Tag Memory Access" entry leads here with the tag.
@@ -99,6 +103,29 @@ namespace BrasaZa.Tests.TagMemory
             (_screen.SelectedWordCount, _screen.SelectedWordOffset) = (3, 0);
             await Run(_screen.ExecuteReadOperationCommand);
             Assert.Equal(new[] { "1111", "4142", "3333" }, Words);
+        }
+
+        /// <summary>
+        /// A read stopped while it still looks for its tag leaves no timeout behind to stop the reader's next run.
+        /// </summary>
+        [Fact]
+        public async Task AReadStoppedBeforeItsTagIsFoundDoesNotStopTheReadersNextRun()
+        {
+            _screen.Epc = "300833B2DDD9014000000001";
+            _screen.ExecuteReadOperationCommand.Execute();
+            await Task.Delay(500);
+            _events.GetEvent<ShowcaseStopRequestedEvent>().Publish();
+            var inventory = _container.Resolve<IInventoryDataSourceManager>();
+            inventory.DataSources.Single().IsUserEnabled = true;
+            var reads = 0;
+            inventory.TagReport += (sender, report) => Interlocked.Increment(ref reads);
+            await inventory.StartAsync();
+
+            await Task.Delay(5000);
+            var before = reads;
+            await Task.Delay(1000);
+            Assert.True(reads > before, "The inventory run stopped.");
+            await inventory.StopAsync();
         }
 
         [Fact]
